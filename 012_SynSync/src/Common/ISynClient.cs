@@ -1,0 +1,8 @@
+namespace SynSync.Common
+{
+    public interface ISynClient
+    {
+        string SendMessage(string sMessageXML);
+        string Connect();
+    }
+}

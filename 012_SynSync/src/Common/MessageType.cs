@@ -1,0 +1,8 @@
+namespace SynSync.Common
+{
+    public enum MessageType : int
+    {
+        Litteral = 0,
+        Binary = 1
+    }
+}
