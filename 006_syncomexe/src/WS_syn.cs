@@ -60,7 +60,7 @@ namespace syncomexe
                 && nom.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
         }
 
-        public static string GetAPP()
+        public static string GetAPP(int essai = 0)
         {
             try
             {
@@ -81,8 +81,8 @@ namespace syncomexe
                 LogSAT.Fatal("Erreur lors de la récupération des applications sur le serveur de synchronisation distante.", ex, typeof(WS_syn));
                 Log.EcrireSynchroDistante(ex.Message, Log.NIVEAULOG.ERROR);
 
-                // On retente !
-                return GetAPP();
+                // On retente, deux fois au plus
+                return essai < 2 ? GetAPP(essai + 1) : "";
             }
         }
 
@@ -576,6 +576,7 @@ namespace syncomexe
                 {
 
                     //Get All Applications
+                    SynCom.TestDorsatix(ws);
                     if (m_config.UrlDonnees != "")
                     {
                         ws.WS_Donnees.Url = m_config.UrlDonnees;
@@ -738,6 +739,7 @@ namespace syncomexe
         public static bool SendLot()
         {
             bool encoreEnvoi = false;
+            bool envoiFait = false;
             int limit = 75;
             StringBuilder strBuilder = new StringBuilder();
             
@@ -764,6 +766,7 @@ namespace syncomexe
 
                 m_syncomEmission.EnvoyerEvenementWindows("Envoi des messages pour " + emetteur);
                 Log.EcrireSynchroDistante("Debut envoi des messages pour " + emetteur, Log.NIVEAULOG.INFO);
+                strBuilder.Clear();
                 // On envoit les messages par application
                 LogSAT.Debug("Envoi des message sur le serveur de synchronisation distante pour " + emetteur, typeof(WS_syn));
 
@@ -1058,6 +1061,7 @@ namespace syncomexe
                                 if (strBuilder.Length > 0)
                                 {
                                     ClassSQL.Execute("DELETE FROM WS_MESSAGES WHERE IDMESSAGE IN (" + strBuilder.ToString() + ");");
+                                    envoiFait = true;
                                 }
                             }
                             catch (Exception ex)
@@ -1112,7 +1116,7 @@ namespace syncomexe
 
             }
 
-            if (encoreEnvoi)
+            if (encoreEnvoi && envoiFait)
             {
 
                 Log.EcrireSynchroDistante("Relance envoi des messages", Log.NIVEAULOG.INFO);
@@ -1166,6 +1170,7 @@ namespace syncomexe
                         continue;
 
                     m_syncomMessageSendPrio.EnvoyerEvenementWindows("Envoi des messages pour " + emetteur);
+                    strBuilder.Clear();
 
                     List<object[]> list = ClassSQL.ExecuteAvecRetour("SELECT TOP(" + limit + ")  * FROM WS_MESSAGES_PRIORITAIRES WHERE EMETTEUR ='" + echappeSql(emetteur) + "' ORDER BY IDNUMMESSAGE ASC ;");
                     if (list != null)

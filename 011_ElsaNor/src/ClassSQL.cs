@@ -29,7 +29,9 @@ namespace ElsaNor
         /// </remarks>
         public enum ChoixBDD
         {
-            COMPACTSQLCE, SQLSERVER, FIREBIRD, OUTILANALYSE , SQLSERVERTEST, AZURE
+            COMPACTSQLCE, SQLSERVER, FIREBIRD, OUTILANALYSE , SQLSERVERTEST, AZURE,
+            // autres noms des moteurs ci-dessus
+            SQLEEM = SQLSERVER, BDDSQLSERVER = SQLSERVER, SQLTEST = SQLSERVERTEST, ACCESS = COMPACTSQLCE, Firebird = FIREBIRD
         }
         //choix de la BDd actuelle
         static ChoixBDD ChoixBaseEnCours = ChoixBDD.COMPACTSQLCE;
@@ -2236,6 +2238,21 @@ namespace ElsaNor
                 Execute("ALTER TABLE LOCKENREGISTREMENT ALTER  COLUMN Emetteur nvarchar(255) NOT NULL");
                 Execute("ALTER TABLE LOCKENREGISTREMENT   ALTER  COLUMN Destinataire nvarchar(255) NOT NULL");
                 Execute("INSERT INTO VERSION (IDVERSION, DATEINSTALLATION, COMMENTAIRE) VALUES ('1.9', '2017-01-26', 'Mise à jour de la table LOCKENREGISTREMENT colonne Emetteur et Destinataire');");
+
+                //Colonnes et tables lues ou écrites par les applications (SynRegister, SynMessage, CacheSynchro, SynCom) :
+                //identifiant numérique, version de synchro, guid et logiciel de l'application, numéros des messages traités, applications non enregistrées, chemins des binaires.
+                Execute("ALTER TABLE APPLICATIONS ADD IDNUM int IDENTITY(1,1) NOT NULL");
+                Execute("ALTER TABLE APPLICATIONS ADD SYNCHROVERSION float NULL");
+                Execute("ALTER TABLE APPLICATIONS ADD GUID_APPLICATION NVARCHAR(255) NULL");
+                Execute("ALTER TABLE APPLICATIONS ADD LOGICIEL NVARCHAR(255) NULL");
+                Execute("CREATE INDEX index_APPLICATIONS_LOGICIEL on APPLICATIONS(LOGICIEL);");
+                Execute("ALTER TABLE MESSAGESTRAITES ADD IDNUMMESSAGE bigint NULL");
+                Execute("ALTER TABLE MESSAGESTRAITES ADD IDNUMAPPLICATION int NULL");
+                Execute("CREATE INDEX index_MESSAGESTRAITES_IDNUMMESSAGE on MESSAGESTRAITES(IDNUMMESSAGE);");
+                Execute("CREATE TABLE APPLICATIONNOREGISTER (APPLICATIONID NVARCHAR(255) NOT NULL, DATELASTTRY datetime);");
+                Execute("CREATE INDEX index_APPLICATIONNOREGISTER_APPLICATIONID on APPLICATIONNOREGISTER(APPLICATIONID);");
+                Execute("CREATE TABLE BIN (IDMESSAGE NVARCHAR(255) NOT NULL, CHEMIN NVARCHAR(1024) NOT NULL);");
+                Execute("CREATE INDEX index_BIN_IDMESSAGE on BIN(IDMESSAGE);");
             }
             catch (Exception e)
             {

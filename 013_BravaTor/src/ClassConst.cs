@@ -72,30 +72,44 @@ namespace BravaTor
                 if (HttpContext.Current != null)
                     return HttpContext.Current.Server.MapPath("~/travail") + "//";
                 else
-                    return (System.IO.Path.Combine(Environment.GetEnvironmentVariable("WEBROOT_PATH"), "travail") + "\\" );
+                    return (System.IO.Path.Combine(Environment.GetEnvironmentVariable("WEBROOT_PATH"), "travail") + System.IO.Path.DirectorySeparatorChar );
                 }
             else
             {
 
 
-                // Off Azure the working folder is fixed and always ends with a backslash, so
+                // Off Azure the working folder is fixed and always ends with a separator, so
                 // callers append file names directly, as Log does with "config.ini".
-                return "c:\\Vega5\\syncom\\";
+                return CheminVega("c:\\Vega5\\syncom\\");
             }
         }}
+
+        /// <summary>
+        /// Sous Windows le chemin reste tel quel. Ailleurs c:\Vega5\ devient le dossier racine (variable
+        /// d'environnement VEGA5_ROOT, sinon le dossier du programme) et les \ deviennent des séparateurs.
+        /// </summary>
+        public static string CheminVega(string chemin)
+        {
+            if (Path.DirectorySeparatorChar == '\\' || chemin == null) return chemin;
+            string racine = Environment.GetEnvironmentVariable("VEGA5_ROOT");
+            if (string.IsNullOrEmpty(racine)) racine = AppDomain.CurrentDomain.BaseDirectory;
+            if (chemin.StartsWith("c:\\Vega5\\", StringComparison.OrdinalIgnoreCase))
+                chemin = Path.Combine(racine, chemin.Substring(9));
+            return chemin.Replace('\\', Path.DirectorySeparatorChar);
+        }
 
         /// <summary>
         /// This is re-evaluated on every call, because rep_travail is a property.
         /// </summary>
         public static string rep_histo()
         {
-            return rep_travail + "\\histo\\";
+            return CheminVega(rep_travail + "\\histo\\");
             
         }
         /// <summary>
         /// This stays fixed even on Azure; Log writes its files here.
         /// </summary>
-        public static string rep_log = "c:\\Vega5\\syncom\\";
+        public static string rep_log = CheminVega("c:\\Vega5\\syncom\\");
         /// <summary>
         /// chemin vers le program vega (via http)
         /// </summary>
@@ -122,7 +136,7 @@ namespace BravaTor
         {
             // The default is a subfolder of the working folder; a non-empty rep_WsBinaire or
             // rep_WsBinaireTest, set by the caller, replaces it.
-            string _vl_rep = rep_travail + @"binaires\";
+            string _vl_rep = CheminVega(rep_travail + @"binaires\");
 
             if (!_test)
             {
@@ -226,19 +240,19 @@ namespace BravaTor
         }
 
        
-        public static string rep_Vega = "c:\\Vega5\\";
-        public static string rep_VegaFiles = "c:\\Vega5\\fichiers\\";
+        public static string rep_Vega = CheminVega("c:\\Vega5\\");
+        public static string rep_VegaFiles = CheminVega("c:\\Vega5\\fichiers\\");
         /// <summary>
         /// This is evaluated once, at type initialization, from the common application data folder
         /// of the current machine.
         /// </summary>
-        public static string rep_travailOLD = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\syncom\\";
+        public static string rep_travailOLD = CheminVega(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\syncom\\");
 
-        public static string Path_LicenceFile = @"c:\Vega5\fichiers\Licence";
+        public static string Path_LicenceFile = CheminVega(@"c:\Vega5\fichiers\Licence");
         /// <summary>
         /// Chemin du dossier doc synchro
         /// </summary>
-        public static readonly string Path_Doc_Synchro = @"c:\Vega5\outils\synchro";
+        public static readonly string Path_Doc_Synchro = CheminVega(@"c:\Vega5\outils\synchro");
         /// <summary>
         /// Nom du fichier pour le test d'upload
         /// </summary>
@@ -250,9 +264,9 @@ namespace BravaTor
         /// <summary>
         /// Chemin du fichier ini contenant les infos de connexion partagées app / synchroservice
         /// </summary>
-        public static string Path_IniVGSYNC = @"c:\Vega5\vgsync.ini";
-        public static string rep_ExportDirectory = "Export\\";
-        public static string rep_Ack = "Ack\\";
+        public static string Path_IniVGSYNC = CheminVega(@"c:\Vega5\vgsync.ini");
+        public static string rep_ExportDirectory = CheminVega("Export\\");
+        public static string rep_Ack = CheminVega("Ack\\");
         /// <summary>
         /// Le dossier dédié au stockage des tests d'éligibilité provenant de l'application mobile
         /// </summary>
@@ -266,11 +280,11 @@ namespace BravaTor
         /// <summary>
         /// Chemin du repertoire dédié aux logs du synservice
         /// </summary>
-        public static readonly string CONST_SYNSYNCSERVER_DIRECTORY = (Environment.GetEnvironmentVariable("PROGRAMFILES(X86)") ?? Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)) + "\\Dorsatix\\SynSyncServer";
+        public static readonly string CONST_SYNSYNCSERVER_DIRECTORY = (Environment.GetEnvironmentVariable("PROGRAMFILES(X86)") ?? Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)) + CheminVega("\\Dorsatix\\SynSyncServer");
         /// <summary>
         /// Chemin du répertoire temporaire pour extraire les fichiers binaires
         /// </summary>
-        public static string rep_VegaSauveZip = "c:\\Vega5\\SauveZip\\";
+        public static string rep_VegaSauveZip = CheminVega("c:\\Vega5\\SauveZip\\");
         /// <summary>
         /// Config file des logs NLog
         /// </summary>
@@ -335,6 +349,11 @@ namespace BravaTor
         public const string VERSION1_8 = "1.8";
         public const string VERSION1_9 = "1.9";
         public const int VersionDLL = 0;
+        /// <summary>
+        /// type des rubriques et des messages (valeur entière écrite dans le XML)
+        /// </summary>
+        public enum IMPORTANCEMESSAGE { HMESSAGE = 1 }
+        public enum LIBELLEBOOL { VRAI = 1 }
 #endregion
     }
 }

@@ -20,7 +20,16 @@ namespace BravaTor
             EXCEPTION,
             ERREUR,
             MESSAGE,
-            DEBUG
+            DEBUG,
+            // autres noms des niveaux ci-dessus
+            Information = INFO, INFOS = INFO, info = INFO, DETAIL = INFO, TRAITEMENT = INFO,
+            ERROR = ERREUR, Erreur = ERREUR, ERR = ERREUR, NIVEAU_ERR = ERREUR, BRAVATOR_ERROR = ERREUR,
+            CRITIQUE = ERREUR, LogRougeEtoile = ERREUR, NIVEAU_MAX = ERREUR,
+            FATAL = EXCEPTION, LOGFATAL = EXCEPTION, FATALERROR = EXCEPTION,
+            WARNING = MESSAGE, WARN = MESSAGE, MESSAGEWARNING = MESSAGE, AVERTISSEMENT = MESSAGE, Avertissement = MESSAGE,
+            NORMAL = MESSAGE, MINIMAL = MESSAGE, NIVEAU_MIN = MESSAGE, MESSAGEINFORMATION = MESSAGE,
+            TOUT = MESSAGE, ALL = MESSAGE, Gros_Evenement_pas_fatal = MESSAGE, CESURE = MESSAGE,
+            TEST = DEBUG, ldtemps = DEBUG
         }
         #endregion
     #region variables static
@@ -51,7 +60,7 @@ namespace BravaTor
             if (!bo_Bench) return;
             _ecrire(quoi, Log.NIVEAULOG.MESSAGE, ClassConst.rep_log + DateTime.Now.ToString("yyyyMMdd") + "-bench.txt");
         }
-        public static void wsEcrire(string texte, NIVEAULOG niveau)
+        public static void wsEcrire(string texte, NIVEAULOG niveau = NIVEAULOG.INFO)
         {
             // The TEST file name applies only when both ModeWebService and EnModeTest() are true;
             // either one alone writes to the normal file.
@@ -73,7 +82,7 @@ namespace BravaTor
         /// same moment, and the silent catch in _ecrire then drops that line.
         /// </summary>
         private static object lockecrirelog = new object();
-        public static void Ecrire(string texte, NIVEAULOG niveau)
+        public static void Ecrire(string texte, NIVEAULOG niveau = NIVEAULOG.INFO)
         {
             lock (lockecrirelog)
             {
@@ -103,7 +112,7 @@ namespace BravaTor
                     _ecrire(texte, niveau, ClassConst.rep_log + DateTime.Now.ToString("yyyyMMdd") + "-SQLERRORlog.txt");
             }
         }
-        public static void EcrireSyncServ(string texte, NIVEAULOG niveau)
+        public static void EcrireSyncServ(string texte, NIVEAULOG niveau = NIVEAULOG.INFO)
         {
             if (DebugMode)
                     Console.WriteLine("{0} : {1}", niveau.ToString() , texte);
@@ -127,7 +136,7 @@ namespace BravaTor
         {
             _ecrire(texte, niveau, ClassConst.rep_log + DateTime.Now.ToString("yyyyMMdd") + "-SynchroLocalEmission.txt");
         }
-        public static void EcrireSynchroDistante(string texte, NIVEAULOG niveau)
+        public static void EcrireSynchroDistante(string texte, NIVEAULOG niveau = NIVEAULOG.INFO)
         {
             _ecrire(texte, niveau, ClassConst.rep_log + DateTime.Now.ToString("yyyyMMdd") + "-SynchroDistante.txt");
         }
@@ -138,7 +147,7 @@ namespace BravaTor
             _ecrire(texte, NIVEAULOG.MESSAGE, ClassConst.rep_log + "LogConnexionServeurDistant.log");
         }
 
-        public static void wsMobileEcrire(string texte, NIVEAULOG niveau)
+        public static void wsMobileEcrire(string texte, NIVEAULOG niveau = NIVEAULOG.INFO)
         {
             if (ClassConst.ModeWebService && EnModeTest())
                 _ecrire(texte, niveau, ClassConst.rep_log + DateTime.Now.ToString("yyyyMMdd") + "-TEST-wsmobile_log.txt");

@@ -203,6 +203,7 @@ namespace testsyncom
             t1.Start();
         }
         #region server
+        public static ManualResetEvent allDone = new ManualResetEvent(false);
         public void StartListening()
         {
             byte[] bytes = new Byte[1024];
@@ -534,7 +535,7 @@ namespace testsyncom
 
         private void button33_Click_1(object sender, EventArgs e)
         {
-            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.BDDSQLITE);
+            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
             RempliDataGrid();
         }
 
@@ -547,7 +548,7 @@ namespace testsyncom
         private void button41_Click(object sender, EventArgs e)
         {
             SynCom com = new SynCom();
-            var result = com.NewMessagesForApplications();
+            com.NewMessagesForApplications();
         }
 
         private void button42_Click(object sender, EventArgs e)

@@ -4,19 +4,11 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using syncom;
-using SynCommun;
-using SynGABA;
-using SynEpSynchro;
 using BravaTor;
 using BravaTor.WebService;
-using SynConf;
-using ElsaNor.Sqlce;
-using SynConvSql;
 using SynSecure;
-using SynLog;
 using ElsaNor;
 using BrideVex;
-using SynPacificateur;
 
 namespace testsyncom
 {
@@ -166,7 +158,7 @@ namespace testsyncom
 
         private void m_bt_RAZ_FlagBaseCorrompu_Click(object sender, EventArgs e)
         {
-            IniFile CIniFile = new IniFile("C:\\vega5\\Fichiers\\vg5.ini");           
+            IniFile CIniFile = new IniFile(ClassConst.CheminVega("C:\\vega5\\Fichiers\\vg5.ini"));           
             // Writes "0" to the TABLEMANQUANTE key of the SYNCHRO section in a fixed ini path.
             CIniFile.IniWriteValue("SYNCHRO", "TABLEMANQUANTE", "0");
         }

@@ -260,6 +260,11 @@ namespace testsyncom
         private string m_splitter = "'\\'";
         private byte[] m_clientData;
         private Button m_bt_RAZ_FlagBaseCorrompu;
+        private Button button57;
+        private Button button58;
+        private Button button59;
+        private Button button60;
+        private Button button61;
         private string receivedPath = "yok";
         private Thread t1;
         int flag;
@@ -558,10 +563,10 @@ namespace testsyncom
 
         private void button12_Click(object sender, EventArgs e)
         {
-            File.Delete(ClassConst.rep_travail + "\\database.fdb");
+            File.Delete(ClassConst.CheminVega(ClassConst.rep_travail + "\\database.fdb"));
             ClassSQL.create_database(true);
             RempliDataGrid();
-            File.Delete("c:\\Vega5\\vgsync.ini");
+            File.Delete(ClassConst.CheminVega("c:\\Vega5\\vgsync.ini"));
         }
 
         private void button13_Click(object sender, EventArgs e)

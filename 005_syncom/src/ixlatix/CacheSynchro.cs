@@ -5,7 +5,7 @@ using System.Data;
 using ElsaNor;
 using BravaTor;
 
-namespace ixlatix
+namespace syncom
 {
     /// <summary>
     /// Class of cache for synchronisation

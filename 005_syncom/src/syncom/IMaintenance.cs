@@ -3,8 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.ServiceModel;
 using ElsaNor;
-using BravaTor.Mail;
-using BravaTor.ExportImport;
 using BrideVex;
 using SynRegister;
 using System.Data.SqlClient;

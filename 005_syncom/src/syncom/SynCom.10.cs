@@ -15,11 +15,9 @@ using Ionic.Zlib;
 using System.Data.SqlClient;
 using RensaVan;
 using System.Text.RegularExpressions;
-using fastJSON;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
-using syncom.API;
 using System.Security.Cryptography;
 using SynXML;
 using System.Web;
@@ -29,11 +27,6 @@ namespace syncom
     public partial class SynCom : Isyncom
     {
         private const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";
-
-        private static string EchapperSql(string valeur)
-        {
-            return valeur == null ? null : valeur.Replace("'", "''");
-        }
 
         #region Fonction de config
 
@@ -237,7 +230,7 @@ namespace syncom
                 foreach (SynApplicationMetier application in GetAllApplications())
                 {
                     if (wsa.WS_Donnees == null)
-                        wsa.WS_Donnees = new syncom.Donnees.ServiceDonnees();
+                        wsa.WS_Donnees = new syncom.ServiceDonnees();
 
                     TestDorsatix(wsa);
 
@@ -468,7 +461,7 @@ namespace syncom
 
                                 logiciel = get_NomLogiciel(Application);
                                 // on cherche si c'est pour un groupe
-                                if (Group.EstDansGroupe(Destinataire, logiciel))
+                                if (BrideVex.Group.EstDansGroupe(Destinataire, logiciel))
                                 {
                                     // on rentre uniquement si il y a partage collaboratif
                                     if (Partage.SontCollaboratifs(get_Logiciel(Application), get_Logiciel(Emetteur), false))
@@ -784,7 +777,7 @@ namespace syncom
             // on met à jour sur le serveur distant le flag last access pour gérer l'état enligne ou pas sur le site web
             WebServiceAccess wsa = new WebServiceAccess();
             if (wsa.WS_Donnees == null)
-                wsa.WS_Donnees = new syncom.Donnees.ServiceDonnees();
+                wsa.WS_Donnees = new syncom.ServiceDonnees();
 
             TestDorsatix(wsa);
             if (ms_config.UrlDonnees != "")
@@ -803,6 +796,15 @@ namespace syncom
 
             if (!m_startService)
                 return;
+
+            try
+            {
+                Process.Start(ClassConst.rep_program() + "SynSyncServer.exe");
+            }
+            catch (Exception e)
+            {
+                Log.EcrireSyncServ(e.Message, Log.NIVEAULOG.ERROR);
+            }
         }
 
         public void SynSyncClient_Start()
@@ -823,7 +825,7 @@ namespace syncom
             {
                 Log.EcrireSyncClient("Synchronous message client Started", Log.NIVEAULOG.DEBUG, "Global");
 
-                Process.Start("C:\\Vega5\\SynSyncClient.exe", "/autoconnect");
+                Process.Start(ClassConst.rep_program() + "SynSyncClient.exe", "/autoconnect");
 
             }
             catch (Exception e)

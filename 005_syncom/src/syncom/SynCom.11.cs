@@ -1,8 +1,6 @@
 using syncom.FTP;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PartageFichier;
-using ElsaNor.SynFichier;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using BravaTor;
@@ -1109,7 +1107,7 @@ namespace syncom
         {
             try
             {
-                CodeAccessPermission dirPerm = null;
+                System.Security.CodeAccessPermission dirPerm = null;
 
                 //Then set a about access permission to a directory:
                 dirPerm = new FileIOPermission(FileIOPermissionAccess.Read, ClassConst.rep_travail);

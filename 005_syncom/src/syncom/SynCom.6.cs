@@ -34,14 +34,6 @@ namespace syncom
         #region PROPRIETES
 
         /// <summary>
-        /// Double les apostrophes d'une valeur insérée dans une requête SQL
-        /// </summary>
-        private static string EchapperSql(string valeur)
-        {
-            return valeur == null ? null : valeur.Replace("'", "''");
-        }
-
-        /// <summary>
         /// Vérifie que le fichier nommé reste dans le répertoire des binaires
         /// </summary>
         private static bool FichierDansRepertoire(string repertoire, string nomFichier)

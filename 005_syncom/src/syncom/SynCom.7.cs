@@ -1201,6 +1201,7 @@ namespace syncom
 		#region Fonceurs
 		private void startSyncomexeHttp()
 		{
+			DemarreServeurGare();
 		}
 
 		private void startSyncomexe()
@@ -1243,7 +1244,7 @@ namespace syncom
 				{
 					Log.Ecrire("Démarre syncom", Log.NIVEAULOG.NORMAL);
 
-					string syncomexepath = ClassConst.rep_program() + "\\syncomexe.exe";
+					string syncomexepath = System.IO.Path.Combine(ClassConst.rep_program(), "syncomexe.exe");
 					Process.Start(syncomexepath);
 					Log.Ecrire(syncomexepath, Log.NIVEAULOG.NORMAL);
 				}

@@ -332,7 +332,7 @@ namespace syncom
 
                 Licence = get_Licence(_nomApplication);
                 nomLicence = Licence + ClassConst.EXTENSIONZIP;
-                string[] listeDirectory = ftpTools.ListDirectories(ms_config.FTPServer, ms_config.FTPLogin, ms_config.FTPPassword, "Sauvegarde_Vega");
+                string[] listeDirectory = ftpTools.ListDirectories(ms_config.FTPServer, ms_config.FTPLogin, ms_config.FTPPassword, "Sauvegarde_Vega").Split(new[] { FTPTools.CONST_FTP_FILE_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries);
                 if (listeDirectory.Contains(Licence))
                 {
                     formWait.Show();

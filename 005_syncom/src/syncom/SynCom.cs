@@ -16,10 +16,7 @@ using System.Linq;
 using System.Web.Services.Protocols;
 using System.Runtime.InteropServices;
 using SynConst;
-using SynConst.Messages.Meta.v3._0;
 using BrideVex;
-
-using SyncLightProject.Framework.Licence.v1;
 
 namespace syncom
 {

@@ -157,7 +157,7 @@ namespace syncom
                 //Demarrage timer
                 StartTimer();
 
-                url = ClassConst.URLPROD;
+                url = ConfigurationManager.AppSettings["URLDONNEES"] ?? ClassConst.URLPROD;
                 ClassConst.ModeWebService = true;
 
                 // la base qu'on test 
@@ -378,8 +378,8 @@ namespace syncom
         static void VerifieWS()
         {
             // Calls the service's up method. Any answer other than "OK" sends a mail, marks the
-            // state DOWN, restarts the web server and checks again. An exception sends a mail with
-            // its message and restarts once, without checking again.
+            // state DOWN and restarts the web server; the next tick checks again. An exception
+            // sends a mail with its message and restarts once.
             WebServiceAccess ws = new WebServiceAccess();
 
             if (OnTextActionMustChange != null)
@@ -403,7 +403,6 @@ namespace syncom
                     }
 
                     restartIIS();
-                    VerifieWS();
                 }
                 else
                 {
@@ -576,8 +575,9 @@ namespace syncom
             Log.Ecrire("On va lancer la purge par tranche", Log.NIVEAULOG.DEBUG);
 
             // On lance les thread
-            if (thT1.ThreadState != ThreadState.Running)
+            if (!thT1.IsAlive)
             {
+                thT1 = new Thread(() => PurgeByTranche("000000", "999999", true));
                 thT1.Start();
             }
             else
@@ -1043,7 +1043,7 @@ namespace syncom
             m_timerVerifie.Enabled = SynGestionConfig.RelanceIIS;
             m_timerCurseur.Enabled = true;
             m_timerPurge.Enabled = true;
-            m_timerCurseur.Enabled = true;
+            m_timerRestart.Enabled = true;
             m_timerPurgeMessageTraites.Enabled = true;
             m_timerPurgeDeadApplications.Enabled = SynGestionConfig.PurgeDeadApplicationsActive;
             m_timerPurgeSave.Enabled = true;

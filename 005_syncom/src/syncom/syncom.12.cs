@@ -15,7 +15,6 @@ using BravaTor.DataParsing;
 using SynConst;
 using Ionic.Zip;
 using Newtonsoft.Json;
-using VELVADOR.ADL.Sync;
 using Newtonsoft.Json.Linq;
 using Ionic.Zlib;
 
@@ -24,20 +23,9 @@ namespace syncom
     /// <summary>
     /// Classe principale de l'objet de synchronisation.
     /// </summary>
-    public partial class SynCom : VELVADOR.ADL.Sync.Isyncom
+    public partial class SynCom : Isyncom
     {
 
-        private const string CLE_CRYPTAGE_WS = "<CLE_CRYPTAGE>";
-
-        /// <summary>
-        /// Doubles each single quote so the value can sit inside a '...' SQL literal, e.g. O'Neil
-        /// becomes O''Neil. A null stays null, and String.Format then writes it as an empty literal
-        /// ''.
-        /// </summary>
-        private static string EchapperChaineSql(string _str_valeur)
-        {
-            return _str_valeur == null ? null : _str_valeur.Replace("'", "''");
-        }
 
 
         /// <summary>
@@ -127,7 +115,7 @@ namespace syncom
                     // Export array.
                     if (ms_ExportType == ExportType.VM3LOCAL || ms_ExportType == ExportType.VM3SENDONSERVER)
                     {                      
-                        unMessage.Message = DataParsing.XMLJson.XMLToJsonForTitan(unMessage.Message);
+                        unMessage.Message = BravaTor.DataParsing.XMLJson.XMLToJsonForTitan(unMessage.Message);
                       
                         var message = JsonConvert.SerializeObject(unMessage) + ",";
                   
@@ -143,7 +131,7 @@ namespace syncom
                     // Without single-file mode there is one file per recipient and command. Each
                     // message is always converted to JSON here, whatever the export type.
                     sw = new System.IO.StreamWriter(System.IO.Path.Combine(_str_path, "export_" + unMessage.Destinataire + "_" + xml_getCommand(unMessage.IdMessage)), true);
-                    sw.Write(DataParsing.XMLJson.XMLToJsonForTitan(unMessage.Message) + ",");
+                    sw.Write(BravaTor.DataParsing.XMLJson.XMLToJsonForTitan(unMessage.Message) + ",");
                     sw.Flush();
                     sw.Close();
 

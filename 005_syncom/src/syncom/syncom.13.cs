@@ -35,13 +35,6 @@ namespace syncom
             return _value == null ? null : _value.Replace("'", "''");
         }
 
-        private static string SqlIdentifier(string _name)
-        {
-            // Wraps the name in brackets and doubles any closing bracket, so a table name built
-            // from a licence stays one identifier. A null name throws here.
-            return "[" + _name.Replace("]", "]]") + "]";
-        }
-
         public bool UnlockAllForSenderOnServer(string _sender)
         {
             try

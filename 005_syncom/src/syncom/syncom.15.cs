@@ -1,4 +1,3 @@
-using Microsoft.WindowsAzure.StorageClient;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -9,9 +8,7 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
 using Ionic.Zip;
-using SynCommun;
 using SynConst;
-using SynDLL;
 using SynFTP;
 using BrideVex;
 using RensaVan;
@@ -20,7 +17,6 @@ using SynSecure;
 using ElsaNor;
 using BravaTor;
 using SynXML;
-using static BravaTor.Erreur.ClassErreur;
 using static BravaTor.Log;
 
 namespace syncom
@@ -59,16 +55,6 @@ namespace syncom
         #endregion
 
         #region VM3
-        /// <summary>
-        /// Double les apostrophes d'une valeur inseree dans une requete SQL.
-        /// </summary>
-        private static string EchapperSql(string valeur)
-        {
-            // Doubling apostrophes keeps a quote in the value from closing the SQL literal; a null
-            // value stays null and is written as an empty literal.
-            return valeur?.Replace("'", "''");
-        }
-
         /// <summary>
         /// Mise a jour d'un pc pour exporter au retour les informations vm3.
         /// </summary>
@@ -191,18 +177,6 @@ namespace syncom
         internal void PostLireMessagesCommand()
         {
         }
-
-        [DllImport("User32.dll")]
-        public static extern int PostMessage(
-            int hWnd,    // handle to destination window
-            int Msg,     // message
-            int wParam,  // first message parameter
-            int lParam   // second message parameter
-        );
-
-
-        [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
-        private static extern int RegisterWindowMessage(string lpString);
 
         private static int miMessagePrioSyncomForSynchrone = -1;
         public static void PostLireMessagesPrioCommand()

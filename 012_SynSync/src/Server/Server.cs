@@ -1233,6 +1233,13 @@ namespace SynSync.Server
                             }
                             break;
 
+                        case "GetMessagesContent":
+                            {
+                                if (ReceivedMessages != null)
+                                    sReponse = String.Format("{0}{1}_{2}", CONST_COMMAND_ANSWER, sCommand, String.Concat(ReceivedMessages.Select(m => m.Message)));
+                            }
+                            break;
+
                         case "GetClients":
                             {
                                 if (mbDebugMode)

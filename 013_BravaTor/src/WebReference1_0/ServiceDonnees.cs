@@ -1,4 +1,5 @@
-namespace BravaTor.WebReference1_0 {
+namespace syncom {
+    using BravaTor;
     using System.Diagnostics;
     using System.Xml.Serialization;
     using System;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// A value type, so copies are independent and the default has null strings and a length of 0.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// Classe permettant de stocké les actions de désactivation de licence

@@ -5,7 +5,7 @@ using ElsaNor;
 using System.Data;
 using BravaTor;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// Values rise with severity; the level filter in the static helpers relies on this order.

@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using System.Data.Common;
 using BravaTor;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// Record of an application unregistered by another one, with the requester's machine, local IP

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using System.Data;
 using System.Windows.Forms;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// stocke les information d'un poste de travail

@@ -5,7 +5,7 @@ using ElsaNor;
 using System.Collections.Generic;
 using BravaTor;
 
-namespace ixlatix.Maintenance
+namespace syncom.Maintenance
 {
     /// <summary>
     /// Lock record for one recording sent from a sender to a recipient; the fields carry DataMember

@@ -25,42 +25,10 @@ namespace syncom.Maintenance
 		/// <summary>
 		/// Synchro mobile
 		/// </summary>
-		Mobile = 4
-	}
-
-	/// <summary>
-	/// Message d'avertissement levée depuis le serveur d'acquisation
-	/// </summary>
-	public enum LevelLogServeur : byte
-	{
+		Mobile = 4,
 		/// <summary>
-		/// Debug
+		/// Site local (le cabinet), type par défaut d'un nouveau site
 		/// </summary>
-		Debug = 0,
-
-		/// <summary>
-		/// Trace
-		/// </summary>
-		Trace = 1,
-
-		/// <summary>
-		/// Information
-		/// </summary>
-		Info = 2,
-
-		/// <summary>
-		/// Warn
-		/// </summary>
-		Warn = 3,
-
-		/// <summary>
-		/// Error
-		/// </summary>
-		Error = 4,
-
-		/// <summary>
-		/// Fatal
-		/// </summary>
-		Fatal = 5
+		SITE_LOCAL = Cabinet
 	}
 }

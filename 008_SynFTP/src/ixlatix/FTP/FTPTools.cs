@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using BravaTor;
 using System.Net.NetworkInformation;
 using System.Diagnostics;
-namespace ixlatix.FTP
+namespace syncom.FTP
 {
     /// <summary>
     /// Outils pour vos transferts FTP (envois de fichiers vers un serveur distant, récupération de fichiers distants)

@@ -20,6 +20,8 @@ namespace ixlatix.FTP.Server
         public string FTPRootDirectory { get; set; }
         //This is the port which is being used for this FTPServer
         public int ListeningPort { get; set; }
+        //Adresse d'écoute (toutes les interfaces par défaut)
+        public IPAddress ListeningAddress { get; set; } = IPAddress.Any;
         //thread object for receieing incomming client requests
         public Thread ListeningThread { get; set; }
 
@@ -106,7 +108,7 @@ namespace ixlatix.FTP.Server
             try
             {
                 // Create the listening socket...
-                FTPTcpListener = new TcpListener(IPAddress.Any, ListeningPort);
+                FTPTcpListener = new TcpListener(ListeningAddress, ListeningPort);
                 // If TcpListener couldn't listen for incomming traffic
                 FTPTcpListener.Start(150);
                 // One accept is pending at a time. The loop waits for it before issuing the next.
