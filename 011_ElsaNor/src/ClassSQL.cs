@@ -193,6 +193,8 @@ namespace ElsaNor
             if (choixbase == ChoixBDD.SQLSERVER || choixbase == ChoixBDD.SQLSERVERTEST)
             {
                 createSQLDATABASE();
+                createSQLTableSpecifiqueWS();
+                CreateProcedureStock();
 
             }
             else
@@ -2320,6 +2322,27 @@ CREATE TABLE [dbo].[SAUVEGARDE_ACTIVE](
 	[DATEINSTALLATION] [datetime] NOT NULL
 ) ON [PRIMARY]");
             Execute("ALTER TABLE [dbo].[SAUVEGARDE_ACTIVE] ADD  CONSTRAINT [DF_SAUVEGARDE_ACTIVE_SauvegardeActive]  DEFAULT ((0)) FOR [SauvegardeActive]");
+
+            //Colonnes du rapport d'éligibilité écrites par InsertEligibilityReport.
+            Execute("ALTER TABLE ELIGIBILITYREPORT ADD RapportType tinyint NULL, Antivirus nvarchar(1024) NULL, Firewall nvarchar(1024) NULL, DateLastUpgrade datetime NULL, GUID uniqueidentifier NULL");
+            //Tables de la maintenance du serveur (postes, sites, réservations, droits, journaux, compatibilité, commentaires, statistiques, VM3).
+            Execute("CREATE TABLE SITES (ID int IDENTITY(1,1) PRIMARY KEY, GUID nvarchar(255) NOT NULL, NAME nvarchar(255) NULL, TYPE tinyint NULL)");
+            Execute("CREATE TABLE POSTES (ID int IDENTITY(1,1) PRIMARY KEY, IDSITE int NULL, IDELIGIBILITYREPORT bigint NULL, MONTPARNASSEGUID nvarchar(255) NOT NULL, MONTPARNASSENAME nvarchar(255) NULL, DATELASTCONNECTION datetime NULL, MASTER bit NULL, NBAPPLICATION int NULL, PREFIXE nvarchar(255) NULL, NBMESSAGELOCALTOSEND bigint NULL, NBMESSAGELOCALTORECEIVE bigint NULL)");
+            Execute("CREATE TABLE LICENCE_POSTES (LICENCE nvarchar(255) NOT NULL, IDPOSTE int NOT NULL)");
+            Execute("CREATE TABLE APPLICATIONS_BY_POSTE (ID_APPLICATION nvarchar(255) NOT NULL, ID_POSTE int NOT NULL)");
+            Execute("CREATE TABLE PS_POSTES (PS nvarchar(255) NOT NULL, IDPOSTE int NOT NULL)");
+            Execute("CREATE TABLE RESERVATION_GUID (ID int IDENTITY(1,1) PRIMARY KEY, LICENCE nvarchar(255) NOT NULL, GUID nvarchar(255) NOT NULL, PREFIXE nvarchar(255) NULL, USED bit NOT NULL DEFAULT 0)");
+            Execute("CREATE TABLE SYNCHRO_RIGHT (ID int IDENTITY(1,1) PRIMARY KEY, USER_ID nvarchar(255) NOT NULL, NB_VEGA_MAX int NULL, NB_VEGA_USED int NULL, NB_MOBILE_MAX int NULL, NB_MOBILE_USED int NULL, NB_VEGAHOME_MAX int NULL, NB_VEGAHOME_USED int NULL, OPTIONS nvarchar(1024) NULL, UP_TO_DATE bit NULL, DATE_OPENNING_RIGHT datetime NULL)");
+            Execute("CREATE TABLE LOGSERVEUR (ID bigint IDENTITY(1,1) PRIMARY KEY, DATE datetime NOT NULL, LEVEL int NOT NULL, [USER] nvarchar(255) NULL, SERVER nvarchar(255) NULL, SITE nvarchar(255) NULL, MESSAGE nvarchar(max) NULL, EXCEPTION nvarchar(max) NULL)");
+            Execute("CREATE TABLE LOG_DESACTIVATELICENCE (ID int IDENTITY(1,1) PRIMARY KEY, LICENCE nvarchar(255) NOT NULL, WHO nvarchar(255) NULL, DATE datetime NULL)");
+            Execute("CREATE TABLE LOG_UNREGISTERAPPLICATION (ID int IDENTITY(1,1) PRIMARY KEY, APPLICATION_UNREGISTER nvarchar(255) NULL, APPLICATION_ASKUNREGISTER nvarchar(255) NULL, DATE datetime NULL, IPLOCAL nvarchar(255) NULL, MACHINENAME nvarchar(255) NULL, LICENCE nvarchar(255) NULL)");
+            Execute("CREATE TABLE COMPATIBILITY_SYNCHROVERSION (LOGICIEL_A nvarchar(255) NOT NULL, LOGICIEL_B nvarchar(255) NOT NULL, VERSION_LOGICIEL_A float NOT NULL, VERSION_LOGICIEL_B float NOT NULL)");
+            Execute("CREATE TABLE COMMENTARIES (ID int IDENTITY(1,1) PRIMARY KEY, DATE datetime NULL, GUID_APPLICATION nvarchar(255) NOT NULL, COMMENTARY nvarchar(max) NULL)");
+            Execute("CREATE TABLE STAT_APPLICATION (Application nvarchar(255) NOT NULL, NbMessage int NOT NULL, Type int NOT NULL, Date datetime NOT NULL)");
+            Execute("CREATE TABLE VM3_CORRESPONDENCE (DORSATIX_APPLICATION_ID nvarchar(255) NOT NULL, AUTO_EXPORT_ACTIF bit NOT NULL DEFAULT 0)");
+            Execute("CREATE TABLE VM3_USINGCONSTRAINT (LICENCE nvarchar(255) NOT NULL, APPLICATION nvarchar(255) NOT NULL)");
+            //Table de trace des procédures stockées (MessageSauvegardeXMLInsert, CalculCursor).
+            Execute("CREATE TABLE TEST (Variable1 nvarchar(max) NULL, Variable2 nvarchar(max) NULL, Compteur int NULL)");
             }
             catch (Exception e)
             {
@@ -2721,8 +2744,8 @@ INSERT INTO TEST VALUES (@sql,@NameTable,0);
 
 
             string sqlELigibilityTest = @" " + "\r\n" +
-                        @"IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'TestInsertEligibilityReport')
-							DROP PROCEDURE TestInsertEligibilityReport; ";
+                        @"IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = 'InsertEligibilityReport')
+							DROP PROCEDURE InsertEligibilityReport; ";
             string insertEligibility = @" CREATE PROC [dbo].[InsertEligibilityReport](@Licence nvarchar(255),@ComputerName nvarchar(255),@RapportType tinyint,@LocalIp nvarchar(255),@PublicIp nvarchar(255),
 											@OS nvarchar(2048),@Processor nvarchar(2048),@RAM nvarchar(2048),@HardDisk nvarchar(2048),@Framework nvarchar(1024),@FTPDownloadDebit nvarchar(1024), 
 											@FTPUploadDebit nvarchar(1024),@HTTPDownloadDebit nvarchar(1024),@SizeVegaDirectoryDetails nvarchar(2048),@Antivirus nvarchar(1024),@Firewall nvarchar(1024),@Summary nvarchar(max) )
@@ -3057,6 +3080,112 @@ END";
             BaseTest = false;
             Execute(sqlCalCurs);
             Execute(CalCursSql);
+
+            //Procédures appelées par le serveur (SynCom mode webservice, SynWsFunctions, verrous).
+            //Les tables par licence (MESSAGES_<licence>, MESSAGESTRAITES_<licence>) sont prises quand elles existent, sinon les tables communes.
+            string tablesLicence = @"
+	DECLARE @m nvarchar(255) = 'MESSAGES_'+@licence
+	DECLARE @mt nvarchar(255) = 'MESSAGESTRAITES_'+@licence
+	IF OBJECT_ID(@m) IS NULL SET @m = 'MESSAGES'
+	IF OBJECT_ID(@mt) IS NULL SET @mt = 'MESSAGESTRAITES'
+";
+            string[,] procedures = {
+                { "MessagePrioXMLInsert", @"CREATE PROC [dbo].[MessagePrioXMLInsert](@ValidXMLInput XML)
+AS BEGIN
+	INSERT INTO MESSAGES_PRIORITAIRES (IDMESSAGE,TYPEDEST,EMETTEUR,DATEMESSAGE,MESSAGE)
+	SELECT Col.value('@IDMESSAGE','nvarchar(255)'), Col.value('@TYPEDEST','nvarchar(255)'), Col.value('@EMETTEUR','nvarchar(255)'),
+		CONVERT(datetime, Col.value('@DATEMESSAGE','nvarchar(50)'), 103), Col.value('@MESSAGE','nvarchar(max)')
+	FROM @ValidXMLInput.nodes('//Messages/Message') Tab(Col)
+END" },
+                { "MessagePrioTraitesXMLInsert", @"CREATE PROC [dbo].[MessagePrioTraitesXMLInsert](@ValidXMLInput XML)
+AS BEGIN
+	INSERT INTO MESSAGESTRAITES_PRIORITAIRES (IDMESSAGE,APPLICATION,IDNUMMESSAGE)
+	SELECT t.IDMESSAGE, t.APPLICATION, ISNULL((SELECT TOP(1) IDNUMMESSAGE FROM MESSAGES_PRIORITAIRES WHERE IDMESSAGE = t.IDMESSAGE), 0)
+	FROM (SELECT Col.value('@IDMESSAGE','nvarchar(255)') AS IDMESSAGE, Col.value('@APPLICATION','nvarchar(255)') AS APPLICATION
+		FROM @ValidXMLInput.nodes('//MessagesTraites/MessageTraite') Tab(Col)) AS t
+	WHERE NOT EXISTS (SELECT * FROM MESSAGESTRAITES_PRIORITAIRES WHERE IDMESSAGE = t.IDMESSAGE AND APPLICATION = t.APPLICATION)
+END" },
+                { "GetMessagesToPurge", @"CREATE PROC [dbo].[GetMessagesToPurge](@Licence nvarchar(50),@nbmessagelot nvarchar(50),@typePurge int)
+AS BEGIN
+	DECLARE @m nvarchar(255) = 'MESSAGES_'+@Licence
+	IF OBJECT_ID(@m) IS NULL SET @m = 'MESSAGES'
+	DECLARE @filtre nvarchar(255) = CASE @typePurge WHEN 1 THEN ' WHERE TYPEDEST LIKE ''%VEGA5%''' WHEN 2 THEN ' WHERE TYPEDEST NOT LIKE ''%VEGA5%''' ELSE '' END
+	DECLARE @sql nvarchar(max) = 'SELECT TOP(' + CAST(CAST(@nbmessagelot AS int) AS nvarchar(20)) + ') IDMESSAGE,TYPEDEST,EMETTEUR,IDNUMMESSAGE FROM ' + QUOTENAME(@m) + @filtre + ' ORDER BY IDNUMMESSAGE'
+	EXECUTE(@sql)
+END" },
+                { "UpdateApplicationDateLastAccess", @"CREATE PROC [dbo].[UpdateApplicationDateLastAccess](@Application nvarchar(255))
+AS BEGIN
+	UPDATE APPLICATIONS SET DATEDERNIERCONTACT = GETDATE() WHERE APPLICATION = @Application
+END" },
+                { "GetDynamicCursor", @"CREATE PROC [dbo].[GetDynamicCursor](@application nvarchar(255),@licence nvarchar(50),@logiciel nvarchar(255))
+AS BEGIN" + tablesLicence + @"
+	DECLARE @sql nvarchar(max) = 'SELECT TOP(1) m.IDNUMMESSAGE FROM ' + QUOTENAME(@m) + ' AS m LEFT OUTER JOIN ' + QUOTENAME(@mt) + ' AS mt ON mt.IDMESSAGE = m.IDMESSAGE AND mt.APPLICATION = @app
+		WHERE m.EMETTEUR <> @app AND (m.TYPEDEST = @app OR m.TYPEDEST = @log) AND mt.IDMESSAGE IS NULL ORDER BY m.IDNUMMESSAGE'
+	EXEC sp_executesql @sql, N'@app nvarchar(255), @log nvarchar(255)', @app = @application, @log = @logiciel
+END" },
+                { "GetNbMessageToApplicationWithIDNum", @"CREATE PROC [dbo].[GetNbMessageToApplicationWithIDNum](@application nvarchar(255),@licence nvarchar(50),@logiciel nvarchar(255),@idnumapplication int)
+AS BEGIN" + tablesLicence + @"
+	IF COL_LENGTH(@mt, 'IDNUMAPPLICATION') IS NULL EXECUTE('ALTER TABLE ' + @mt + ' ADD IDNUMAPPLICATION int NULL')
+	DECLARE @sql nvarchar(max) = 'SELECT COUNT(m.IDNUMMESSAGE) FROM ' + QUOTENAME(@m) + ' AS m LEFT OUTER JOIN ' + QUOTENAME(@mt) + ' AS mt ON mt.IDNUMMESSAGE = m.IDNUMMESSAGE AND mt.IDNUMAPPLICATION = @idnum
+		WHERE m.EMETTEUR <> @app AND (m.TYPEDEST = @app OR m.TYPEDEST = @log) AND mt.IDNUMMESSAGE IS NULL'
+	EXEC sp_executesql @sql, N'@app nvarchar(255), @log nvarchar(255), @idnum int', @app = @application, @log = @logiciel, @idnum = @idnumapplication
+END" },
+                { "LoadMessageToApplication", @"CREATE PROC [dbo].[LoadMessageToApplication](@nbmessages int,@licence nvarchar(6),@application nvarchar(255),@logiciel nvarchar(255),@startpoint bigint)
+AS BEGIN" + tablesLicence + @"
+	DECLARE @sql nvarchar(max) = 'SELECT TOP(@nb) IDMESSAGE,TYPEDEST,EMETTEUR,DATEMESSAGE,MESSAGE,IDNUMMESSAGE FROM ' + QUOTENAME(@m) + '
+		WHERE IDNUMMESSAGE >= @start AND EMETTEUR <> @app AND (TYPEDEST = @log OR TYPEDEST = @app) ORDER BY IDNUMMESSAGE'
+	EXEC sp_executesql @sql, N'@nb int, @start bigint, @app nvarchar(255), @log nvarchar(255)', @nb = @nbmessages, @start = @startpoint, @app = @application, @log = @logiciel
+END" },
+                { "InitialCursor", @"CREATE PROC [dbo].[InitialCursor](@Application nvarchar(255),@licence nvarchar(50),@logiciel varchar(max))
+AS BEGIN" + tablesLicence + @"
+	DECLARE @curseur bigint
+	DECLARE @sql nvarchar(max) = 'SELECT @cur = ISNULL((SELECT MIN(m.IDNUMMESSAGE) FROM ' + QUOTENAME(@m) + ' AS m LEFT OUTER JOIN ' + QUOTENAME(@mt) + ' AS mt ON mt.IDMESSAGE = m.IDMESSAGE AND mt.APPLICATION = @app
+		WHERE m.EMETTEUR <> @app AND (m.TYPEDEST = @app OR m.TYPEDEST = @log OR m.TYPEDEST = @log + ''^'' + @lic) AND mt.IDMESSAGE IS NULL),
+		(SELECT ISNULL(MAX(IDNUMMESSAGE), 0) + 1 FROM ' + QUOTENAME(@m) + '))'
+	EXEC sp_executesql @sql, N'@app nvarchar(255), @log nvarchar(max), @lic nvarchar(50), @cur bigint OUTPUT', @app = @Application, @log = @logiciel, @lic = @licence, @cur = @curseur OUTPUT
+	UPDATE APPLICATIONS SET CURSEUR = @curseur WHERE APPLICATION = @Application
+END" },
+                { "ApplicationIsRecord", @"CREATE PROC [dbo].[ApplicationIsRecord](@Application nvarchar(255))
+AS BEGIN
+	SELECT APPLICATION FROM APPLICATIONS WHERE APPLICATION = @Application
+END" },
+                { "MessageEnBase", @"CREATE PROC [dbo].[MessageEnBase](@idmessage nvarchar(255),@table nvarchar(255))
+AS BEGIN
+	IF OBJECT_ID(@table) IS NOT NULL
+	BEGIN
+		DECLARE @sql nvarchar(max) = 'SELECT IDMESSAGE FROM ' + QUOTENAME(@table) + ' WHERE IDMESSAGE = @id'
+		EXEC sp_executesql @sql, N'@id nvarchar(255)', @id = @idmessage
+	END
+END" },
+                { "LockRecordingInsert", @"CREATE PROC [dbo].[LockRecordingInsert](@ID_Lock nvarchar(50),@sender nvarchar(255),@receiver nvarchar(255),@Id_Recording nvarchar(255),@HF_File nvarchar(255),@Path_File nvarchar(255),@Date nvarchar(50),@Unlock bit,@licence nvarchar(255))
+AS BEGIN
+	DECLARE @NameTable nvarchar(255) = 'LOCKENREGISTREMENT_'+@licence
+	IF OBJECT_ID(@NameTable) IS NULL
+		EXECUTE('CREATE TABLE ' + @NameTable + '(ID bigint IDENTITY(1,1) NOT NULL, ID_LOCK uniqueidentifier NOT NULL, Emetteur nvarchar(255) NOT NULL, Destinataire nvarchar(255) NOT NULL,
+			ID_Enregistrement nvarchar(255) NOT NULL, HF_Fichier nvarchar(255) NOT NULL, Chemin_Fichier nvarchar(255) NULL, Date datetime NOT NULL, Unlock bit NOT NULL)')
+	SET DATEFORMAT ydm
+	DECLARE @sql nvarchar(max) = 'INSERT INTO ' + QUOTENAME(@NameTable) + ' (ID_LOCK,Emetteur,Destinataire,ID_Enregistrement,HF_Fichier,Chemin_Fichier,Date,Unlock)
+		VALUES (@lock, @from, @to, @rec, @file, @path, CAST(@when AS datetime), @unl)'
+	EXEC sp_executesql @sql, N'@lock nvarchar(50), @from nvarchar(255), @to nvarchar(255), @rec nvarchar(255), @file nvarchar(255), @path nvarchar(255), @when nvarchar(50), @unl bit',
+		@lock = @ID_Lock, @from = @sender, @to = @receiver, @rec = @Id_Recording, @file = @HF_File, @path = @Path_File, @when = @Date, @unl = @Unlock
+END" },
+                { "DeleteLockBetweenDate", @"CREATE PROC [dbo].[DeleteLockBetweenDate](@application nvarchar(255),@licence nvarchar(6),@datestart datetime,@dateend datetime)
+AS BEGIN
+	DECLARE @NameTable nvarchar(255) = 'LOCKENREGISTREMENT_'+@licence
+	IF OBJECT_ID(@NameTable) IS NULL SET @NameTable = 'LOCKENREGISTREMENT'
+	DECLARE @sql nvarchar(max) = 'DELETE FROM ' + QUOTENAME(@NameTable) + ' WHERE (Emetteur = @app OR Destinataire = @app) AND Date BETWEEN @debut AND @fin'
+	EXEC sp_executesql @sql, N'@app nvarchar(255), @debut datetime, @fin datetime', @app = @application, @debut = @datestart, @fin = @dateend
+END" } };
+            for (int i = 0; i < procedures.GetLength(0); i++)
+            {
+                string drop = "IF EXISTS (SELECT * FROM sys.objects WHERE type = 'P' AND name = '" + procedures[i, 0] + "') DROP PROCEDURE " + procedures[i, 0] + ";";
+                BaseTest = true;
+                Execute(drop);
+                Execute(procedures[i, 1]);
+                BaseTest = false;
+                Execute(drop);
+                Execute(procedures[i, 1]);
+            }
         }
       
         /// <summary>

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
@@ -195,15 +194,17 @@ namespace System.Data.SqlServerCe
             using (var cmd = new SqliteCommand(sql, con)) cmd.ExecuteNonQuery();
         }
 
-        static bool initialised;
+        static readonly Lazy<bool> registered = new Lazy<bool>(() =>
+        {
+            foreach (Type t in new[] { typeof(GetDate), typeof(CharIndex2), typeof(CharIndex3), typeof(Right), typeof(DateAdd), typeof(DateDiff), typeof(TypeName), typeof(TypeLength) })
+                SqliteFunction.RegisterFunction(t);
+            return true;
+        });
 
         /// <summary>Makes the T-SQL functions known to every SQLite connection opened afterwards.</summary>
         public static void Register()
         {
-            if (initialised) return;
-            initialised = true;
-            foreach (Type t in new[] { typeof(GetDate), typeof(CharIndex2), typeof(CharIndex3), typeof(Right), typeof(DateAdd), typeof(DateDiff), typeof(TypeName), typeof(TypeLength) })
-                SqliteFunction.RegisterFunction(t);
+            bool done = registered.Value;
         }
 
         static DateTime ToDate(object v)

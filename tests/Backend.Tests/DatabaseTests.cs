@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Text.RegularExpressions;
 using ElsaNor;
 using RensaVan;
 using Xunit;
@@ -253,6 +254,36 @@ namespace Backend.Tests
             Assert.False(reg.Enregistre(bad));
             Assert.False(reg.Enregistre(bad + "^1^2", true));
             Assert.Equal(0, Count("SELECT COUNT(*) FROM APPLICATIONS WHERE APPLICATION LIKE '" + bad + "%'"));
+        }
+
+        /// <summary>
+        /// Issue 11: ClassSQL's schema creation (createSQLDATABASE, createSQLTableSpecifiqueWS, CreateProcedureStock) holds every
+        /// stored procedure, table and column that the syncom code (client and server) names in its SQL.
+        /// </summary>
+        [Fact]
+        public void ServerSchemaHoldsEveryObjectTheCodeNames()
+        {
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+            string source = File.ReadAllText(Path.Combine(root, "011_ElsaNor", "src", "ClassSQL.cs"));
+            Func<string, string, string> between = (from, to) => source.Substring(source.IndexOf(from), source.IndexOf(to) - source.IndexOf(from));
+            string schema = between("bool createSQLDATABASE()", "bool UseSqlCe()") + between("void CreateProcedureStock()", "bool ExecuteXml(");
+            string code = string.Join("\n", Directory.GetFiles(Path.Combine(root, "005_syncom", "src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText));
+            string sql = string.Join(" | ", Regex.Matches(code, @"@""(?:[^""]|"""")*""|""(?:[^""\\\n]|\\.)*""").Cast<Match>().Select(m => m.Value));
+            const string name = @"(?:\[dbo\]\.)?\[?([A-Z][A-Z0-9_]*[A-Z0-9])\]?(?![\w.\]])";
+            Func<string, string> table = t => string.Join(" ", Regex.Matches(schema, @"(?:CREATE TABLE|ALTER TABLE)\s+(?:\[dbo\]\.)?\[?" + t + @"\]?[\s(][^""]*").Cast<Match>().Select(m => m.Value));
+
+            var missing = new List<string>();
+            foreach (Match p in Regex.Matches(code, @"Execute(?:ProcStock(?:AvecRetour)?|Xml)\(\s*""(\w+)"""))
+                if (!Regex.IsMatch(schema, @"CREATE PROC (\[dbo\]\.)?\[?" + p.Groups[1].Value + @"\]?\s*\(")) missing.Add("procedure " + p.Groups[1].Value);
+            foreach (Match t in Regex.Matches(sql, @"\b(?:FROM|INTO|UPDATE|JOIN|DELETE)\s+" + name))
+                if (t.Groups[1].Value != "FROM" && table(t.Groups[1].Value) == "" && !Regex.IsMatch(sql, @"WITH\s+" + t.Groups[1].Value + @"\s+AS\b")) missing.Add("table " + t.Groups[1].Value);
+            foreach (Match c in Regex.Matches(sql, @"INSERT INTO\s+" + name + @"\s*\(([^)]*)\)|SELECT\s+((?:\[?\w+\]?\s*,\s*)*\[?\w+\]?)\s+FROM\s+" + name))
+            {
+                string t = c.Groups[1].Success ? c.Groups[1].Value : c.Groups[4].Value, def = table(t);
+                foreach (string col in (c.Groups[2].Success ? c.Groups[2].Value : c.Groups[3].Value).Split(',').Select(x => x.Trim().Trim('[', ']')))
+                    if (!Regex.IsMatch(def, @"\b" + col + @"\b", RegexOptions.IgnoreCase)) missing.Add("column " + t + "." + col);
+            }
+            Assert.Empty(missing.Distinct());
         }
     }
 }

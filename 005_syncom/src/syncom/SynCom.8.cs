@@ -225,8 +225,9 @@ namespace syncom
 
 		/// <summary>
 		/// Builds a maintenance service proxy over basic HTTP with every size limit raised to
-		/// int.MaxValue, so large buffered replies are not cut off by the default quotas. Only the
-		/// production address switches the binding to transport security.
+		/// int.MaxValue, so large buffered replies are not cut off by the default quotas. The address
+		/// of config.ini [WS] URLMAINTENANCE, when set, comes first. Only an https address switches
+		/// the binding to transport security.
 		/// </summary>
 		public static IMaintenance CreateWcfMaintenanceClient()
 		{
@@ -243,7 +244,15 @@ namespace syncom
 
 
 			ChannelFactory<IMaintenance> channelFactory;
-			if (ms_config.UseServeurProd)
+			if (ms_config.UrlMaintenance != "")
+			{
+				if (ms_config.UrlMaintenance.StartsWith("https:", StringComparison.OrdinalIgnoreCase))
+					binding.Security.Mode = BasicHttpSecurityMode.Transport;
+				channelFactory = new ChannelFactory<IMaintenance>(
+					binding,
+					new EndpointAddress(ms_config.UrlMaintenance));
+			}
+			else if (ms_config.UseServeurProd)
 			{
 				binding.Security.Mode = BasicHttpSecurityMode.Transport;
 				channelFactory = new ChannelFactory<IMaintenance>(

@@ -311,7 +311,7 @@ namespace syncom
             var LocalFile = "";
             FormAttend formWait = new FormAttend("Téléchargement de la sauvegarde...");
             BackgroundWorker worker = new BackgroundWorker();
-            string pathZip = "c:\\";
+            string pathZip = Path.GetFullPath(Path.Combine(ClassConst.CheminVega("c:\\Vega5\\"), ".."));
             bool rst = true;
             DateTime dateFTP = DateTime.MinValue;
 
@@ -342,9 +342,9 @@ namespace syncom
                             ms_config.FTPPassword, "Sauvegarde_Vega\\" + Licence).Split(new[] { FTPTools.CONST_FTP_FILE_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var chaineDateAvecZip in fichiersLicence)
                         {
-                            LocalFile = ClassConst.rep_binaire(false) + "\\" + chaineDateAvecZip;
+                            LocalFile = Path.Combine(ClassConst.rep_binaire(false), chaineDateAvecZip);
                             DateTime.TryParseExact(chaineDateAvecZip.Split('.')[0].Split('_')[1].Replace('-', ' '), "yyyyMMdd HHmmss", null, System.Globalization.DateTimeStyles.None, out dateFTP);
-                            ftpTools.GetFile(ms_config.FTPServer, ms_config.FTPLogin, ms_config.FTPPassword, chaineDateAvecZip, ClassConst.rep_binaire(false) + "\\", "Sauvegarde_Vega\\" + Licence, true, true);
+                            ftpTools.GetFile(ms_config.FTPServer, ms_config.FTPLogin, ms_config.FTPPassword, chaineDateAvecZip, ClassConst.rep_binaire(false), "Sauvegarde_Vega\\" + Licence, true, true);
                         }
                     }
                     catch (Exception exp)
@@ -361,7 +361,7 @@ namespace syncom
                     formWait.SetTexte("Décompression de la sauvegarde...");
                     if (Directory.Exists(ClassConst.rep_VegaFiles))
                     {
-                        string newName = ClassConst.rep_VegaFiles.TrimEnd('\\');
+                        string newName = ClassConst.rep_VegaFiles.TrimEnd(Path.DirectorySeparatorChar);
                         newName += "-" + DateTime.Now.ToString("yyyy dd mm hh-mm");
                         Directory.Move(ClassConst.rep_VegaFiles, newName);
                     }

@@ -58,6 +58,7 @@ namespace syncom
         }
         public bool WebServiceActif = false; //permet de savoir si pourras utiliser le ws ou la bdd maitre
         public String UrlDonnees = "";
+        public String UrlMaintenance = ""; // adresse du service de maintenance (WCF), vide = adresse du code
         public bool EmissionParLot = false; //permet de savoir si on envois les messages en lot ou de suite
         public int TimeOut = 8000;//timeout des requetes xml vers dorsatix
         public int TimeOutDownload = 30000;
@@ -207,6 +208,7 @@ namespace syncom
 
                 if (myIni.IniReadValue("WS", "UTILISEWS") == "1") WebServiceActif = true;
                 UrlDonnees = myIni.IniReadValue("WS", "URLDONNEES");
+                UrlMaintenance = myIni.IniReadValue("WS", "URLMAINTENANCE");
 
                 if (myIni.IniReadValue("MESSAGES", "EMISSIONPARLOT") == "1") EmissionParLot = true;// si emissions par lot
                 else

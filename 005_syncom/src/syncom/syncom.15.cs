@@ -200,7 +200,11 @@ namespace syncom
         {
             NONE = 0,
             VM3LOCAL = 1, VM3SENDONSERVER = 2,
-            MESSAGETRANSFERTLOCALINSINGLEFILE = 3
+            MESSAGETRANSFERTLOCALINSINGLEFILE = 3,
+            /// <summary>
+            /// Export des messages vers une autre gare (transfert local en un seul fichier)
+            /// </summary>
+            MONTPARNASSE = MESSAGETRANSFERTLOCALINSINGLEFILE
         }
     }
 }

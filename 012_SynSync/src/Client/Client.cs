@@ -659,6 +659,7 @@ namespace SynSync.Client
                                 if (receivedMessage.HighPriority) //Priority
                                 {
                                     SynCom.PostLireMessagesPrioCommand();
+                                    this.moSocketHelper.SendMessage(new SynSync.Common.SyncMessage("OK", false, false), oSck);
                                 }
                                 else
                                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SynSync.Common;
+using BravaTor;
 
 namespace SynSync.Server
 {
@@ -32,11 +33,19 @@ namespace SynSync.Server
         }
 
         /// <summary>
-        /// Envoi d'un message au port d'écoute du client, qui doit répondre OK
+        /// Envoi d'un message au port d'écoute du client, qui doit répondre OK. Faux si le client ne répond pas.
         /// </summary>
         public bool SendMessage(SyncMessage oMessage)
         {
-            return new SocketHelper().SendMessageToLocalPort(oMessage, CommunicationPort, "OK");
+            try
+            {
+                return new SocketHelper() { DefaultCommunicationTimeOut = Server.DefaultCommunicationTimeoutInSeconds }.SendMessageToLocalPort(oMessage, CommunicationPort, "OK");
+            }
+            catch (Exception exc)
+            {
+                Log.EcrireSyncServ(String.Format("ClientInfo.SendMessage() : Cannot send message to client {0} on port {1}. Exception : {2}", ClientGUID, CommunicationPort, exc.Message), Log.NIVEAULOG.WARNING);
+                return false;
+            }
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace SynSync.Server
             {
                 try
                 {
-                    return new SocketHelper().SendMessageAndRetrieveResponse(oMessage, MontparnasseSocket);
+                    return new SocketHelper() { DefaultCommunicationTimeOut = Server.DefaultCommunicationTimeoutInSeconds }.SendMessageAndRetrieveResponse(oMessage, MontparnasseSocket);
                 }
                 catch (Exception exc)
                 {

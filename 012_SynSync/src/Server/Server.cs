@@ -614,7 +614,7 @@ namespace SynSync.Server
                 try
                 {
                     if (mbAutoLogMessage)
-                        System.IO.File.AppendAllText(@"C:\Vega5\syncom\ServerMessages.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " : " + oReceivedMessage.Message + Environment.NewLine);
+                        System.IO.File.AppendAllText(ClassConst.CheminVega(@"C:\Vega5\syncom\ServerMessages.txt"), DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " : " + oReceivedMessage.Message + Environment.NewLine);
                 }
                 catch { }
 

@@ -382,7 +382,7 @@ WHERE POSTES.ID IN (SELECT IDPOSTE FROM LICENCE_POSTES WHERE LICENCE='" + Escape
                 //ensuite on insert les lien avec les PS
                 foreach (string _ps in m_ListPS)
                 {
-                    _sqlCmd = "INSERT INTO PS_POSTE(PS,IDPOSTE) VALUES ('" + EscapeSql(_ps) + "'," + m_id + ")";
+                    _sqlCmd = "INSERT INTO PS_POSTES(PS,IDPOSTE) VALUES ('" + EscapeSql(_ps) + "'," + m_id + ")";
                     ElsaNor.ClassSQL.Execute(_sqlCmd);
                 }
 
@@ -447,7 +447,7 @@ WHERE POSTES.ID IN (SELECT IDPOSTE FROM LICENCE_POSTES WHERE LICENCE='" + Escape
                 {
                     if (!PSIsJoin(_ps))
                     {
-                        _sqlCmd = "INSERT INTO PS_POSTE(PS,IDPOSTE) VALUES ('" + EscapeSql(_ps) + "'," + m_id + ")";
+                        _sqlCmd = "INSERT INTO PS_POSTES(PS,IDPOSTE) VALUES ('" + EscapeSql(_ps) + "'," + m_id + ")";
                         ElsaNor.ClassSQL.Execute(_sqlCmd);
                     }
                 }
@@ -581,7 +581,6 @@ WHERE POSTES.ID IN (SELECT IDPOSTE FROM LICENCE_POSTES WHERE LICENCE='" + Escape
         {
             bool _ret = false;
 
-            // This queries PS_POSTES, while the inserts write to PS_POSTE.
             List<object[]> _liste = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT * FROM PS_POSTES WHERE PS ='" + EscapeSql(_ps) + "' AND IDPOSTE = (SELECT ID FROM POSTES WHERE MONTPARNASSEGUID='" + m_montparnasseGuid + "')");
             if (_liste != null && _liste.Count > 0)
             {

@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BravaTor;
+using ElsaNor;
+using syncom;
+using syncom.Maintenance;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The two stand-ins of the central server (stubs/ServiceDonnees, stubs/Maintenance), started as programs on free
+    /// loopback ports for the tests of one class.
+    /// </summary>
+    public class StandIns : IDisposable
+    {
+        /// <summary>The licence whose seat quotas central.ini holds: VEGA 3, MOBILE 1.</summary>
+        public readonly string Licence = new Random().Next(100000, 999999).ToString();
+        public readonly string Donnees, UrlDonnees, UrlMaintenance;
+        public readonly List<string> SortieMaintenance = new List<string>();
+        readonly List<Process> programmes = new List<Process>();
+
+        public StandIns()
+        {
+            TestRoot.Init();
+            string racine = Path.Combine(Path.GetTempPath(), "standins-" + Guid.NewGuid().ToString("N"));
+            Donnees = Path.Combine(racine, "donnees");
+            Directory.CreateDirectory(Path.Combine(racine, "syncom"));
+            Directory.CreateDirectory(Donnees);
+            File.WriteAllText(Path.Combine(Donnees, "central.ini"),
+                "[" + Licence + "]\nVEGA=3\nMOBILE=1\n[COMPATIBILITE]\n1=VEGA5;1.5;MOBILE;2.0\n");
+
+            int port = PortLibre();
+            UrlDonnees = "http://127.0.0.1:" + port + "/ServiceDonnees.asmx";
+            Lance("ServiceDonneesStandIn.exe", port + " \"" + Donnees + "\"", racine, null);
+            port = PortLibre();
+            UrlMaintenance = "http://127.0.0.1:" + port + "/WcfMaintenance/WcfRemoteSynchoMaintenance.svc";
+            Lance("MaintenanceStandIn.exe", port + " " + UrlDonnees, racine, SortieMaintenance);
+        }
+
+        static int PortLibre()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        void Lance(string exe, string arguments, string racine, List<string> sortie)
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, exe) + "\" " + arguments)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = bin
+            };
+            psi.EnvironmentVariables["VEGA5_ROOT"] = racine;
+            Process p = Process.Start(psi);
+            programmes.Add(p);
+            ManualResetEventSlim pret = new ManualResetEventSlim();
+            p.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data == null) return;
+                if (e.Data.Contains("listening on")) pret.Set();
+                if (sortie != null) lock (sortie) sortie.Add(e.Data);
+            };
+            p.ErrorDataReceived += (s, e) => { };
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            if (!pret.Wait(60000))
+                throw new InvalidOperationException(exe + " did not start");
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in programmes)
+            {
+                try { p.Kill(); p.WaitForExit(5000); } catch (InvalidOperationException) { }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The remote jobs of syncom.SynCom on a WS master whose config.ini points at the stand-ins of the central server
+    /// (issue 7): registration and status, record locks, the VM3 export sent to the server, the eligibility report.
+    /// </summary>
+    public class RemoteTests : IClassFixture<StandIns>, IDisposable
+    {
+        const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";
+        static readonly Random hasard = new Random();
+        readonly StandIns centre;
+        readonly IniFile config;
+        readonly SynCom syn;
+
+        public RemoteTests(StandIns centre)
+        {
+            this.centre = centre;
+            TestRoot.Init();
+            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
+            config = new IniFile(ClassConst.rep_travail + "config.ini");
+            config.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
+            config.IniWriteValue("WS", "URLMAINTENANCE", centre.UrlMaintenance);
+            config.IniWriteValue("WS", "MASTER", "1");
+            config.IniWriteValue("WS", "SERVERPROD", "0");
+            SynCom.Config = new SynConfig();
+            syn = new SynCom();
+        }
+
+        public void Dispose()
+        {
+            foreach (string cle in new[] { "URLDONNEES", "URLMAINTENANCE", "MASTER", "SERVERPROD" })
+                config.IniWriteValue("WS", cle, "");
+            SynCom.Config = new SynConfig();
+        }
+
+        static string Licence() { lock (hasard) return hasard.Next(100000, 999999).ToString(); }
+
+        static string App(string logiciel, string licence) { return Guid.NewGuid() + "^" + logiciel + "^" + licence; }
+
+        /// <summary>Registers the application locally, then every local application on the server.</summary>
+        string Enregistre(string logiciel, string licence)
+        {
+            string app = App(logiciel, licence);
+            Assert.True(syn.ApplicationEnregistre(app));
+            Assert.True(syn.EnregistreApplicationOnWS());
+            return app;
+        }
+
+        static void Licence(string licence)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(ClassConst.Path_LicenceFile));
+            new IniFile(ClassConst.Path_LicenceFile).IniWriteValue("LICENCE", "CLE1", licence);
+        }
+
+        string Message(string id, string emetteur, string destinataire)
+        {
+            syn.xml_RAZMessage();
+            syn.xml_addMessage(id, emetteur, "1.0", destinataire, "", "TEST_Add", 0);
+            syn.xml_addItem(id, "CHAMP", "valeur", "1");
+            return syn.xml_getXML();
+        }
+
+        static bool Attend(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+                Thread.Sleep(100);
+            return condition();
+        }
+
+        // --- registration and status (J10)
+
+        [Fact]
+        public void LocalApplicationsAreRegisteredOnTheServerAndListedBack()
+        {
+            string a = Enregistre("VEGA5", Licence());
+            syn.GetApplicationOnWs();
+            Assert.Contains(a + "£", syn.RemoteApplication(true));
+        }
+
+        [Fact]
+        public void NameChangedOnTheMasterIsSentToTheServer()
+        {
+            string a = Enregistre("VEGA5", Licence());
+            Assert.True(syn.UpdateApplicationName(a, "Accueil"));
+            syn.GetApplicationOnWs();
+            Assert.Equal("Accueil", syn.LstRemoteApplication.Single(r => r.GetApplication() == a).Name);
+        }
+
+        [Fact]
+        public void DateOfLastAccessIsUpdatedOnTheServer()
+        {
+            string a = Enregistre("VEGA5", Licence());
+            Thread.Sleep(1100);
+            DateTime avant = DateTime.Now;
+            avant = avant.AddTicks(-(avant.Ticks % TimeSpan.TicksPerSecond));
+            syn.UpdateDateLastAccessOnServer(a);
+            syn.GetApplicationOnWs();
+            Assert.True(syn.LstRemoteApplication.Single(r => r.GetApplication() == a).DateLastAccess >= avant);
+        }
+
+        [Fact]
+        public void MessagesWaitingOnTheServerAreCountedForARemoteApplication()
+        {
+            string lic = Licence();
+            string distante = Enregistre("MOBILE", lic);
+            Assert.True(syn.ApplicationDesenregistre(distante));
+            string a = Enregistre("VEGA5", lic);
+            // the message of a queued for the server, as SendMessageWS queues it; syncomexe's WS_syn sends it
+            string id = syn.GetGuid();
+            Assert.True(ClassSQL.Execute("INSERT INTO WS_MESSAGES (IDMESSAGE, TYPEDEST, EMETTEUR, DATEMESSAGE, MESSAGE) VALUES ('" + id + "', '" + distante + "', '" + a + "', '" + ClassSQL.Maintenant() + "', '" + Message(id, a, distante).Replace("'", "''") + "')"));
+            Assert.True(syncomexe.WS_syn.SendLoop());
+
+            Assert.Equal(1L, syn.getNbMessagesOnWS(distante));
+            syn.GetApplicationOnWs();
+            Assert.Contains(distante + "£", syn.RemoteApplication(false));
+            Assert.Equal(1L, syn.LstRemoteApplication.Single(r => r.GetApplication() == distante).NbMessagesOnServer);
+        }
+
+        [Fact]
+        public void ApplicationRemovedFromTheServerNoLongerTakesASeat()
+        {
+            string lic = Licence();
+            string a = Enregistre("VEGA5", lic);
+            Assert.Equal(1, syn.GetRightNbVegaUsed(lic));
+            Assert.True(syn.RemoveApplicationOnServer(a));
+            Assert.Equal(0, syn.GetRightNbVegaUsed(lic));
+            Assert.False(syn.RemoveApplicationOnServer(a));
+        }
+
+        [Fact]
+        public void RemovalWithSecurityIsLeftToAnApplicationOfTheSameLicence()
+        {
+            string lic = Licence();
+            string a = Enregistre("MOBILE", lic);
+            Assert.False(syn.RemoveApplicationOnServerWithSecurity(a, App("VEGA5", Licence())));
+            Assert.True(syn.RemoveApplicationOnServerWithSecurity(a, App("VEGA5", lic)));
+            Assert.Equal(0, syn.GetRightNbMobileUsed(lic));
+        }
+
+        [Fact]
+        public void SeatRightsComeFromTheLicenceQuotasAndTheRegisteredApplications()
+        {
+            Enregistre("VEGA5", centre.Licence);
+            Enregistre("VEGA5", centre.Licence);
+            Enregistre("MOBILE", centre.Licence);
+            Assert.Equal(3, syn.GetRightNbVegaMax(centre.Licence));
+            Assert.Equal(1, syn.GetRightNbMobileMax(centre.Licence));
+            Assert.Equal(2, syn.GetRightNbVegaUsed(centre.Licence));
+            Assert.Equal(1, syn.GetRightNbMobileUsed(centre.Licence));
+        }
+
+        [Fact]
+        public void SynchroVersionSentToTheServerDecidesTheCompatibility()
+        {
+            string a = Enregistre("VEGA5", Licence());
+            Assert.True(syn.UpdateVersionOnServer(a, 1.5));
+            Assert.Equal("COMPATIBILITY_OK", syn.VersionIsCompatible(a));
+            Assert.True(syn.UpdateVersionOnServer(a, 1.6));
+            Assert.Equal("COMPATIBILITY_NO_EXIST", syn.VersionIsCompatible(a));
+        }
+
+        [Fact]
+        public void ShareAddedOnTheMasterIsReadBackFromTheServer()
+        {
+            string lic = Licence();
+            string a = App("LOGA", lic), b = App("LOGB", lic);
+            Assert.True(syn.PartageAjoute(a, b));
+            Assert.False(RensaVan.Partage.SontCollaboratifs("LOGA^" + lic, "LOGB^" + lic, true));
+            syn.GetPartagesOnWS(a);
+            Assert.True(RensaVan.Partage.SontCollaboratifs("LOGA^" + lic, "LOGB^" + lic, true));
+        }
+
+        [Fact]
+        public void RemoteStateListsTheWorkstationsOfTheLicence()
+        {
+            string lic = Licence();
+            string a = Enregistre("VEGA5", lic);
+            Licence(lic);
+            Assert.Contains("$" + syn.get_Guid(a) + "^distant^True^0^VEGA5^", syn.StateSynchroNetwork(1));
+        }
+
+        [Fact]
+        public void CursorRecalculationIsAskedOfTheMaintenanceService()
+        {
+            string a = App("VEGA5", Licence());
+            syn.RecalculCursorOnServer(a);
+            lock (centre.SortieMaintenance)
+                Assert.Contains("RecalculCursor " + a, centre.SortieMaintenance);
+        }
+
+        [Fact]
+        public void ReservationOfTheLicenceBecomesTheApplicationOfThisWorkstation()
+        {
+            string lic = Licence();
+            Licence(lic);
+            IMaintenance maintenance = SynCom.CreateWcfMaintenanceClient();
+            string mdp = SynSecure.Crypte.CrypteChaine(SynSecure.Secure.GetMotDePasseWS(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS);
+            Reservation_RemoteApplication reservation = new Reservation_RemoteApplication { Licence = lic, Guid = Guid.NewGuid(), Software = "VEGA5" };
+            Assert.True(maintenance.Reserve_RemoteApplications(mdp, new List<Reservation_RemoteApplication> { reservation }, false));
+
+            // The job ends on a message box: it runs on a thread of its own
+            new Thread(SynCom.GetReservationRemoteSynchro) { IsBackground = true }.Start();
+            Assert.True(Attend(() => maintenance.Get_ReservationRemoteApplication(mdp, lic, false).Guid == Guid.Empty));
+            Assert.Equal(reservation.Application, new IniFile(ClassConst.Path_IniVGSYNC).IniReadValue("LOGICIEL", "GUID"));
+        }
+
+        // --- record locks on the server (J11)
+
+        [Fact]
+        public void LockSentToTheServerHoldsForItsDestinationUntilUnlocked()
+        {
+            string lic = Licence();
+            string emetteur = App("VEGA5", lic), dest = App("VEGA5", lic);
+            Assert.NotEqual("", syn.SendLockRecordingOnServer(emetteur, dest, "42", "CLIENT", "c:\\Vega5\\client.fic"));
+            Assert.True(syn.RecordingIsLockOnServerForMe("42", "CLIENT", dest));
+            Assert.True(syn.UnLockRecordingOnServer("42", "CLIENT", dest));
+            Assert.False(syn.RecordingIsLockOnServerForMe("42", "CLIENT", dest));
+        }
+
+        [Fact]
+        public void LockIsReleasedByItsId()
+        {
+            string lic = Licence();
+            string dest = App("VEGA5", lic);
+            string id = syn.SendLockRecordingOnServer(App("VEGA5", lic), dest, "7", "FACTURE", "f");
+            Assert.True(syn.UnLockRecordingOnServerByID(id, dest));
+            Assert.False(syn.RecordingIsLockOnServerForMe("7", "FACTURE", dest));
+        }
+
+        [Fact]
+        public void LocksForALocalApplicationAreCopiedFromTheServer()
+        {
+            string lic = Licence();
+            string dest = App("VEGA5", lic);
+            Assert.True(syn.ApplicationEnregistre(dest));
+            string id = syn.SendLockRecordingOnServer(App("VEGA5", lic), dest, "8", "CLIENT", "f");
+            Assert.True(syn.GetLockRecordingOnServer());
+            Assert.Contains(id, syn.GetRecordingLockLocal(dest));
+        }
+
+        [Fact]
+        public void AllLocksOfASenderAreReleased()
+        {
+            string lic = Licence();
+            string emetteur = App("VEGA5", lic), dest = App("VEGA5", lic);
+            syn.SendLockRecordingOnServer(emetteur, dest, "1", "CLIENT", "f");
+            syn.SendLockRecordingOnServer(emetteur, dest, "2", "CLIENT", "f");
+            Assert.True(syn.UnlockAllForSenderOnServer(emetteur));
+            Assert.False(syn.RecordingIsLockOnServerForMe("1", "CLIENT", dest));
+            Assert.False(syn.RecordingIsLockOnServerForMe("2", "CLIENT", dest));
+        }
+
+        [Fact]
+        public void UnlockMadeLocallyIsSentToTheServer()
+        {
+            string lic = Licence();
+            string emetteur = App("VEGA5", lic), dest = App("VEGA5", lic);
+            Assert.True(syn.ApplicationEnregistre(dest));
+            string id = syn.SendLockRecordingOnServer(emetteur, dest, "9", "CLIENT", "f");
+            Assert.True(syn.GetAllLockForMeOnServer(dest));
+            Assert.True(syn.UnLockRecordingLocalById(id, dest, emetteur));
+            Assert.True(syn.SendUnLockSaveInLocal());
+            Assert.DoesNotContain(id, syn.GetRecordingLockLocal(dest));
+            Assert.False(syn.RecordingIsLockOnServerForMe("9", "CLIENT", dest));
+        }
+
+        // --- VM3 export sent to the server (J15)
+
+        [Fact]
+        public void Vm3ExportIsUploadedToTheServer()
+        {
+            string lic = Licence();
+            string a = App("VEGA5", lic), mobile = "MOBILE^" + lic;
+            Assert.True(syn.ApplicationEnregistre(a));
+            string id = syn.GetGuid();
+            syn.StartExport(SynCom.ExportType.VM3SENDONSERVER, true, "", "");
+            Assert.Equal("OK", syn.MessagePoste(a, Message(id, a, mobile)));
+            Assert.True(syn.EndExport(mobile, a));
+            Assert.Contains(id, File.ReadAllText(Path.Combine(centre.Donnees, "vm3", lic, "export")));
+        }
+
+        // --- eligibility report sent over WCF (J13)
+
+        [Fact]
+        public void EligibilityReportSentOverWcfGetsAnIdThatTheWorkstationRecovers()
+        {
+            string lic = Licence();
+            EligibilityReport rapport = new EligibilityReport(TypeEligibilityReport.Remote) { Licence = "ZALVAREN_" + lic, ComputerName = Environment.MachineName };
+            rapport.TestProcessor();
+            Assert.True(syn.SendEligibilityReport(rapport));
+            Assert.True(rapport.Id > 0);
+
+            Poste poste = new Poste { EligibilityReport = new EligibilityReport(), ListLicences = new List<string> { lic } };
+            syn.RecoverEligibilityReportID(poste);
+            Assert.Equal(rapport.Id, poste.EligibilityReport.Id);
+        }
+    }
+}

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using BravaTor;
+using ElsaNor;
+using SynSync.Client;
+using SynSync.Server;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// SynSync (issue 9): one Server on a free loopback port for the class, clients of the first commit's Client class
+    /// registered in APPLICATIONS; [SERVICE] ADRESSEMACWHITE names a MAC no interface has, so GetMonIp keeps 127.0.0.1.
+    /// Client.IsListening is static: disposing one client stops the others' listeners, so the server's pushes to them
+    /// fail; the server's communication timeout is short and each test starts once the server is done pushing.
+    /// </summary>
+    public class SynSyncTests : IClassFixture<SynSyncTests.ServerFixture>
+    {
+        public const string ServerGuid = "synsync-test-server";
+
+        public class ServerFixture : IDisposable
+        {
+            public Server Server { get; private set; }
+            public int Port { get; private set; }
+
+            public ServerFixture()
+            {
+                TestRoot.Init();
+                IniFile ini = new IniFile(ClassConst.rep_travail + "config.ini");
+                ini.IniWriteValue("SERVICE", "GUID", ServerGuid);
+                ini.IniWriteValue("SERVICE", "ADRESSEMACWHITE", "000000000000");
+                ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
+                // a peer known from the database and not running: GetMontparnasseList has one line to answer
+                ClassSQL.Execute("DELETE FROM MONTPARNASSES");
+                ClassSQL.Execute("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID) VALUES('127.0.0.2','synsync-test-peer')");
+
+                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Port = ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+
+                Server.DefaultCommunicationTimeoutInSeconds = 2;
+                Server = new Server(ServerGuid, true, Port) { SQLMode = SQLMode.SQLCompact, DefaultIntervalToLogActivity = 1, StatsMode = true };
+                Server.StartServer();
+            }
+
+            public void Dispose()
+            {
+                Server.StopServer();
+            }
+        }
+
+        readonly ServerFixture fixture;
+
+        public SynSyncTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>A registered application's client, its received texts queued.</summary>
+        Client NewClient(out ConcurrentQueue<string> received, out string label)
+        {
+            Assert.True(WaitFor(() => !Server.UpdateInProcess));
+            label = Guid.NewGuid().ToString() + "^VEGA5^SYNSYNCTEST";
+            Assert.True(new SynRegister.SynRegister().Enregistre(label));
+            ConcurrentQueue<string> queue = new ConcurrentQueue<string>();
+            Client client = new Client(label, fixture.Port);
+            client.OnMessageReceived += (s, e) => queue.Enqueue(e.Message);
+            received = queue;
+            return client;
+        }
+
+        /// <summary>Connect (PING__CLIENT__) and wait until the server lists the client as alive.</summary>
+        string Connect(Client client, string label)
+        {
+            string answer = client.Connect();
+            Assert.True(WaitFor(() => Known(label) != null && Known(label).IsAlive));
+            return answer;
+        }
+
+        static bool WaitFor(Func<bool> condition, int milliseconds = 15000)
+        {
+            for (int waited = 0; waited < milliseconds; waited += 50)
+            {
+                if (condition()) return true;
+                Thread.Sleep(50);
+            }
+            return condition();
+        }
+
+        static string Xml(string guid, string sender, string receiver, string command, bool prio = false)
+        {
+            SynXML.SynXML xml = new SynXML.SynXML();
+            xml.xml_addMessage(guid, sender, "0.1", receiver, "", command, 1, prio);
+            xml.xml_addItem(guid, "Texte", "bonjour", "");
+            return xml.xml_getXML();
+        }
+
+        ClientInfo Known(string label)
+        {
+            return fixture.Server.ListLocalClients.ToList().FirstOrDefault(c => c.ClientGUID == label);
+        }
+
+        [Fact]
+        public void ServerStartListensOnItsPort()
+        {
+            using (TcpClient tcp = new TcpClient())
+            {
+                tcp.Connect(IPAddress.Loopback, fixture.Port);
+                Assert.True(tcp.Connected);
+            }
+        }
+
+        [Fact]
+        public void ClientConnectGetsPongAndTheClientList()
+        {
+            ConcurrentQueue<string> received; string label;
+            using (Client client = NewClient(out received, out label))
+            {
+                Assert.Contains("PONG", Connect(client, label));
+
+                Assert.Equal(client.ListenDefaultSocketPort, Known(label).CommunicationPort);
+                Assert.True(WaitFor(() => client.cl_KnownClients.Any(c => c.ClientGUID == label)));
+            }
+        }
+
+        [Fact]
+        public void ApplicationMessageIsRoutedToTheSecondClientAndTheSenderGetsFound()
+        {
+            ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
+            using (Client a = NewClient(out receivedA, out labelA))
+            using (Client b = NewClient(out receivedB, out labelB))
+            {
+                string command = null, parameters = null;
+                b.OnXmlWDCommand += (name, p) => { command = name; parameters = p; return true; };
+                Connect(a, labelA);
+                Connect(b, labelB);
+
+                string guid = Guid.NewGuid().ToString();
+                a.SendMessage(Xml(guid, labelA, labelB, "Bonjour"));
+
+                Assert.True(WaitFor(() => command != null));
+                Assert.Equal("Bonjour", command);
+                Assert.Equal("Texte$bonjour", parameters);
+                Assert.True(WaitFor(() => receivedA.Contains("FOUND")));
+                Assert.True(a.cl_FoundStatusMessages.Single(m => m.GuidMessage == guid).IsDelivered);
+            }
+        }
+
+        [Fact]
+        public void AdminCommandsAreAnsweredThroughOnMessageReceived()
+        {
+            ConcurrentQueue<string> received; string label;
+            using (Client client = NewClient(out received, out label))
+            {
+                Connect(client, label);
+                string guid = Guid.NewGuid().ToString();
+                client.SendMessage(Xml(guid, label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
+
+                Func<Action, Func<string, bool>, bool> answered = (send, match) =>
+                {
+                    string ignored;
+                    while (received.TryDequeue(out ignored)) { }
+                    send();
+                    return WaitFor(() => received.Any(match));
+                };
+
+                Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m.StartsWith("ANSWER_GetMessages_") && int.Parse(m.Substring(19)) >= 1), "GetMessages");
+                Assert.True(answered(() => client.GetMessagesContentFromServer(), m => m.StartsWith("ANSWER_GetMessagesContent_") && m.Contains(guid)), "GetMessagesContentFromServer");
+                Assert.True(answered(() => client.GetClientListFromServer(), m => m.Contains("Client " + label)), "GetClientListFromServer");
+                Assert.True(answered(() => client.GetMontparnasseListFromServer(), m => m.Contains("Montparnasse synsync-test-peer")), "GetMontparnasseListFromServer");
+                Assert.True(answered(() => client.GetOtherClientsFromServer(), m => m.StartsWith("CLIENTINFOS:") && m.Contains(label)), "GetOtherClientsFromServer");
+                Assert.True(answered(() => client.GetAllOtherClientsFromServer(), m => m.StartsWith("CLIENTINFOS:") && m.Contains(label)), "GetAllOtherClientsFromServer");
+                Assert.True(answered(() => client.ForceRefreshClientsFromServer(), m => m.StartsWith("CLIENTINFOS:")), "ForceRefreshClientsFromServer");
+                Assert.True(answered(() => client.ClearMessagesFromServer(), m => m == "ANSWER_ClearMessages_0"), "ClearMessagesFromServer");
+
+                // no answer: their effect is seen through the next answers
+                string log = ClassConst.CheminVega(@"C:\Vega5\syncom\ServerMessages.txt");
+                client.AutoLogMessages();
+                Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m == "ANSWER_GetMessages_0"));
+                client.AutoLogMessages();
+                Assert.True(WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("GetMessages")));
+
+                client.SendMessage(Xml(Guid.NewGuid().ToString(), label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
+                client.ClearAll();
+                Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m == "ANSWER_GetMessages_0"));
+            }
+        }
+
+        [Fact]
+        public void PriorityMessageIsStoredInMessagesPrioritaires()
+        {
+            ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
+            using (Client a = NewClient(out receivedA, out labelA))
+            using (Client b = NewClient(out receivedB, out labelB))
+            {
+                Connect(a, labelA);
+                Connect(b, labelB);
+                string guid = Guid.NewGuid().ToString();
+                a.SendMessage(Xml(guid, labelA, labelB, "Urgent", true));
+
+                Assert.True(WaitFor(() => ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES_PRIORITAIRES WHERE IDMESSAGE = '" + guid + "'") == 1));
+                Assert.True(WaitFor(() => receivedA.Contains("FOUND")));
+            }
+        }
+
+        [Fact]
+        public void ChatIsRelayedToTheLocalReceiver()
+        {
+            ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
+            using (Client a = NewClient(out receivedA, out labelA))
+            using (Client b = NewClient(out receivedB, out labelB))
+            {
+                Connect(a, labelA);
+                Connect(b, labelB);
+                string chat = "CHAT:" + labelA + ">" + labelB + "|bonjour " + Guid.NewGuid();
+                a.Send(chat);
+
+                Assert.True(WaitFor(() => receivedB.Contains(chat)));
+            }
+        }
+
+        [Fact]
+        public void DisposeDisconnectsTheClient()
+        {
+            ConcurrentQueue<string> received; string label;
+            Client client = NewClient(out received, out label);
+            Connect(client, label);
+
+            client.Dispose();
+
+            Assert.True(WaitFor(() => !Known(label).IsAlive));
+        }
+
+        [Fact]
+        public void OldMessageCleanUpDropsUndeliveredMessagesAndKeepsDeliveredOnes()
+        {
+            ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
+            using (Client a = NewClient(out receivedA, out labelA))
+            using (Client b = NewClient(out receivedB, out labelB))
+            {
+                Connect(a, labelA);
+                Connect(b, labelB);
+                string delivered = Guid.NewGuid().ToString(), undelivered = Guid.NewGuid().ToString();
+                a.SendMessage(Xml(delivered, labelA, labelB, "Bonjour"));
+                a.SendMessage(Xml(undelivered, labelA, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
+                Assert.True(WaitFor(() => receivedA.Contains("FOUND")));
+
+                typeof(Server).GetMethod("ClearOldMessagesTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fixture.Server, new object[] { null, null });
+
+                string ignored;
+                while (receivedA.TryDequeue(out ignored)) { }
+                a.GetMessagesContentFromServer();
+                Assert.True(WaitFor(() => receivedA.Any(m => m.StartsWith("ANSWER_GetMessagesContent_"))));
+                string content = receivedA.First(m => m.StartsWith("ANSWER_GetMessagesContent_"));
+                Assert.Contains(delivered, content);
+                Assert.DoesNotContain(undelivered, content);
+            }
+        }
+
+        [Fact]
+        public void ActivityAndStatsAreLogged()
+        {
+            string activity = Path.Combine(ClassConst.rep_travail, "SyncServerActivity.log");
+            string stats = Path.Combine(ClassConst.rep_travail, "SyncServerStats.log");
+            ConcurrentQueue<string> received; string label;
+            using (Client client = NewClient(out received, out label))
+                Connect(client, label);
+
+            Assert.True(WaitFor(() => File.Exists(activity) && DateTime.Parse(File.ReadAllText(activity)) > DateTime.Now.AddMinutes(-1)));
+            Assert.True(WaitFor(() => File.Exists(stats) && File.ReadAllText(stats).Contains("TreatReceiveData took")));
+        }
+    }
+}

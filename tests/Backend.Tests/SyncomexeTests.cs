@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BravaTor;
+using ElsaNor;
+using syncom;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// syncomexe (issue 8): the real syncomexe.exe runs the stations of a LAN on one machine. Station A works in the
+    /// test root (the test process is its application side, a syncomexe process serves it on 127.0.0.2); station B,
+    /// the local master, is a second syncomexe process with its own root on 127.0.0.3. AddGare refuses 127.0.0.1,
+    /// so the stations use .2 and .3. B learns of A the way a station is recorded on the master (its MONTPARNASSES
+    /// row and its message tables), written into B's database before the exchange.
+    /// </summary>
+    public class SyncomexeTests : IDisposable
+    {
+        const string IpA = "127.0.0.2", IpB = "127.0.0.3";
+        static readonly int Port = PortLibre();
+        static readonly string GuidA = Guid.NewGuid().ToString();
+        readonly string guidB = Guid.NewGuid().ToString();
+        readonly string licence = new Random().Next(100000, 999999).ToString();
+        readonly string racineA, racineB;
+        readonly List<Process> processus = new List<Process>();
+        readonly SynCom syn;
+
+        public SyncomexeTests()
+        {
+            racineA = TestRoot.Init();
+            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
+            foreach (string[] cle in new[] { new[] { "GUID", GuidA }, new[] { "ADRESSE", IpA }, new[] { "PORTGARE", Port.ToString() }, new[] { "NOM", "GareA" }, new[] { "START", "1" }, new[] { "MASTERLOCAL", "0" } })
+                SynCom.ms_myIni.IniWriteValue("SERVICE", cle[0], cle[1]);
+            SynCom.ms_myIni.IniWriteValue("WS", "TIMERSYNCHRODISTANTE", "300");
+            SynCom.Config.Load();
+            syn = new SynCom();
+            foreach (string table in new[] { "MONTPARNASSES", "MESSAGES", "MESSAGES_PRIORITAIRES", "MESSAGESTRAITESRESEAU", "MESSAGESTRAITESRESEAU_PRIORITAIRES" })
+                ClassSQL.Execute("DELETE FROM " + table);
+
+            racineB = Path.Combine(Path.GetTempPath(), "vega5-gareB-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(racineB, "syncom"));
+            File.WriteAllText(Path.Combine(racineB, "syncom", "config.ini"),
+                "[SERVICE]\nAUTOKILLBD=2\nAUTOREPAREBD=0\nSTART=1\nMASTERLOCAL=1\nNOM=GareB\nGUID=" + guidB + "\nADRESSE=" + IpB + "\nPORTGARE=" + Port +
+                "\n[WS]\nTIMERSYNCHRODISTANTE=300\n");
+        }
+
+        public void Dispose()
+        {
+            foreach (Process p in processus)
+            {
+                try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception) { }
+            }
+        }
+
+        static int PortLibre()
+        {
+            TcpListener l = new TcpListener(IPAddress.Parse(IpA), 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static bool Attendre(Func<bool> condition, int secondes = 60)
+        {
+            DateTime fin = DateTime.Now.AddSeconds(secondes);
+            while (DateTime.Now < fin)
+            {
+                if (condition()) return true;
+                Thread.Sleep(200);
+            }
+            return condition();
+        }
+
+        string Http(string ip, string demande)
+        {
+            return syn.httprequete("http://" + ip + ":" + Port + "/" + demande);
+        }
+
+        /// <summary>Starts syncomexe.exe on a root, as startSyncomexe does (no argument), and waits for its station server.</summary>
+        Process Syncomexe(string racine, string ip)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "syncomexe.exe")) { UseShellExecute = false };
+            psi.EnvironmentVariables["VEGA5_ROOT"] = racine;
+            Process p = Process.Start(psi);
+            processus.Add(p);
+            Assert.True(Attendre(() => Http(ip, "TEST") == "OK"), "syncomexe does not answer on " + ip);
+            return p;
+        }
+
+        int SqlB(string sql)
+        {
+            using (SqlCeConnection con = new SqlCeConnection("Data Source=" + Path.Combine(racineB, "syncom", "DB.sdf")))
+            {
+                con.Open();
+                using (SqlCeCommand cmd = con.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    if (sql.StartsWith("SELECT")) return Convert.ToInt32(cmd.ExecuteScalar());
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>Starts master B knowing station A and one application of its own; A records B through AddGare.</summary>
+        string DemarreGares(bool avecA = true)
+        {
+            Syncomexe(racineB, IpB);
+            string appB = Guid.NewGuid() + "^VEGA5^" + licence;
+            SqlB("INSERT INTO APPLICATIONS (APPLICATION) VALUES('" + appB + "')");
+            SqlB("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM) VALUES ('" + IpA + "','" + GuidA + "','GareA')");
+            SqlB("CREATE TABLE \"MESSAGES_" + GuidA + "\" ( IDMESSAGE NVARCHAR(255) NOT NULL, TYPEDEST NVARCHAR(255) NOT NULL ,EMETTEUR NVARCHAR(255) NOT NULL , DATEMESSAGE datetime ,MESSAGE  NTEXT NOT NULL,IDNUMMESSAGE bigint IDENTITY(1,1) PRIMARY KEY)");
+            SqlB("CREATE TABLE \"MESSAGESTRAITESRESEAU_" + GuidA + "\" (IDMESSAGE NVARCHAR(255) NOT NULL,IDNUMMESSAGE bigint  NOT NULL)");
+            syn.AddGare(IpB, guidB);
+            if (avecA) Syncomexe(racineA, IpA);
+            return appB;
+        }
+
+        /// <summary>An application of station A posts a message (with a binary when a file is given).</summary>
+        string Poste(bool prio = false, string fichier = null)
+        {
+            string app = Guid.NewGuid() + "^VEGA5^" + licence;
+            Assert.True(syn.ApplicationEnregistre(app));
+            string id = Guid.NewGuid().ToString();
+            syn.xml_RAZMessage();
+            syn.xml_addMessage(id, app, "1", "VEGA5^" + licence, "", fichier == null ? "TEST" : "BINAIRE_Add", 1, prio);
+            if (fichier != null) syn.xml_addItem(id, "FICHIER", fichier, "1");
+            Assert.Equal("OK", syn.MessagePoste(app, syn.xml_getXML(), prio));
+            return id;
+        }
+
+        [Fact]
+        public void StationServerAnswersTheJ7Jobs()
+        {
+            string appB = DemarreGares(false);
+
+            Assert.Equal(1, ClassSQL.NbEnreg("SELECT COUNT(*) FROM MONTPARNASSES WHERE GUID = '" + guidB + "' AND MONTPARNASSE = '" + IpB + "' AND NOM = 'GareB'"));
+            Assert.Contains("$" + guidB + "^" + IpB + "^True^" + Environment.MachineName + "^", syn.StateSynchroNetwork(0));
+            syn.SaveApplicationToOneGare(IpB);
+            Assert.Equal(IpB, SynCom.ms_myIni.IniReadValue("APPLICATIONS", appB.Split('^')[0]));
+            Assert.Equal("OUI", Http(IpB, "ESTMASTER:"));
+            Assert.Equal("", Http(IpB, "MD5:" + Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void MessageWithBinaryPostedOnAStationReachesTheMasterAndIsAcknowledged()
+        {
+            DemarreGares();
+            string fichier = Path.Combine(racineA, "piece-" + Guid.NewGuid() + ".bin");
+            byte[] contenu = new byte[50000];
+            new Random().NextBytes(contenu);
+            File.WriteAllBytes(fichier, contenu);
+
+            string id = Poste(false, fichier);
+
+            Assert.True(Attendre(() => ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGESTRAITESRESEAU WHERE IDMESSAGE = '" + id + "' AND MONTPARNASSE = '" + guidB + "'") == 1), "no acknowledgement from the master");
+            Assert.Equal(1, SqlB("SELECT COUNT(*) FROM MESSAGES WHERE IDMESSAGE = '" + id + "'"));
+            Assert.Equal(contenu, File.ReadAllBytes(Path.Combine(racineB, "syncom", "binaires", id)));
+            Assert.Equal("OUI", Http(IpB, "BASE:" + id));
+        }
+
+        [Fact]
+        public void PriorityMessageReachesTheMasterAndIsAcknowledged()
+        {
+            DemarreGares();
+            string id = Poste(true);
+
+            Assert.True(Attendre(() => ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGESTRAITESRESEAU_PRIORITAIRES WHERE IDMESSAGE = '" + id + "' AND MONTPARNASSE = '" + guidB + "'") == 1), "no acknowledgement from the master");
+            Assert.Equal(1, SqlB("SELECT COUNT(*) FROM MESSAGES_PRIORITAIRES WHERE IDMESSAGE = '" + id + "'"));
+        }
+
+        [Fact]
+        public void PurgeOnAStationAsksTheMaster()
+        {
+            DemarreGares();
+            string id = Poste();
+            Assert.True(Attendre(() => ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGESTRAITESRESEAU WHERE IDMESSAGE = '" + id + "'") == 1));
+            // Station A's server stops and its receipt is lost: only the master's answer to /BASE: lets A delete the message.
+            processus[1].Kill();
+            processus[1].WaitForExit();
+            ClassSQL.Execute("DELETE FROM MESSAGESTRAITESRESEAU");
+
+            Assert.Equal(1, syn.purgeBDD(true));
+            Assert.False(syn.MessageEstPresent(id));
+
+            // No master answers: nothing may be deleted.
+            processus[0].Kill();
+            processus[0].WaitForExit();
+            Poste();
+            Assert.Equal(-1, syn.purgeBDD(true));
+        }
+
+        [Fact]
+        public void SyncomexeEndsWhenTheServiceIsSwitchedOff()
+        {
+            Process p = Syncomexe(racineA, IpA);
+
+            syn.StartStopService(false);
+
+            Assert.True(p.WaitForExit(20000));
+            Assert.Equal("0", SynCom.ms_myIni.IniReadValue("SERVICE", "START"));
+            SynCom.ms_myIni.IniWriteValue("SERVICE", "START", "1");
+
+            // Switched off in its config.ini only, the program leaves its loop by itself.
+            p = Syncomexe(racineB, IpB);
+            new IniFile(Path.Combine(racineB, "syncom", "config.ini")).IniWriteValue("SERVICE", "START", "0");
+            Assert.True(p.WaitForExit(20000));
+        }
+    }
+}
