@@ -56,6 +56,8 @@ namespace testsyncom
             // The null check above guarantees a data service instance exists before this test call
             // and before the loop uses WS_Donnees.
             SynCom.TestDorsatix(webAccess);//on test les ws
+            if (SynCom.Config.UrlDonnees != "")
+                webAccess.SeturlWsDonnees(SynCom.Config.UrlDonnees);
             foreach (SynApplicationMetier appli in m_syn.GetAllApplications())
             {
                  // Every application returned locally gets the same synchro version 0.5; both the
@@ -71,6 +73,8 @@ namespace testsyncom
             if (webAccess.WS_Donnees == null)// sinon classe haute disponibilité
                 webAccess.WS_Donnees = new ServiceDonnees();
             SynCom.TestDorsatix(webAccess);//on test les ws
+            if (SynCom.Config.UrlDonnees != "")
+                webAccess.SeturlWsDonnees(SynCom.Config.UrlDonnees);
 
             //affichage de toutes les applications du locju
             string retour = "";
@@ -151,6 +155,8 @@ namespace testsyncom
             if (webAccess.WS_Donnees == null)// sinon classe haute disponibilité
                 webAccess.WS_Donnees = new ServiceDonnees();
             SynCom.TestDorsatix(webAccess);//on test les ws
+            if (SynCom.Config.UrlDonnees != "")
+                webAccess.SeturlWsDonnees(SynCom.Config.UrlDonnees);
             webAccess.WS_Donnees.UpdateApplicationDateLastAccess(SynSecure.Crypte.CrypteChaine(SynSecure.Secure.GetMotDePasseWS(), "CRYPT_KEY_PLACEHOLDER", "CRYPT_KEY_PLACEHOLDER"),
                 SynSecure.Crypte.CrypteChaine(m_tb_appUpdateDate.Text, "CRYPT_KEY_PLACEHOLDER", "CRYPT_KEY_PLACEHOLDER"));
 

@@ -163,12 +163,17 @@ namespace Backend.Tests
                 string guid = Guid.NewGuid().ToString();
                 client.SendMessage(Xml(guid, label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
 
+                // the server treats each message on its own thread: a command is sent again until its answer matches
                 Func<Action, Func<string, bool>, bool> answered = (send, match) =>
                 {
-                    string ignored;
-                    while (received.TryDequeue(out ignored)) { }
-                    send();
-                    return WaitFor(() => received.Any(match));
+                    for (int attempt = 0; attempt < 5; attempt++)
+                    {
+                        string ignored;
+                        while (received.TryDequeue(out ignored)) { }
+                        send();
+                        if (WaitFor(() => received.Any(match), 3000)) return true;
+                    }
+                    return false;
                 };
 
                 Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m.StartsWith("ANSWER_GetMessages_") && int.Parse(m.Substring(19)) >= 1), "GetMessages");
@@ -183,13 +188,14 @@ namespace Backend.Tests
                 // no answer: their effect is seen through the next answers
                 string log = ClassConst.CheminVega(@"C:\Vega5\syncom\ServerMessages.txt");
                 client.AutoLogMessages();
-                Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m == "ANSWER_GetMessages_0"));
+                Assert.True(answered(() => client.GetClientListFromServer(), m => File.Exists(log) && File.ReadAllText(log).Contains("GetClientList")), "AutoLogMessages");
                 client.AutoLogMessages();
-                Assert.True(WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("GetMessages")));
 
-                client.SendMessage(Xml(Guid.NewGuid().ToString(), label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
+                string other = Guid.NewGuid().ToString();
+                client.SendMessage(Xml(other, label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
+                Assert.True(answered(() => client.GetMessagesContentFromServer(), m => m.Contains(other)));
                 client.ClearAll();
-                Assert.True(answered(() => client.GetNbMessagesFromServer(), m => m == "ANSWER_GetMessages_0"));
+                Assert.True(answered(() => client.GetMessagesContentFromServer(), m => m.StartsWith("ANSWER_GetMessagesContent_") && !m.Contains(other)), "ClearAll");
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BravaTor;
@@ -22,6 +23,10 @@ namespace Backend.Tests
         {
             TestRoot.Init();
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
+            // No test may reach an address that the code names: the remote services point at a closed loopback port.
+            IniFile ini = new IniFile(ClassConst.rep_travail + "config.ini");
+            ini.IniWriteValue("WS", "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx");
+            ini.IniWriteValue("WS", "URLMAINTENANCE", "http://127.0.0.1:9/WcfRemoteSynchoMaintenance.svc");
             syn = new SynCom();
             lic = Licence();
         }
@@ -121,6 +126,205 @@ namespace Backend.Tests
             Assert.Equal("LOGA^" + lic, syn.get_Logiciel(app));
             Assert.Equal(lic, syn.get_Licence(app));
             Assert.Equal("g", syn.get_Guid(app));
+        }
+
+        // Job 4
+        [Fact]
+        public void ApplicationRegistry()
+        {
+            string a = App("LOGA", lic);
+            Assert.False(syn.ApplicationEstEnregistre(a));
+            Assert.True(syn.ApplicationEnregistre(a));
+            Assert.True(syn.ApplicationEstEnregistre(a));
+            Assert.Contains(a + "$", syn.GetApplications());
+            Assert.Equal(a, syn.GetNomLogiciel("LOGA", lic, ""));
+            Assert.True(syn.UpdateApplicationName(a, "Poste d'accueil", false, false));
+            Assert.Equal("Poste d'accueil", syn.GetApplicationName(a));
+
+            new SynRegister.SynRegister().SaveNoRegister(a + "-x");
+            Assert.Contains(syn.GetApplicationNoRegister(), l => l.StartsWith(a + "-x$"));
+            Assert.True(syn.DeleteApplicationNoRegister(a + "-x"));
+            Assert.DoesNotContain(syn.GetApplicationNoRegister(), l => l.StartsWith(a + "-x$"));
+
+            string ancienne = Registered("LOGB");
+            ClassSQL.Execute("UPDATE APPLICATIONS SET DATEDERNIERCONTACT = DATEADD(day, -30, GETDATE()) WHERE APPLICATION = '" + ancienne + "'");
+            syn.PurgeDeadApplications();
+            Assert.False(syn.ApplicationEstEnregistre(ancienne));
+            Assert.True(syn.ApplicationEstEnregistre(a));
+
+            Assert.True(syn.ApplicationDesenregistre(a));
+            Assert.False(syn.ApplicationEstEnregistre(a));
+        }
+
+        // Job 5
+        [Fact]
+        public void SharingAndGroups()
+        {
+            string a = Registered("LOGA"), b = Registered("LOGB");
+            Assert.False(syn.ApplicationsSontCollaboratifs(a, b));
+            Assert.True(syn.PartageAjoute(a, b));
+            Assert.True(syn.ApplicationsSontCollaboratifs(b, a));
+            Assert.Equal(new[] { "LOGB^" + lic }, syn.GetPartages("LOGA^" + lic));
+            Assert.Equal("LOGA^" + lic, syn.GetPartagesForWindev("LOGB^" + lic));
+            Assert.Contains(syn.GetAllPartages(), p => p.Application1 == "LOGA^" + lic && p.Application2 == "LOGB^" + lic);
+            Assert.True(syn.PartageSupprime(a, b));
+            Assert.False(syn.ApplicationsSontCollaboratifs(a, b));
+            Assert.Equal("VEGA^", syn.GetGroupes("VEGA5"));
+        }
+
+        // Job 6
+        [Fact]
+        public void StationListAndRolesKeptLocally()
+        {
+            string guid = Guid.NewGuid().ToString();
+            syn.AddGare("127.0.0.2", guid);
+            try
+            {
+                Assert.Contains("127.0.0.2$", syn.get_gares());
+                Assert.Contains(syn.GetMontparnasses(), g => g.guid == guid && g.ip == "127.0.0.2");
+                Assert.Equal(guid, syn.GetMontparnassesByIP("127.0.0.2").guid);
+                Assert.Equal("127.0.0.2", syn.GetMontparnassesByGUID(guid).ip);
+                ClassSQL.Execute("UPDATE MONTPARNASSES SET DATEDERNIERCONTACT = DATEADD(day, -30, GETDATE()) WHERE GUID = '" + guid + "'");
+                syn.PurgeDeadMontparnasses();
+                Assert.Null(syn.GetMontparnassesByGUID(guid));
+                syn.AddGare("127.0.0.2", guid);
+                syn.deleteGare("127.0.0.2");
+                Assert.Null(syn.GetMontparnassesByIP("127.0.0.2"));
+
+                syn.SetLocalMaster(true);
+                Assert.True(syn.IsLocalMaster());
+                syn.SetWsMaster(true);
+                Assert.True(syn.IsWSMaster());
+                syn.SetWsMaster(false);
+                Assert.False(syn.IsWSMaster());
+                Assert.False(syn.ModePermissif());
+                Assert.False(syn.IsSlowMachine());
+            }
+            finally
+            {
+                syn.deleteGare("127.0.0.2");
+                syn.SetWsMaster(false);
+                syn.SetLocalMaster(false);
+            }
+            Assert.False(syn.IsLocalMaster());
+        }
+
+        // Job 7
+        [Fact]
+        public void PurgesAndMaintenance()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            syn.SetLocalMaster(true);
+            try
+            {
+                ClassSQL.Execute("DELETE FROM MESSAGES");
+                string a = Registered("LOGA"), b = Registered("LOGB");
+                string lu = Post(a, "LOGB^" + lic);
+                Assert.True(syn.MessageTraite(b, lu));
+                Assert.Equal(1, syn.purgeBDD(true));
+                Assert.False(syn.MessageEstPresent(lu));
+
+                // The processed row of a purged message goes, its left-over binary too.
+                Assert.True(syn.purgeMessageTraites(100) >= 1);
+                Assert.Equal(0, ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGESTRAITES WHERE IDMESSAGE = '" + lu + "'"));
+                File.WriteAllText(ClassConst.rep_binaire(false) + lu, "reste");
+                Assert.DoesNotContain(lu, syn.SearchBinariesWithoutMessage(true));
+                syn.purgeBinaire();
+                Assert.False(File.Exists(ClassConst.rep_binaire(false) + lu));
+                Assert.True(syn.ClearArchives());
+                Assert.Equal(0, ClassSQL.NbEnreg("SELECT COUNT(*) FROM ARCHIVES"));
+
+                // Messages older than 15 days go, and old work files move to histo\<date>\.
+                string vieux = Post(a, "LOGB^" + lic);
+                ClassSQL.Execute("UPDATE MESSAGES SET DATEMESSAGE = DATEADD(day, -20, GETDATE()) WHERE IDMESSAGE = '" + vieux + "'");
+                string fichier = ClassConst.rep_travail + "20200101-" + vieux + ".xml";
+                File.WriteAllText(fichier, "<SyncCom/>");
+                syn.purgeMessageQuandToutLu(vieux, b);
+                Assert.False(syn.MessageEstPresent(vieux));
+                Assert.True(File.Exists(Path.Combine(ClassConst.rep_histo() + "20200101", "20200101-" + vieux + ".xml")));
+
+                string log = Path.Combine(ClassConst.rep_log, DateTime.Now.AddDays(-400).ToString("yyyyMMdd") + "-log.txt");
+                File.WriteAllText(log, "ancien");
+                syn.purgeLogs();
+                Assert.False(File.Exists(log));
+                syn.OptimiseDatabase();
+                Assert.True(syn.ApplicationEstEnregistre(a));
+            }
+            finally
+            {
+                syn.SetLocalMaster(false);
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        // Rule: a purge keeps unread messages.
+        [Fact]
+        public void PurgeKeepsUnreadMessages()
+        {
+            syn.SetLocalMaster(true);
+            try
+            {
+                ClassSQL.Execute("DELETE FROM MESSAGES");
+                string a = Registered("LOGA"), b = Registered("LOGB");
+                string id = Post(a, "LOGB^" + lic);
+                Assert.Equal(0, syn.purgeBDD(true));
+                Assert.True(syn.MessageEstPresent(id));
+            }
+            finally
+            {
+                syn.SetLocalMaster(false);
+            }
+        }
+
+        // Job 8
+        [Fact]
+        public void LocalRecordLocks()
+        {
+            string a = App("LOGA", lic), b = App("LOGB", lic), fichier = "CLIENTS" + lic;
+            string idLock = syn.SaveLockRecordingLocal(a, b, "12", fichier, "c:\\vega5\\fichiers");
+            Assert.True(syn.ExistLockLocal(idLock));
+            Assert.Contains(idLock, syn.GetRecordingLockLocal(b));
+            string second = syn.SaveLockRecordingLocal(a, b, "13", fichier, "c:\\vega5\\fichiers");
+            Assert.Equal(2, syn.GetNbLocalLockForOneFile(fichier));
+            Assert.Equal(0, syn.GetNbLocalLockForOneFile(fichier, a));
+
+            Assert.True(syn.UnLockRecordingLocalById(idLock, b, a));
+            Assert.True(syn.UnLockRecordingLocal("13", fichier, b));
+            Assert.Equal(0, syn.GetNbLocalLockForOneFile(fichier));
+        }
+
+        // Rule: a lock is found only for its destination.
+        [Fact]
+        public void LockIsFoundOnlyForItsDestination()
+        {
+            string a = App("LOGA", lic), b = App("LOGB", lic), c = App("LOGC", lic);
+            string idLock = syn.SaveLockRecordingLocal(a, b, "7", "FICHE" + lic, "c:\\vega5");
+            Assert.Contains(idLock, syn.GetRecordingLockLocal(b));
+            Assert.DoesNotContain(idLock, syn.GetRecordingLockLocal(c));
+            Assert.False(syn.UnLockRecordingLocalById(idLock, c, a));
+            Assert.Equal(1, syn.GetNbLocalLockForOneFile("FICHE" + lic));
+        }
+
+        // Job 9
+        [Fact]
+        public void FolderWatcherTurnsFileChangesIntoBinaryMessages()
+        {
+            string a = Registered("LOGA"), b = Registered("LOGB");
+            string dossier = Path.Combine(ClassConst.rep_VegaFiles, "w" + lic);
+            Directory.CreateDirectory(dossier);
+            syn.FileWatch(a, "LOGB^" + lic, "1.0", ClassConst.rep_VegaFiles);
+            File.WriteAllText(Path.Combine(ClassConst.rep_VegaFiles, "test.txt"), "ignoré");
+            string fichier = Path.Combine(dossier, "note.doc");
+            File.WriteAllText(fichier, "contenu");
+
+            string sql = "SELECT MESSAGE FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
+            for (int i = 0; i < 100 && ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'") == 0; i++)
+                System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(1000);
+            var messages = ClassSQL.ExecuteAvecRetour(sql).Select(r => r[0].ToString()).ToList();
+            Assert.Contains(messages, m => m.Contains("BINAIRE_Add") && m.Contains(fichier));
+            Assert.DoesNotContain(messages, m => m.Contains("test.txt"));
         }
 
         // Rule: a message reaches only the applications that share with its sender.

@@ -37,7 +37,8 @@ namespace Backend.Tests
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
             foreach (string[] cle in new[] { new[] { "GUID", GuidA }, new[] { "ADRESSE", IpA }, new[] { "PORTGARE", Port.ToString() }, new[] { "NOM", "GareA" }, new[] { "START", "1" }, new[] { "MASTERLOCAL", "0" } })
                 SynCom.ms_myIni.IniWriteValue("SERVICE", cle[0], cle[1]);
-            SynCom.ms_myIni.IniWriteValue("WS", "TIMERSYNCHRODISTANTE", "300");
+            foreach (string[] cle in new[] { new[] { "TIMERSYNCHRODISTANTE", "300" }, new[] { "UTILISEWS", "0" }, new[] { "MASTER", "0" }, new[] { "NOMADE", "0" }, new[] { "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx" } })
+                SynCom.ms_myIni.IniWriteValue("WS", cle[0], cle[1]);
             SynCom.Config.Load();
             syn = new SynCom();
             foreach (string table in new[] { "MONTPARNASSES", "MESSAGES", "MESSAGES_PRIORITAIRES", "MESSAGESTRAITESRESEAU", "MESSAGESTRAITESRESEAU_PRIORITAIRES" })
@@ -90,7 +91,7 @@ namespace Backend.Tests
             psi.EnvironmentVariables["VEGA5_ROOT"] = racine;
             Process p = Process.Start(psi);
             processus.Add(p);
-            Assert.True(Attendre(() => Http(ip, "TEST") == "OK"), "syncomexe does not answer on " + ip);
+            Assert.True(Attendre(() => Http(ip, "TEST") == "OK"), "syncomexe does not answer on " + ip + " in " + racine + " ini " + SynCom.ms_myIni.path + " " + SynCom.ms_myIni.IniReadValue("SERVICE", "ADRESSE"));
             return p;
         }
 
@@ -112,6 +113,7 @@ namespace Backend.Tests
         string DemarreGares(bool avecA = true)
         {
             Syncomexe(racineB, IpB);
+            Assert.True(Attendre(() => { try { return SqlB("SELECT COUNT(*) FROM VERSION WHERE IDVERSION = '1.9'") == 1; } catch (Exception) { return false; } }), "no database on B");
             string appB = Guid.NewGuid() + "^VEGA5^" + licence;
             SqlB("INSERT INTO APPLICATIONS (APPLICATION) VALUES('" + appB + "')");
             SqlB("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM) VALUES ('" + IpA + "','" + GuidA + "','GareA')");

@@ -4,10 +4,15 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
 using System.Windows.Forms;
+using BravaTor;
 using ElsaNor;
 using syncom;
 using testsyncom;
@@ -27,7 +32,7 @@ namespace Backend.Tests
         public TestSyncomFormTests()
         {
             racine = TestRoot.Init();
-            Ecran.Init();
+            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
         }
 
         [Fact]
@@ -140,11 +145,42 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void Montparnasses_DeleteButtonEmptiesTheTable()
+        public void Montparnasses_ExportFileAnnouncedToTheChosenStation_ThenDeleteEmptiesTheTable()
         {
-            ClassSQL.Execute("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM, DATEDERNIERCONTACT) VALUES ('127.0.0.1', '" + Guid.NewGuid() + "', 'gare', GETDATE())");
-            Fenetre(f => Clic(f, "m_bt_DeleteMontparnasse"));
-            Assert.Empty(ClassSQL.ExecuteAvecRetour("SELECT * FROM MONTPARNASSES"));
+            string guid = Guid.NewGuid().ToString();
+            ClassSQL.Execute("DELETE FROM MONTPARNASSES");
+            ClassSQL.Execute("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM) VALUES ('127.0.0.1', '" + guid + "', 'gare')");
+            string fichier = Path.Combine(racine, "export-" + guid + ".txt");
+            int portGare = ClassConst.PortWebServerGare, port = PortLibre();
+            HttpListener gare = new HttpListener();
+            gare.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            gare.Start();
+            Task<string> annonce = Task.Run(() =>
+            {
+                HttpListenerContext requete = gare.GetContext();
+                requete.Response.Close();
+                return requete.Request.RawUrl;
+            });
+            try
+            {
+                Fenetre(f =>
+                {
+                    ClassConst.PortWebServerGare = port; // the station's HTTP port ([SERVICE] PORTGARE, read when SynCom starts)
+                    Champ<ComboBox>(f, "m_cb_montarparnasseexport").SelectedItem = guid;
+                    Champ<TextBox>(f, "m_tb_PathExportFile").Text = fichier;
+                    Clic(f, "m_bt_ExportToMontparnasse");
+                    Assert.True(annonce.Wait(10000));
+                    Assert.Equal("/EXPORTFILEREADY?" + HttpUtility.UrlEncode(fichier), annonce.Result);
+
+                    Clic(f, "m_bt_DeleteMontparnasse");
+                });
+                Assert.Empty(ClassSQL.ExecuteAvecRetour("SELECT * FROM MONTPARNASSES"));
+            }
+            finally
+            {
+                gare.Close();
+                ClassConst.PortWebServerGare = portGare;
+            }
         }
 
         [Fact]
@@ -220,7 +256,7 @@ namespace Backend.Tests
 
         // -------- helpers --------
 
-        static string NouvelleApplication()
+        internal static string NouvelleApplication()
         {
             string app = Guid.NewGuid() + "^VEGA5^000100";
             Assert.True(new SynCom().ApplicationEnregistre(app));
@@ -240,8 +276,9 @@ namespace Backend.Tests
         }
 
         /// <summary>Opens FormTest, runs <paramref name="corps"/> on its thread, closes it; returns the texts of the message boxes.</summary>
-        static List<string> Fenetre(Action<FormTest> corps, string nouveauNom = null)
+        internal static List<string> Fenetre(Action<FormTest> corps, string nouveauNom = null)
         {
+            Ecran.Init();
             var boites = new List<string>();
             Exception erreur = null;
             var fil = new Thread(() =>
@@ -297,7 +334,7 @@ namespace Backend.Tests
         }
 
         /// <summary>Raises the control's Click event, as a click does.</summary>
-        static void Clic(Form f, string nom)
+        internal static void Clic(Form f, string nom)
         {
             object controle = f.GetType().GetField(nom, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
             controle.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(EventArgs) }, null)
@@ -318,6 +355,15 @@ namespace Backend.Tests
         {
             grille.ClearSelection();
             grille.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells[0].Value) == valeurColonne0).Selected = true;
+        }
+
+        static int PortLibre()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
         }
 
         static bool Attendre(Func<bool> condition)
@@ -352,6 +398,42 @@ namespace Backend.Tests
                     AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { xvfb.Kill(); } catch { } };
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// The web-service job of the test window (T10) against the stand-in of the central SOAP service, which config.ini
+    /// [WS] URLDONNEES points at.
+    /// </summary>
+    public class TestSyncomFormRemoteTests : IClassFixture<StandIns>, IDisposable
+    {
+        readonly IniFile config;
+
+        public TestSyncomFormRemoteTests(StandIns centre)
+        {
+            TestRoot.Init();
+            config = new IniFile(ClassConst.rep_travail + "config.ini");
+            config.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
+            SynCom.Config = new SynConfig();
+        }
+
+        public void Dispose()
+        {
+            config.IniWriteValue("WS", "URLDONNEES", "");
+            SynCom.Config = new SynConfig();
+        }
+
+        [Fact]
+        public void WebService_ReceptionAndCompatibility_AskedForEachApplication()
+        {
+            string app = TestSyncomFormTests.NouvelleApplication();
+            List<string> boites = TestSyncomFormTests.Fenetre(f =>
+            {
+                TestSyncomFormTests.Clic(f, "m_bt_test");
+                TestSyncomFormTests.Clic(f, "m_bt_testSynchroVersion");
+            });
+            Assert.Contains(boites, b => b.StartsWith("Message pour : " + app));
+            Assert.Contains(boites, b => b.StartsWith("Compatibilité de l'application " + app + " : "));
         }
     }
 }

@@ -263,7 +263,7 @@ namespace syncom
                         Console.WriteLine(l_str_lecture);
                         if (l_str_lecture.Trim() != "")
                         {
-                            string repertoire = "c:\\vega5\\fichiers\\"; //'chemin du répertoire
+                            string repertoire = ClassConst.CheminVega("c:\\vega5\\fichiers\\"); //'chemin du répertoire
                             string fich = "FICHIER:";
                             if (l_str_lecture.IndexOf(fich) > -1)
                             {
@@ -280,15 +280,15 @@ namespace syncom
 
                     lsr_reader.Close();
                 }
-                lstFilesIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\vg5.ini"));
-                lstFilesIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\test.txt"));
-                lstFilesIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\$danger$.$$$"));
-                lstFilesIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\HistoAnomalie"));
+                lstFilesIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\vg5.ini")));
+                lstFilesIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\test.txt")));
+                lstFilesIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\$danger$.$$$")));
+                lstFilesIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\HistoAnomalie")));
                 // Directories are compared through DirectoryName; the trailing backslash makes
                 // DirectoryName the folder itself, so only files directly in it match, not those
                 // in its subfolders.
-                lstRepertoiresIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\XBILAN\\"));
-                lstRepertoiresIgnore.Add(new FileInfo("c:\\vega5\\fichiers\\Scor_SEH\\"));
+                lstRepertoiresIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\XBILAN\\")));
+                lstRepertoiresIgnore.Add(new FileInfo(ClassConst.CheminVega("c:\\vega5\\fichiers\\Scor_SEH\\")));
 
                 lstExtensionsIgnore.Add(".ini");
                 lstExtensionsIgnore.Add(".ssv");

@@ -799,7 +799,7 @@ namespace syncom
 
             try
             {
-                Process.Start(ClassConst.rep_program() + "SynSyncServer.exe");
+                Process.Start(Path.Combine(ClassConst.rep_program(), "SynSyncServer.exe"));
             }
             catch (Exception e)
             {
@@ -825,7 +825,7 @@ namespace syncom
             {
                 Log.EcrireSyncClient("Synchronous message client Started", Log.NIVEAULOG.DEBUG, "Global");
 
-                Process.Start(ClassConst.rep_program() + "SynSyncClient.exe", "/autoconnect");
+                Process.Start(Path.Combine(ClassConst.rep_program(), "SynSyncClient.exe"), "/autoconnect");
 
             }
             catch (Exception e)

@@ -327,7 +327,7 @@ namespace syncom
                            "OR " +
                            "mp.TYPEDEST = '" + logicielSql + "'" +
                            ")" +
-                           "AND" +
+                           "AND " +
                            "mtp.IDNUMMESSAGE IS NULL " +
                             "ORDER BY mp.IDNUMMESSAGE";
 

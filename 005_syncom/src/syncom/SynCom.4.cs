@@ -1050,7 +1050,7 @@ namespace syncom
                     // The file moves into a folder named after its own date, for example
                     // histo\20240115\. File.Move throws if the target already exists, and that
                     // file then stays in place.
-                    File.Move(fichier, ClassConst.rep_histo() + datefichier + "\\" + Path.GetFileName(fichier));
+                    File.Move(fichier, Path.Combine(ClassConst.rep_histo() + datefichier, Path.GetFileName(fichier)));
                 }
             }
             catch (Exception e)

@@ -233,14 +233,14 @@ namespace syncom
 				// in MESSAGESTRAITES for it. The left join with "mt.IDMESSAGE IS NULL" keeps only
 				// messages without a processed row.
 				List<object[]> Messages = ClassSQL.ExecuteAvecRetour(@"
-                                    SELECT TOP(1) IDNUMMESSAGE
+                                    SELECT TOP(1) MESSAGES.IDNUMMESSAGE
                                     FROM MESSAGES
                                     LEFT OUTER JOIN MESSAGESTRAITES as mt ON MESSAGES.IDMESSAGE = mt.IDMESSAGE AND mt.APPLICATION = '" + ProtegerSql(Application) + @"' 
                                     WHERE  
                                     EMETTEUR <> '" + ProtegerSql(Application) + "' " + conditionSupp + @"
                                     AND
                                     mt.IDMESSAGE IS NULL 
-                                    ORDER BY IDNUMMESSAGE;");
+                                    ORDER BY MESSAGES.IDNUMMESSAGE;");
 
 
 				if (Messages != null && Messages.Count > 0)
