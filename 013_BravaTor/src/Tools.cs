@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Net.NetworkInformation;
 using System.Security.AccessControl;
@@ -223,12 +224,27 @@ namespace BravaTor
             return Envoie(toList, from, subject, htmlBody, true, attachName, attachContent);
         }
 
+        /// <summary>
+        /// Applique au client le mode de remise du .config (system.net/mailSettings/smtp) : Mono n'en lit que la
+        /// partie réseau, pas le dépôt dans un dossier (SpecifiedPickupDirectory).
+        /// </summary>
+        public static SmtpClient AppliqueConfigMail(SmtpClient client)
+        {
+            SmtpSection config = System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            if (config != null && config.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                client.PickupDirectoryLocation = config.SpecifiedPickupDirectory.PickupDirectoryLocation;
+            }
+            return client;
+        }
+
         static bool Envoie(string to, string from, string subject, string body, bool html, string attachName, string attachContent)
         {
             try
             {
                 using (MailMessage mail = new MailMessage())
-                using (SmtpClient smtp = new SmtpClient())
+                using (SmtpClient smtp = AppliqueConfigMail(new SmtpClient()))
                 {
                     mail.From = new MailAddress(from);
                     foreach (string adresse in to.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))

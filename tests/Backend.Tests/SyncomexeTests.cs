@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using BravaTor;
 using ElsaNor;
@@ -29,11 +31,20 @@ namespace Backend.Tests
         readonly string licence = new Random().Next(100000, 999999).ToString();
         readonly string racineA, racineB;
         readonly List<Process> processus = new List<Process>();
-        readonly SynCom syn;
+        SynCom syn;
 
         public SyncomexeTests()
         {
             racineA = TestRoot.Init();
+            racineB = Path.Combine(Path.GetTempPath(), "vega5-gareB-" + Guid.NewGuid().ToString("N"));
+            Prepare();
+        }
+
+        // Apart from the constructor: Mono runs the type initializers of SynCom and ClassSQL when it compiles the method
+        // that uses them, which must come after TestRoot.Init().
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void Prepare()
+        {
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
             foreach (string[] cle in new[] { new[] { "GUID", GuidA }, new[] { "ADRESSE", IpA }, new[] { "PORTGARE", Port.ToString() }, new[] { "NOM", "GareA" }, new[] { "START", "1" }, new[] { "MASTERLOCAL", "0" } })
                 SynCom.ms_myIni.IniWriteValue("SERVICE", cle[0], cle[1]);
@@ -44,7 +55,6 @@ namespace Backend.Tests
             foreach (string table in new[] { "MONTPARNASSES", "MESSAGES", "MESSAGES_PRIORITAIRES", "MESSAGESTRAITESRESEAU", "MESSAGESTRAITESRESEAU_PRIORITAIRES" })
                 ClassSQL.Execute("DELETE FROM " + table);
 
-            racineB = Path.Combine(Path.GetTempPath(), "vega5-gareB-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(racineB, "syncom"));
             File.WriteAllText(Path.Combine(racineB, "syncom", "config.ini"),
                 "[SERVICE]\nAUTOKILLBD=2\nAUTOREPAREBD=0\nSTART=1\nMASTERLOCAL=1\nNOM=GareB\nGUID=" + guidB + "\nADRESSE=" + IpB + "\nPORTGARE=" + Port +
@@ -91,7 +101,7 @@ namespace Backend.Tests
             psi.EnvironmentVariables["VEGA5_ROOT"] = racine;
             Process p = Process.Start(psi);
             processus.Add(p);
-            Assert.True(Attendre(() => Http(ip, "TEST") == "OK"), "syncomexe does not answer on " + ip + " in " + racine + " ini " + SynCom.ms_myIni.path + " " + SynCom.ms_myIni.IniReadValue("SERVICE", "ADRESSE"));
+            Assert.True(Attendre(() => Http(ip, "TEST") == "OK"), "syncomexe does not answer on " + ip + " in " + racine);
             return p;
         }
 
@@ -213,6 +223,83 @@ namespace Backend.Tests
             p = Syncomexe(racineB, IpB);
             new IniFile(Path.Combine(racineB, "syncom", "config.ini")).IniWriteValue("SERVICE", "START", "0");
             Assert.True(p.WaitForExit(20000));
+        }
+    }
+
+    /// <summary>
+    /// syncomexe's remote half (WS_syn) against the SOAP stand-in on a web-service master: a message posted locally for a
+    /// remote application reaches the server, and one queued there for a local application arrives.
+    /// </summary>
+    public class SyncomexeWebServiceTests : IClassFixture<StandIns>, IDisposable
+    {
+        const string CRYPTAGE_KEY = "CRYPTAGE_KEY_PLACEHOLDER";
+        readonly StandIns centre;
+        IniFile config;
+        SynCom syn;
+
+        public SyncomexeWebServiceTests(StandIns centre)
+        {
+            this.centre = centre;
+            TestRoot.Init();
+            Prepare();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void Prepare()
+        {
+            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
+            config = new IniFile(ClassConst.rep_travail + "config.ini");
+            config.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
+            config.IniWriteValue("WS", "MASTER", "1");
+            config.IniWriteValue("WS", "SERVERPROD", "0");
+            SynCom.Config = new SynConfig();
+            // WS_syn reads config.ini once per process; the stand-in of this class listens on its own port.
+            typeof(syncomexe.WS_syn).GetField("m_config", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new SynConfig());
+            syn = new SynCom();
+        }
+
+        public void Dispose()
+        {
+            foreach (string cle in new[] { "URLDONNEES", "MASTER", "SERVERPROD" })
+                config.IniWriteValue("WS", cle, "");
+            SynCom.Config = new SynConfig();
+        }
+
+        string Message(string id, string emetteur, string destinataire)
+        {
+            syn.xml_RAZMessage();
+            syn.xml_addMessage(id, emetteur, "1.0", destinataire, "", "TEST_Add", 0);
+            syn.xml_addItem(id, "CHAMP", "valeur", "1");
+            return syn.xml_getXML();
+        }
+
+        static string Crypte(string valeur)
+        {
+            return SynSecure.Crypte.CrypteChaine(valeur, CRYPTAGE_KEY, CRYPTAGE_KEY);
+        }
+
+        [Fact]
+        public void MessagesGoToTheServerAndComeBackForALocalApplication()
+        {
+            string lic = new Random().Next(100000, 999999).ToString();
+            string distante = Guid.NewGuid() + "^MOBILE^" + lic;
+            Assert.True(syn.ApplicationEnregistre(distante));
+            Assert.True(syn.EnregistreApplicationOnWS());
+            Assert.True(syn.ApplicationDesenregistre(distante));
+            string locale = Guid.NewGuid() + "^VEGA5^" + lic;
+            Assert.True(syn.ApplicationEnregistre(locale));
+            Assert.True(syn.EnregistreApplicationOnWS());
+
+            string id = Guid.NewGuid().ToString();
+            Assert.Equal("OK", syn.MessagePoste(locale, Message(id, locale, distante)));
+            Assert.True(syncomexe.WS_syn.SendLoop());
+            Assert.Equal(1L, syn.getNbMessagesOnWS(distante));
+
+            string retour = Guid.NewGuid().ToString();
+            ServiceDonnees ws = new ServiceDonnees { Url = centre.UrlDonnees };
+            ws.MessagesPoste(Crypte(SynSecure.Secure.GetMotDePasseWS()), Crypte(Message(retour, distante, locale)), Crypte(distante), false);
+            Assert.True(syncomexe.WS_syn.Get());
+            Assert.Contains(retour, syn.MessageReception(locale));
         }
     }
 }

@@ -1,46 +1,33 @@
 using System;
 using System.IO;
+using System.Linq;
 using ElsaNor;
+using BravaTor;
 using syncom;
 using Xunit;
 namespace Backend.Tests
 {
     public class ZzDebugSyncom
     {
+        public ZzDebugSyncom() { TestRoot.Init(); }
         [Fact]
         public void Dbg()
         {
-            TestRoot.Init();
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
             var w = new StringWriter();
             var syn = new SynCom();
             string lic = SyncomTests.Licence();
             string a = SyncomTests.App("LOGA", lic), b = SyncomTests.App("LOGB", lic);
             syn.ApplicationEnregistre(a); syn.ApplicationEnregistre(b);
-            string id = syn.GetGuid(); w.WriteLine(syn.MessagePoste(a, SyncomTests.Message(syn, id, a, "LOGB^" + lic)));
-            w.WriteLine("lire " + syn.MessageLire(id).Contains(id));
-            w.WriteLine("r1 " + syn.MessageReception(b).Contains(id));
-            long curseur = syn.GetCurseur(b);
-            w.WriteLine("cur " + curseur + " next " + syn.GetNextIDMessageForThisApplication(b, true));
-            w.WriteLine("traite " + syn.MessageTraite(b, id));
-            w.WriteLine("r2 " + syn.MessageReception(b).Contains(id));
-            syn.MessageMarquerNonLu(b, id);
-            bool e;
-            w.WriteLine("dyn " + syn.GetCurseurDynamique(b, out e) + e + " cur " + syn.GetCurseur(b) + " next " + syn.GetNextIDMessageForThisApplication(b, true));
-            w.WriteLine("r3 " + syn.MessageReception(b));
-            string pr = syn.GetGuid();
-            syn.xml_RAZMessage(); syn.xml_addMessage(pr, a, "1.0", "LOGB^" + lic, "", "TEST_Add", 0, true);
-            w.WriteLine("postprio " + syn.MessagePoste(a, syn.xml_getXML(), true) + " nb " + syn.getNbMessagesPrioritaires());
-            foreach (var r in ClassSQL.ExecuteAvecRetour("SELECT * FROM MESSAGES_PRIORITAIRES")) w.WriteLine("MP " + string.Join(" | ", r));
-            w.WriteLine("rp " + syn.MessagePrioritaireReception(b));
-            string cs = "Data Source=" + ClassSQL.GetBddFile();
-            using (var con = new System.Data.SqlServerCe.SqlCeConnection(cs))
-            {
-                con.Open();
-                string q = "SELECT  TOP (25) * from MESSAGES_PRIORITAIRES as mp  LEFT OUTER JOIN MESSAGESTRAITES_PRIORITAIRES  as mtp ON mp.IDNUMMESSAGE = mtp.IDNUMMESSAGE AND mtp.APPLICATION = '" + b + "' WHERE mp.EMETTEUR <> '" + b + "' AND(mp.TYPEDEST = '" + b + "' OR mp.TYPEDEST = 'LOGB^" + lic + "')AND mtp.IDNUMMESSAGE IS NULL ORDER BY mp.IDNUMMESSAGE";
-                try { var cmd = new System.Data.SqlServerCe.SqlCeCommand(q, con); var rd = cmd.ExecuteReader(); while (rd.Read()) { var v = new object[rd.FieldCount]; rd.GetValues(v); w.WriteLine("Q " + string.Join(" | ", v)); } }
-                catch (Exception ex) { w.WriteLine("ERR " + ex.Message); }
-            }
+            string dossier = Path.Combine(ClassConst.rep_VegaFiles, "w" + lic);
+            w.WriteLine(dossier);
+            Directory.CreateDirectory(dossier);
+            syn.FileWatch(a, "LOGB^" + lic, "1.0", ClassConst.rep_VegaFiles);
+            string fichier = Path.Combine(dossier, "note.doc");
+            File.WriteAllText(fichier, "contenu");
+            System.Threading.Thread.Sleep(4000);
+            foreach (var r in ClassSQL.ExecuteAvecRetour("SELECT IDMESSAGE, EMETTEUR FROM MESSAGES WHERE EMETTEUR = '" + a + "'")) w.WriteLine(string.Join("|", r));
+            w.WriteLine("eve " + new IniFile(ClassConst.rep_travail + "config.ini").IniReadValue("FILES","EVE"));
             File.WriteAllText("/tmp/sc/dbg.txt", w.ToString());
         }
     }

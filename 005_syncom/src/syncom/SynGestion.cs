@@ -379,7 +379,7 @@ namespace syncom
         {
             // Calls the service's up method. Any answer other than "OK" sends a mail, marks the
             // state DOWN and restarts the web server; the next tick checks again. An exception
-            // sends a mail with its message and restarts once.
+            // also marks it DOWN, sends a mail with its message and restarts once.
             WebServiceAccess ws = new WebServiceAccess();
 
             if (OnTextActionMustChange != null)
@@ -421,6 +421,10 @@ namespace syncom
                 if (OnErreur != null)
                 {
                     OnErreur.Invoke(ms_prefixe + GetDate() + m.Message.ToString() + "\n");
+                }
+                if (OnLibEtatMustChange != null)
+                {
+                    OnLibEtatMustChange.Invoke(ms_prefixe + "DOWN");
                 }
                 SendMail(m.Message.ToString());
                 restartIIS();
@@ -492,7 +496,7 @@ namespace syncom
                 mail.Subject = "IIS Web Service";
 
                 //c'est sur le hub
-                SmtpClient emailClient = new SmtpClient("localhost");
+                SmtpClient emailClient = Tools.AppliqueConfigMail(new SmtpClient("localhost"));
                 emailClient.Send(mail);
             }
             catch (Exception e)
