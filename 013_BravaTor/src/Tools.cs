@@ -58,12 +58,36 @@ namespace BravaTor
         }
 
         /// <summary>
+        /// Les processus de ce nom. Sous Mono un programme .NET lancé par un autre processus porte le nom de
+        /// l'exécutable mono : on le reconnaît aussi à l'assembly nom.exe que sa ligne de commande lance.
+        /// </summary>
+        public static Process[] GetProcessesByName(string nom)
+        {
+            System.Collections.Generic.List<Process> liste = new System.Collections.Generic.List<Process>(Process.GetProcessesByName(nom));
+            if (Path.DirectorySeparatorChar == '\\') return liste.ToArray();
+            foreach (Process p in Process.GetProcesses())
+            {
+                try
+                {
+                    string[] arguments = File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0');
+                    if (Path.GetFileName(arguments[0]).StartsWith("mono") && !liste.Exists(x => x.Id == p.Id)
+                        && Array.Exists(arguments, a => string.Equals(Path.GetFileName(a), nom + ".exe", StringComparison.OrdinalIgnoreCase)))
+                        liste.Add(p);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return liste.ToArray();
+        }
+
+        /// <summary>
         /// Tue les processus de ce nom, jamais le processus courant
         /// </summary>
         public static void killProcess(string nom)
         {
             int moi = Process.GetCurrentProcess().Id;
-            foreach (Process p in Process.GetProcessesByName(nom))
+            foreach (Process p in GetProcessesByName(nom))
             {
                 try
                 {
@@ -226,11 +250,13 @@ namespace BravaTor
 
         /// <summary>
         /// Applique au client le mode de remise du .config (system.net/mailSettings/smtp) : Mono n'en lit que la
-        /// partie réseau, pas le dépôt dans un dossier (SpecifiedPickupDirectory).
+        /// partie réseau, pas le dépôt dans un dossier (SpecifiedPickupDirectory). Le .config est lu directement :
+        /// sous Mono, HttpUtility remplace la configuration du programme par celle du web après son premier appel.
         /// </summary>
         public static SmtpClient AppliqueConfigMail(SmtpClient client)
         {
-            SmtpSection config = System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            System.Configuration.ExeConfigurationFileMap fichier = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            SmtpSection config = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(fichier, System.Configuration.ConfigurationUserLevel.None).GetSection("system.net/mailSettings/smtp") as SmtpSection;
             if (config != null && config.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
             {
                 client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using BravaTor;
 using ElsaNor;
 using syncom;
@@ -146,6 +147,17 @@ namespace Backend.Tests
             return syn.xml_getXML();
         }
 
+        static void FermeBoites()
+        {
+            try
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    if (f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated)
+                        f.BeginInvoke(new Action(() => f.DialogResult = DialogResult.OK));
+            }
+            catch (InvalidOperationException) { }
+        }
+
         static bool Attend(Func<bool> condition)
         {
             for (int i = 0; i < 300 && !condition(); i++)
@@ -284,9 +296,11 @@ namespace Backend.Tests
             Reservation_RemoteApplication reservation = new Reservation_RemoteApplication { Licence = lic, Guid = Guid.NewGuid(), Software = "VEGA5" };
             Assert.True(maintenance.Reserve_RemoteApplications(mdp, new List<Reservation_RemoteApplication> { reservation }, false));
 
-            // The job ends on a message box: it runs on a thread of its own
-            new Thread(SynCom.GetReservationRemoteSynchro) { IsBackground = true }.Start();
-            Assert.True(Attend(() => maintenance.Get_ReservationRemoteApplication(mdp, lic, false).Guid == Guid.Empty));
+            // The job ends on a message box: it runs on a thread of its own and the box is closed as a user would
+            Thread job = new Thread(() => { try { SynCom.GetReservationRemoteSynchro(); } catch (TypeInitializationException) { } }) { IsBackground = true };
+            job.Start();
+            Assert.True(Attend(() => { FermeBoites(); return !job.IsAlive; }));
+            Assert.Equal(Guid.Empty, maintenance.Get_ReservationRemoteApplication(mdp, lic, false).Guid);
             Assert.Equal(reservation.Application, new IniFile(ClassConst.Path_IniVGSYNC).IniReadValue("LOGICIEL", "GUID"));
         }
 

@@ -15,7 +15,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// SynSync (issue 9): one Server on a free loopback port for the class, clients of the first commit's Client class
+    /// SynSync (issue 9): one Server on a free port for the class, clients of the first commit's Client class
     /// registered in APPLICATIONS; [SERVICE] ADRESSEMACWHITE names a MAC no interface has, so GetMonIp keeps 127.0.0.1.
     /// Client.IsListening is static: disposing one client stops the others' listeners, so the server's pushes to them
     /// fail; the server's communication timeout is short and each test starts once the server is done pushing.
@@ -45,8 +45,8 @@ namespace Backend.Tests
                 Port = ((IPEndPoint)free.LocalEndpoint).Port;
                 free.Stop();
 
-                Server.DefaultCommunicationTimeoutInSeconds = 2;
-                Server = new Server(ServerGuid, true, Port) { SQLMode = SQLMode.SQLCompact, DefaultIntervalToLogActivity = 1, StatsMode = true };
+                Server.DefaultCommunicationTimeoutInSeconds = 5;
+                Server = new Server(ServerGuid, false, Port) { SQLMode = SQLMode.SQLCompact, DefaultIntervalToLogActivity = 1, StatsMode = true };
                 Server.StartServer();
             }
 
@@ -154,6 +154,25 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void SoftLicenceAndGroupReceiversReachTheRegisteredApplications()
+        {
+            ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
+            using (Client a = NewClient(out receivedA, out labelA))
+            using (Client b = NewClient(out receivedB, out labelB))
+            {
+                ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+                b.OnXmlWDCommand += (name, p) => { commands.Enqueue(name); return true; };
+                Connect(a, labelA);
+                Connect(b, labelB);
+
+                a.SendMessage(Xml(Guid.NewGuid().ToString(), labelA, "VEGA5^SYNSYNCTEST", "ParLicence"));
+                a.SendMessage(Xml(Guid.NewGuid().ToString(), labelA, "VEGA", "ParGroupe"));
+
+                Assert.True(WaitFor(() => commands.Contains("ParLicence") && commands.Contains("ParGroupe")));
+            }
+        }
+
+        [Fact]
         public void AdminCommandsAreAnsweredThroughOnMessageReceived()
         {
             ConcurrentQueue<string> received; string label;
@@ -190,6 +209,13 @@ namespace Backend.Tests
                 client.AutoLogMessages();
                 Assert.True(answered(() => client.GetClientListFromServer(), m => File.Exists(log) && File.ReadAllText(log).Contains("GetClientList")), "AutoLogMessages");
                 client.AutoLogMessages();
+
+                bool newMessages = false;
+                NewMessages onNewMessages = () => newMessages = true;
+                fixture.Server.OnNewMessages += onNewMessages;
+                client.SendMessage(Xml(Guid.NewGuid().ToString(), label, ServerGuid, "NewMessages"));
+                Assert.True(WaitFor(() => newMessages), "NewMessages");
+                fixture.Server.OnNewMessages -= onNewMessages;
 
                 string other = Guid.NewGuid().ToString();
                 client.SendMessage(Xml(other, label, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
@@ -256,7 +282,7 @@ namespace Backend.Tests
                 string delivered = Guid.NewGuid().ToString(), undelivered = Guid.NewGuid().ToString();
                 a.SendMessage(Xml(delivered, labelA, labelB, "Bonjour"));
                 a.SendMessage(Xml(undelivered, labelA, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
-                Assert.True(WaitFor(() => receivedA.Contains("FOUND")));
+                Assert.True(WaitFor(() => receivedA.Contains("FOUND") && receivedA.Contains("NOT FOUND")));
 
                 typeof(Server).GetMethod("ClearOldMessagesTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fixture.Server, new object[] { null, null });
 
@@ -279,7 +305,8 @@ namespace Backend.Tests
             using (Client client = NewClient(out received, out label))
                 Connect(client, label);
 
-            Assert.True(WaitFor(() => File.Exists(activity) && DateTime.Parse(File.ReadAllText(activity)) > DateTime.Now.AddMinutes(-1)));
+            DateTime written;
+            Assert.True(WaitFor(() => File.Exists(activity) && DateTime.TryParse(File.ReadAllText(activity), out written) && written > DateTime.Now.AddMinutes(-1)));
             Assert.True(WaitFor(() => File.Exists(stats) && File.ReadAllText(stats).Contains("TreatReceiveData took")));
         }
     }

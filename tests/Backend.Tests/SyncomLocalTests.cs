@@ -27,6 +27,8 @@ namespace Backend.Tests
             IniFile ini = new IniFile(ClassConst.rep_travail + "config.ini");
             ini.IniWriteValue("WS", "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx");
             ini.IniWriteValue("WS", "URLMAINTENANCE", "http://127.0.0.1:9/WcfRemoteSynchoMaintenance.svc");
+            // The tests are the host application: syncomexe is not started from them (SERVICE/START).
+            ini.IniWriteValue("SERVICE", "START", "0");
             syn = new SynCom();
             lic = Licence();
         }
@@ -223,7 +225,7 @@ namespace Backend.Tests
                 string lu = Post(a, "LOGB^" + lic);
                 Assert.True(syn.MessageTraite(b, lu));
                 Assert.Equal(1, syn.purgeBDD(true));
-                Assert.False(syn.MessageEstPresent(lu));
+                Assert.False(syn.MessageEstPresent(lu), "purgeBDD");
 
                 // The processed row of a purged message goes, its left-over binary too.
                 Assert.True(syn.purgeMessageTraites(100) >= 1);
@@ -231,7 +233,7 @@ namespace Backend.Tests
                 File.WriteAllText(ClassConst.rep_binaire(false) + lu, "reste");
                 Assert.DoesNotContain(lu, syn.SearchBinariesWithoutMessage(true));
                 syn.purgeBinaire();
-                Assert.False(File.Exists(ClassConst.rep_binaire(false) + lu));
+                Assert.False(File.Exists(ClassConst.rep_binaire(false) + lu), "purgeBinaire");
                 Assert.True(syn.ClearArchives());
                 Assert.Equal(0, ClassSQL.NbEnreg("SELECT COUNT(*) FROM ARCHIVES"));
 
@@ -241,13 +243,13 @@ namespace Backend.Tests
                 string fichier = ClassConst.rep_travail + "20200101-" + vieux + ".xml";
                 File.WriteAllText(fichier, "<SyncCom/>");
                 syn.purgeMessageQuandToutLu(vieux, b);
-                Assert.False(syn.MessageEstPresent(vieux));
+                Assert.False(syn.MessageEstPresent(vieux), "purgeMessageQuandToutLu");
                 Assert.True(File.Exists(Path.Combine(ClassConst.rep_histo() + "20200101", "20200101-" + vieux + ".xml")));
 
                 string log = Path.Combine(ClassConst.rep_log, DateTime.Now.AddDays(-400).ToString("yyyyMMdd") + "-log.txt");
                 File.WriteAllText(log, "ancien");
                 syn.purgeLogs();
-                Assert.False(File.Exists(log));
+                Assert.False(File.Exists(log), "purgeLogs");
                 syn.OptimiseDatabase();
                 Assert.True(syn.ApplicationEstEnregistre(a));
             }
@@ -314,17 +316,149 @@ namespace Backend.Tests
             string dossier = Path.Combine(ClassConst.rep_VegaFiles, "w" + lic);
             Directory.CreateDirectory(dossier);
             syn.FileWatch(a, "LOGB^" + lic, "1.0", ClassConst.rep_VegaFiles);
-            File.WriteAllText(Path.Combine(ClassConst.rep_VegaFiles, "test.txt"), "ignoré");
             string fichier = Path.Combine(dossier, "note.doc");
-            File.WriteAllText(fichier, "contenu");
-
+            // The watcher starts in the background: the file is written again until a message shows.
+            for (int i = 0; i < 20 && ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'") == 0; i++)
+            {
+                File.WriteAllText(Path.Combine(ClassConst.rep_VegaFiles, "test.txt"), "ignoré " + i);
+                File.WriteAllText(fichier, "contenu " + i);
+                System.Threading.Thread.Sleep(500);
+            }
             string sql = "SELECT MESSAGE FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
-            for (int i = 0; i < 100 && ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'") == 0; i++)
-                System.Threading.Thread.Sleep(100);
-            System.Threading.Thread.Sleep(1000);
             var messages = ClassSQL.ExecuteAvecRetour(sql).Select(r => r[0].ToString()).ToList();
             Assert.Contains(messages, m => m.Contains("BINAIRE_Add") && m.Contains(fichier));
             Assert.DoesNotContain(messages, m => m.Contains("test.txt"));
+        }
+
+        // Job 10
+        [Fact]
+        public void ExportToAnotherStationAndVm3LocalExport()
+        {
+            // The other station is a loopback listener: it records what it is told.
+            int port;
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start(); port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+            var gare = new System.Net.HttpListener();
+            gare.Prefixes.Add("http://127.0.0.2:" + port + "/");
+            gare.Start();
+            var demandes = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var ecoute = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var c = gare.GetContext();
+                        demandes.Enqueue(c.Request.RawUrl);
+                        byte[] r = System.Text.Encoding.UTF8.GetBytes(c.Request.RawUrl.StartsWith("/GETNOM") ? "GARE2" : "OK");
+                        c.Response.OutputStream.Write(r, 0, r.Length);
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            });
+            ecoute.IsBackground = true;
+            ecoute.Start();
+            int portGare = ClassConst.PortWebServerGare;
+            ClassConst.PortWebServerGare = port;
+            string guid = Guid.NewGuid().ToString();
+            try
+            {
+                syn.AddGare("127.0.0.2", guid);
+                syn.StartExport(SynCom.ExportType.MONTPARNASSE, true, guid, "Export/export_" + guid);
+                Assert.True(syn.EndExport("", ""));
+                Assert.Contains(demandes, d => d.StartsWith("/EXPORTFILEREADY?") && d.Contains(guid));
+            }
+            finally
+            {
+                ClassConst.PortWebServerGare = portGare;
+                syn.deleteGare("127.0.0.2");
+                gare.Stop();
+            }
+
+            // VM3 local export: messages for MOBILE go to the export, which ends as one binary message.
+            string a = Registered("LOGA"), mobile = Registered("MOBILE");
+            syn.StartExport(SynCom.ExportType.VM3LOCAL, true, "", "");
+            string id = Post(a, "MOBILE^" + lic);
+            Assert.False(syn.MessageEstPresent(id));
+            Assert.True(syn.EndExport("MOBILE^" + lic, a));
+            string binaire = SynCom.Config.GetMessageExport();
+            Assert.True(syn.MessageEstPresent(binaire));
+            string export = File.ReadAllText(ClassConst.rep_binaire(false) + binaire);
+            Assert.StartsWith("{ \"Export\": [", export);
+            Assert.Contains(id, export);
+            string apres = Post(a, "MOBILE^" + lic);
+            Assert.True(syn.MessageEstPresent(apres));
+        }
+
+        // Job 11
+        [Fact]
+        public void ConfigurationAndState()
+        {
+            int timeout = SynCom.Config.TimeOut;
+            try
+            {
+                SynCom.Config.TimeOut = 12345;
+                syn.SauvegardeConfiguration();
+                Assert.Equal("12345", new IniFile(ClassConst.rep_travail + "config.ini").IniReadValue("SERVICE", "TIMEOUT"));
+            }
+            finally
+            {
+                SynCom.Config.TimeOut = timeout;
+                syn.SauvegardeConfiguration();
+            }
+            Assert.Equal(ClassConst.rep_travail, syn.GetRepertoireTravail());
+            SynCom.ms_myIni.IniWriteValue("SERVICE", "SYNCHROSYNCHRONE", "1");
+            Assert.True(syn.SynSyncActive());
+            SynCom.ms_myIni.IniWriteValue("SERVICE", "SYNCHROSYNCHRONE", "0");
+            Assert.False(syn.SynSyncActive());
+
+            syn.GetVersion();
+            syn.TestAccesDB();
+            string etat = syn.StateSynchroNetwork(0);
+            Assert.StartsWith(SynCom.Config.Identifiant + "^", etat);
+            Assert.Contains(Environment.MachineName, etat);
+            Assert.True(syn.IsStarted(System.Diagnostics.Process.GetCurrentProcess().ProcessName));
+            Assert.False(syn.IsStarted("absent" + lic));
+
+            Assert.True(syn.CreateFileArchitectureFile());
+            string[] archi = File.ReadAllLines(Path.Combine(ClassConst.rep_travail, ClassConst.NAMEFILEARCHIFILE));
+            Assert.Equal("d-" + ClassConst.rep_Vega, archi[0]);
+            Assert.Contains("\td-syncom", archi);
+            Assert.Contains("\t\tf-config.ini", archi);
+
+            string motDePasse = syn.CalculPasswordExportVM3(lic);
+            Assert.NotEqual("Erreur", motDePasse);
+            Assert.Equal(motDePasse, syn.CalculPasswordExportVM3(lic));
+        }
+
+        // Job 12
+        [Fact]
+        public void DailyReportAndEligibilityTest()
+        {
+            string a = Registered("LOGA");
+            SynCom.ms_myIni.IniWriteValue("RAPPORT", "VEGARELANCESERVICE", "3");
+            SynRapport rapport = new SynRapport(syn);
+            Assert.Contains(a, rapport.rapport);
+            Assert.Contains("Relance du service via Vega5 : 3", rapport.rapport);
+            string depot = "/tmp/syncom-tests-mail";
+            Directory.CreateDirectory(depot);
+            int avant = Directory.GetFiles(depot).Length;
+            rapport.Mail();
+            string[] mails = Directory.GetFiles(depot);
+            Assert.Equal(avant + 1, mails.Length);
+            Assert.Contains(mails, f => File.ReadAllText(f).Contains(rapport.objet));
+            Assert.Equal("0", SynCom.ms_myIni.IniReadValue("RAPPORT", "VEGARELANCESERVICE"));
+
+            syn.InitEligibilityTest((int)TypeEligibilityReport.Local);
+            syn.DoEligibilityTest(TypeEligibilityReport.Local);
+            Assert.Equal(Environment.MachineName, syn.currentReport.ComputerName);
+            Assert.NotEqual(ResultEligibilityTest.NoDefine, syn.currentReport.Passed);
+            Assert.Contains("locale", syn.GetEligibilitySummary());
+            syn.SaveCurrentReportOnDisk();
+            string html = File.ReadAllText(syn.currentReport.ReportFilePath);
+            Assert.Contains(Environment.MachineName, html);
+            Assert.DoesNotContain("$COMPUTERNAME$", html);
         }
 
         // Rule: a message reaches only the applications that share with its sender.

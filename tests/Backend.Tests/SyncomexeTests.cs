@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using BravaTor;
@@ -20,21 +19,26 @@ namespace Backend.Tests
     /// test root (the test process is its application side, a syncomexe process serves it on 127.0.0.2); station B,
     /// the local master, is a second syncomexe process with its own root on 127.0.0.3. AddGare refuses 127.0.0.1,
     /// so the stations use .2 and .3. B learns of A the way a station is recorded on the master (its MONTPARNASSES
-    /// row and its message tables), written into B's database before the exchange.
+    /// row and its message tables), written into B's database before the exchange. For the remote half, station A is
+    /// the web-service master of the SOAP stand-in (stubs/ServiceDonnees).
     /// </summary>
-    public class SyncomexeTests : IDisposable
+    public class SyncomexeTests : IClassFixture<StandIns>, IDisposable
     {
         const string IpA = "127.0.0.2", IpB = "127.0.0.3";
+        const string CRYPTAGE_KEY = "CRYPTAGE_KEY_PLACEHOLDER";
         static readonly int Port = PortLibre();
         static readonly string GuidA = Guid.NewGuid().ToString();
         readonly string guidB = Guid.NewGuid().ToString();
         readonly string licence = new Random().Next(100000, 999999).ToString();
         readonly string racineA, racineB;
         readonly List<Process> processus = new List<Process>();
+        readonly List<string[]> anciennes = new List<string[]>();
+        readonly StandIns centre;
         SynCom syn;
 
-        public SyncomexeTests()
+        public SyncomexeTests(StandIns centre)
         {
+            this.centre = centre;
             racineA = TestRoot.Init();
             racineB = Path.Combine(Path.GetTempPath(), "vega5-gareB-" + Guid.NewGuid().ToString("N"));
             Prepare();
@@ -46,10 +50,17 @@ namespace Backend.Tests
         void Prepare()
         {
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
-            foreach (string[] cle in new[] { new[] { "GUID", GuidA }, new[] { "ADRESSE", IpA }, new[] { "PORTGARE", Port.ToString() }, new[] { "NOM", "GareA" }, new[] { "START", "1" }, new[] { "MASTERLOCAL", "0" } })
-                SynCom.ms_myIni.IniWriteValue("SERVICE", cle[0], cle[1]);
-            foreach (string[] cle in new[] { new[] { "TIMERSYNCHRODISTANTE", "300" }, new[] { "UTILISEWS", "0" }, new[] { "MASTER", "0" }, new[] { "NOMADE", "0" }, new[] { "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx" } })
-                SynCom.ms_myIni.IniWriteValue("WS", cle[0], cle[1]);
+            // What server-mode tests may have left in this process
+            ClassConst.ModeWebService = false;
+            ClassConst.rep_WsBinaire = "";
+            // Station A: a plain station (no web service, not master) on 127.0.0.2; the keys are given back in Dispose.
+            foreach (string[] cle in new[] { new[] { "SERVICE", "GUID", GuidA }, new[] { "SERVICE", "ADRESSE", IpA }, new[] { "SERVICE", "PORTGARE", Port.ToString() },
+                new[] { "SERVICE", "NOM", "GareA" }, new[] { "SERVICE", "START", "1" }, new[] { "SERVICE", "MASTERLOCAL", "0" }, new[] { "WS", "TIMERSYNCHRODISTANTE", "300" },
+                new[] { "WS", "UTILISEWS", "0" }, new[] { "WS", "MASTER", "0" }, new[] { "WS", "NOMADE", "0" }, new[] { "WS", "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx" } })
+            {
+                anciennes.Add(new[] { cle[0], cle[1], SynCom.ms_myIni.IniReadValue(cle[0], cle[1]) });
+                SynCom.ms_myIni.IniWriteValue(cle[0], cle[1], cle[2]);
+            }
             SynCom.Config.Load();
             syn = new SynCom();
             foreach (string table in new[] { "MONTPARNASSES", "MESSAGES", "MESSAGES_PRIORITAIRES", "MESSAGESTRAITESRESEAU", "MESSAGESTRAITESRESEAU_PRIORITAIRES" })
@@ -67,6 +78,9 @@ namespace Backend.Tests
             {
                 try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception) { }
             }
+            foreach (string[] cle in anciennes)
+                SynCom.ms_myIni.IniWriteValue(cle[0], cle[1], cle[2]);
+            SynCom.Config = new SynConfig();
         }
 
         static int PortLibre()
@@ -147,6 +161,42 @@ namespace Backend.Tests
             return id;
         }
 
+        string Message(string id, string emetteur, string destinataire)
+        {
+            syn.xml_RAZMessage();
+            syn.xml_addMessage(id, emetteur, "1.0", destinataire, "", "TEST_Add", 0);
+            syn.xml_addItem(id, "CHAMP", "valeur", "1");
+            return syn.xml_getXML();
+        }
+
+        static string Crypte(string valeur)
+        {
+            return SynSecure.Crypte.CrypteChaine(valeur, CRYPTAGE_KEY, CRYPTAGE_KEY);
+        }
+
+        [Fact]
+        public void WebServiceMasterSendsToTheServerAndReceivesFromIt()
+        {
+            SynCom.ms_myIni.IniWriteValue("WS", "MASTER", "1");
+            SynCom.ms_myIni.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
+            SynCom.Config = new SynConfig();
+            string distante = Guid.NewGuid() + "^MOBILE^" + licence;
+            Assert.True(syn.ApplicationEnregistre(distante));
+            Assert.True(syn.EnregistreApplicationOnWS());
+            Assert.True(syn.ApplicationDesenregistre(distante));
+            string locale = Guid.NewGuid() + "^VEGA5^" + licence;
+            Assert.True(syn.ApplicationEnregistre(locale));
+            Assert.True(syn.EnregistreApplicationOnWS());
+            Assert.Equal("OK", syn.MessagePoste(locale, Message(Guid.NewGuid().ToString(), locale, distante)));
+
+            Syncomexe(racineA, IpA);
+            Assert.True(Attendre(() => syn.getNbMessagesOnWS(distante) == 1), "the message did not reach the server");
+
+            string retour = Guid.NewGuid().ToString();
+            new ServiceDonnees { Url = centre.UrlDonnees }.MessagesPoste(Crypte(SynSecure.Secure.GetMotDePasseWS()), Crypte(Message(retour, distante, locale)), Crypte(distante), false);
+            Assert.True(Attendre(() => syn.MessageReception(locale).Contains(retour)), "the message queued on the server did not arrive");
+        }
+
         [Fact]
         public void StationServerAnswersTheJ7Jobs()
         {
@@ -157,7 +207,11 @@ namespace Backend.Tests
             syn.SaveApplicationToOneGare(IpB);
             Assert.Equal(IpB, SynCom.ms_myIni.IniReadValue("APPLICATIONS", appB.Split('^')[0]));
             Assert.Equal("OUI", Http(IpB, "ESTMASTER:"));
+            Assert.Equal("0", Http(IpB, "NBMESSAGESMONTPARNASSES?" + GuidA));
             Assert.Equal("", Http(IpB, "MD5:" + Guid.NewGuid()));
+            // A name given on a station goes to its master.
+            Assert.True(syn.UpdateApplicationName(appB, "Accueil"));
+            Assert.Equal(1, SqlB("SELECT COUNT(*) FROM APPLICATIONS WHERE APPLICATION = '" + appB + "' AND NAME = 'Accueil'"));
         }
 
         [Fact]
@@ -209,97 +263,38 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void SyncomexeEndsWhenTheServiceIsSwitchedOff()
+        public void StartStopServiceStartsAndStopsSyncomexe()
         {
-            Process p = Syncomexe(racineA, IpA);
+            // The programs sit in rep_program(), the root, as in c:\Vega5\ on Windows.
+            List<string> liens = new List<string>();
+            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+                if (f.EndsWith(".exe") || f.EndsWith(".dll") || f.EndsWith(".so") || f.EndsWith(".config"))
+                    liens.Add(f);
+            Process.Start(new ProcessStartInfo("ln", "-s \"" + string.Join("\" \"", liens) + "\" \"" + racineA + "\"") { UseShellExecute = false }).WaitForExit();
+            try
+            {
+                syn.StartStopService(true);
+                Assert.True(Attendre(() => Http(IpA, "TEST") == "OK"), "syncomexe not started");
 
-            syn.StartStopService(false);
-
-            Assert.True(p.WaitForExit(20000));
-            Assert.Equal("0", SynCom.ms_myIni.IniReadValue("SERVICE", "START"));
-            SynCom.ms_myIni.IniWriteValue("SERVICE", "START", "1");
-
-            // Switched off in its config.ini only, the program leaves its loop by itself.
-            p = Syncomexe(racineB, IpB);
-            new IniFile(Path.Combine(racineB, "syncom", "config.ini")).IniWriteValue("SERVICE", "START", "0");
-            Assert.True(p.WaitForExit(20000));
-        }
-    }
-
-    /// <summary>
-    /// syncomexe's remote half (WS_syn) against the SOAP stand-in on a web-service master: a message posted locally for a
-    /// remote application reaches the server, and one queued there for a local application arrives.
-    /// </summary>
-    public class SyncomexeWebServiceTests : IClassFixture<StandIns>, IDisposable
-    {
-        const string CRYPTAGE_KEY = "CRYPTAGE_KEY_PLACEHOLDER";
-        readonly StandIns centre;
-        IniFile config;
-        SynCom syn;
-
-        public SyncomexeWebServiceTests(StandIns centre)
-        {
-            this.centre = centre;
-            TestRoot.Init();
-            Prepare();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void Prepare()
-        {
-            ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
-            config = new IniFile(ClassConst.rep_travail + "config.ini");
-            config.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
-            config.IniWriteValue("WS", "MASTER", "1");
-            config.IniWriteValue("WS", "SERVERPROD", "0");
-            SynCom.Config = new SynConfig();
-            // WS_syn reads config.ini once per process; the stand-in of this class listens on its own port.
-            typeof(syncomexe.WS_syn).GetField("m_config", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new SynConfig());
-            syn = new SynCom();
-        }
-
-        public void Dispose()
-        {
-            foreach (string cle in new[] { "URLDONNEES", "MASTER", "SERVERPROD" })
-                config.IniWriteValue("WS", cle, "");
-            SynCom.Config = new SynConfig();
-        }
-
-        string Message(string id, string emetteur, string destinataire)
-        {
-            syn.xml_RAZMessage();
-            syn.xml_addMessage(id, emetteur, "1.0", destinataire, "", "TEST_Add", 0);
-            syn.xml_addItem(id, "CHAMP", "valeur", "1");
-            return syn.xml_getXML();
-        }
-
-        static string Crypte(string valeur)
-        {
-            return SynSecure.Crypte.CrypteChaine(valeur, CRYPTAGE_KEY, CRYPTAGE_KEY);
+                syn.StartStopService(false);
+                Assert.True(Attendre(() => !syn.IsStarted("syncomexe") && Http(IpA, "TEST") == ""), "syncomexe not stopped");
+                Assert.Equal("0", SynCom.ms_myIni.IniReadValue("SERVICE", "START"));
+            }
+            finally
+            {
+                foreach (string f in liens) File.Delete(Path.Combine(racineA, Path.GetFileName(f)));
+                SynCom.ms_myIni.IniWriteValue("SERVICE", "START", "1");
+            }
         }
 
         [Fact]
-        public void MessagesGoToTheServerAndComeBackForALocalApplication()
+        public void SyncomexeEndsWhenTheServiceIsSwitchedOff()
         {
-            string lic = new Random().Next(100000, 999999).ToString();
-            string distante = Guid.NewGuid() + "^MOBILE^" + lic;
-            Assert.True(syn.ApplicationEnregistre(distante));
-            Assert.True(syn.EnregistreApplicationOnWS());
-            Assert.True(syn.ApplicationDesenregistre(distante));
-            string locale = Guid.NewGuid() + "^VEGA5^" + lic;
-            Assert.True(syn.ApplicationEnregistre(locale));
-            Assert.True(syn.EnregistreApplicationOnWS());
+            Process p = Syncomexe(racineB, IpB);
 
-            string id = Guid.NewGuid().ToString();
-            Assert.Equal("OK", syn.MessagePoste(locale, Message(id, locale, distante)));
-            Assert.True(syncomexe.WS_syn.SendLoop());
-            Assert.Equal(1L, syn.getNbMessagesOnWS(distante));
+            new IniFile(Path.Combine(racineB, "syncom", "config.ini")).IniWriteValue("SERVICE", "START", "0");
 
-            string retour = Guid.NewGuid().ToString();
-            ServiceDonnees ws = new ServiceDonnees { Url = centre.UrlDonnees };
-            ws.MessagesPoste(Crypte(SynSecure.Secure.GetMotDePasseWS()), Crypte(Message(retour, distante, locale)), Crypte(distante), false);
-            Assert.True(syncomexe.WS_syn.Get());
-            Assert.Contains(retour, syn.MessageReception(locale));
+            Assert.True(p.WaitForExit(20000));
         }
     }
 }

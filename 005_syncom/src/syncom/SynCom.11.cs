@@ -514,7 +514,7 @@ namespace syncom
             {
                 // executable is a process name without the ".exe" extension, which
                 // GetProcessesByName expects.
-                return (Process.GetProcessesByName(executable).Length > 0);
+                return (Tools.GetProcessesByName(executable).Length > 0);
             }
             catch (Exception ex)
             {
