@@ -15,6 +15,16 @@ namespace Backend.Tests
         static readonly object verrou = new object();
         static string racine;
 
+        /// <summary>
+        /// Runs when the test assembly is loaded: Mono may run the static initializers of the code under test (ClassConst,
+        /// SynCom, ClassSQL) as soon as it compiles a test method that names them, before the method calls Init.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void AuChargement()
+        {
+            Init();
+        }
+
         public static string Init()
         {
             lock (verrou)
@@ -30,4 +40,11 @@ namespace Backend.Tests
             }
         }
     }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>The compiler's marker for a module initializer, which .NET Framework 4.8 does not define.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
 }
