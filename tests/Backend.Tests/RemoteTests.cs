@@ -45,7 +45,7 @@ namespace Backend.Tests
             Lance("MaintenanceStandIn.exe", port + " " + UrlDonnees, racine, SortieMaintenance);
         }
 
-        static int PortLibre()
+        internal static int PortLibre()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

@@ -220,7 +220,9 @@ namespace Backend.Tests
             syn.SetLocalMaster(true);
             try
             {
+                // The purges look at every message and every known station: both start empty.
                 ClassSQL.Execute("DELETE FROM MESSAGES");
+                ClassSQL.Execute("DELETE FROM MONTPARNASSES");
                 string a = Registered("LOGA"), b = Registered("LOGB");
                 string lu = Post(a, "LOGB^" + lic);
                 Assert.True(syn.MessageTraite(b, lu));
