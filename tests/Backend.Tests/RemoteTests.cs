@@ -98,6 +98,8 @@ namespace Backend.Tests
         readonly StandIns centre;
         readonly IniFile config;
         readonly SynCom syn;
+        /// <summary>The licence file and vgsync.ini of the root as they were, put back after each test.</summary>
+        readonly Dictionary<string, byte[]> fichiers = new Dictionary<string, byte[]>();
 
         public RemoteTests(StandIns centre)
         {
@@ -111,6 +113,8 @@ namespace Backend.Tests
             config.IniWriteValue("WS", "SERVERPROD", "0");
             SynCom.Config = new SynConfig();
             syn = new SynCom();
+            foreach (string fichier in new[] { ClassConst.Path_LicenceFile, ClassConst.Path_IniVGSYNC })
+                fichiers[fichier] = File.Exists(fichier) ? File.ReadAllBytes(fichier) : null;
         }
 
         public void Dispose()
@@ -118,6 +122,11 @@ namespace Backend.Tests
             foreach (string cle in new[] { "URLDONNEES", "URLMAINTENANCE", "MASTER", "SERVERPROD" })
                 config.IniWriteValue("WS", cle, "");
             SynCom.Config = new SynConfig();
+            foreach (KeyValuePair<string, byte[]> fichier in fichiers)
+            {
+                if (fichier.Value == null) File.Delete(fichier.Key);
+                else File.WriteAllBytes(fichier.Key, fichier.Value);
+            }
         }
 
         static string Licence() { lock (hasard) return hasard.Next(100000, 999999).ToString(); }
