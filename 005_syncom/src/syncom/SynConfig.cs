@@ -22,7 +22,7 @@ namespace syncom
         public bool CopyFile = false; // permet de faire une copie des fichier xml envoyer
         public bool Trace = false; // permet d'afficher la trace a l'ecran
         public int NiveauLog = 0; //niveau de tracabilite des logs
-        public String WSDirectoryLog = "c:\\Vega5\\syncom\\";
+        public String WSDirectoryLog = BravaTor.ClassConst.CheminVega("c:\\Vega5\\syncom\\");
 
         // REPERTOIRE DES BINAIR SUR LE WEB SERVICE OU MASTER DISTANT
         public String WSDirectoryBinary = ""; //anciennement BINARIRESSAUVEGARDE
@@ -90,7 +90,7 @@ namespace syncom
         public int LimitMessagesInTable = 1000; // limit de message a savoir avant envois serveur
         public int TimeoutManageLimitMessage = 120000; // timer d'exec du manage limit message
         public int TimeDisconnectLimit = 900000;// déconnexion toutes les 15 min
-        public String PathDirectorySavedBinary = @"C:\vega5\syncom\binairessauvegarde";
+        public String PathDirectorySavedBinary = BravaTor.ClassConst.CheminVega(@"C:\vega5\syncom\binairessauvegarde");
         public int CoeffSlowMachine = 10; // 10 = multiplié par 1 
         public bool UseServeurProd = true;
         public bool AutoRepareBD = true;
