@@ -96,37 +96,38 @@ namespace Backend.Tests
         const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";
         static readonly Random hasard = new Random();
         readonly StandIns centre;
-        readonly IniFile config;
         readonly SynCom syn;
-        /// <summary>The licence file and vgsync.ini of the root as they were, put back after each test.</summary>
+        /// <summary>config.ini (which SynConfig.Save rewrites), the licence file and vgsync.ini of the root as they were,
+        /// put back after each test.</summary>
         readonly Dictionary<string, byte[]> fichiers = new Dictionary<string, byte[]>();
+        readonly List<string> locales = new List<string>();
 
         public RemoteTests(StandIns centre)
         {
             this.centre = centre;
             TestRoot.Init();
             ClassSQL.SetChoixBdd(ClassSQL.ChoixBDD.COMPACTSQLCE);
-            config = new IniFile(ClassConst.rep_travail + "config.ini");
+            foreach (string fichier in new[] { ClassConst.rep_travail + "config.ini", ClassConst.Path_LicenceFile, ClassConst.Path_IniVGSYNC })
+                fichiers[fichier] = File.Exists(fichier) ? File.ReadAllBytes(fichier) : null;
+            IniFile config = new IniFile(ClassConst.rep_travail + "config.ini");
             config.IniWriteValue("WS", "URLDONNEES", centre.UrlDonnees);
             config.IniWriteValue("WS", "URLMAINTENANCE", centre.UrlMaintenance);
             config.IniWriteValue("WS", "MASTER", "1");
             config.IniWriteValue("WS", "SERVERPROD", "0");
             SynCom.Config = new SynConfig();
             syn = new SynCom();
-            foreach (string fichier in new[] { ClassConst.Path_LicenceFile, ClassConst.Path_IniVGSYNC })
-                fichiers[fichier] = File.Exists(fichier) ? File.ReadAllBytes(fichier) : null;
         }
 
         public void Dispose()
         {
-            foreach (string cle in new[] { "URLDONNEES", "URLMAINTENANCE", "MASTER", "SERVERPROD" })
-                config.IniWriteValue("WS", cle, "");
-            SynCom.Config = new SynConfig();
+            foreach (string app in locales)
+                syn.ApplicationDesenregistre(app);
             foreach (KeyValuePair<string, byte[]> fichier in fichiers)
             {
                 if (fichier.Value == null) File.Delete(fichier.Key);
                 else File.WriteAllBytes(fichier.Key, fichier.Value);
             }
+            SynCom.Config = new SynConfig();
         }
 
         static string Licence() { lock (hasard) return hasard.Next(100000, 999999).ToString(); }
@@ -136,9 +137,16 @@ namespace Backend.Tests
         /// <summary>Registers the application locally, then every local application on the server.</summary>
         string Enregistre(string logiciel, string licence)
         {
-            string app = App(logiciel, licence);
-            Assert.True(syn.ApplicationEnregistre(app));
+            string app = Local(App(logiciel, licence));
             Assert.True(syn.EnregistreApplicationOnWS());
+            return app;
+        }
+
+        /// <summary>Registers the application in the local database, for this test only.</summary>
+        string Local(string app)
+        {
+            Assert.True(syn.ApplicationEnregistre(app));
+            locales.Add(app);
             return app;
         }
 
@@ -291,8 +299,7 @@ namespace Backend.Tests
         {
             string a = App("VEGA5", Licence());
             syn.RecalculCursorOnServer(a);
-            lock (centre.SortieMaintenance)
-                Assert.Contains("RecalculCursor " + a, centre.SortieMaintenance);
+            Assert.True(Attend(() => { lock (centre.SortieMaintenance) return centre.SortieMaintenance.Contains("RecalculCursor " + a); }));
         }
 
         [Fact]
@@ -341,7 +348,7 @@ namespace Backend.Tests
         {
             string lic = Licence();
             string dest = App("VEGA5", lic);
-            Assert.True(syn.ApplicationEnregistre(dest));
+            Local(dest);
             string id = syn.SendLockRecordingOnServer(App("VEGA5", lic), dest, "8", "CLIENT", "f");
             Assert.True(syn.GetLockRecordingOnServer());
             Assert.Contains(id, syn.GetRecordingLockLocal(dest));
@@ -364,7 +371,7 @@ namespace Backend.Tests
         {
             string lic = Licence();
             string emetteur = App("VEGA5", lic), dest = App("VEGA5", lic);
-            Assert.True(syn.ApplicationEnregistre(dest));
+            Local(dest);
             string id = syn.SendLockRecordingOnServer(emetteur, dest, "9", "CLIENT", "f");
             Assert.True(syn.GetAllLockForMeOnServer(dest));
             Assert.True(syn.UnLockRecordingLocalById(id, dest, emetteur));
@@ -380,7 +387,7 @@ namespace Backend.Tests
         {
             string lic = Licence();
             string a = App("VEGA5", lic), mobile = "MOBILE^" + lic;
-            Assert.True(syn.ApplicationEnregistre(a));
+            Local(a);
             string id = syn.GetGuid();
             syn.StartExport(SynCom.ExportType.VM3SENDONSERVER, true, "", "");
             Assert.Equal("OK", syn.MessagePoste(a, Message(id, a, mobile)));

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Xunit.Abstractions;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Xunit.TestCollectionOrderer("Backend.Tests.OrdreDesClasses", "Backend.Tests")]
 
 namespace Backend.Tests
 {
@@ -38,6 +42,21 @@ namespace Backend.Tests
                 racine = dossier;
                 return racine;
             }
+        }
+    }
+}
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Runs the test classes in the order of their names, the same from one build to the next: the jobs that show
+    /// windows from a thread of their own (FtpTests) run before the classes that drive the test window.
+    /// </summary>
+    public class OrdreDesClasses : Xunit.ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
         }
     }
 }
