@@ -269,32 +269,29 @@ namespace Backend.Tests
         /// </summary>
         static List<string> RepondreNon(Action action)
         {
-            // The action runs on a thread of its own whose timer ticks inside the message box's modal loop, as in a
-            // program with a window.
             List<string> titres = new List<string>();
-            Exception erreur = null;
-            Thread fil = new Thread(() =>
+            bool fini = false;
+            Thread veille = new Thread(() =>
             {
-                System.Windows.Forms.Timer reponse = new System.Windows.Forms.Timer { Interval = 100 };
-                reponse.Tick += (s, e) =>
+                while (!fini)
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                        if (f.GetType().Name == "MessageBoxForm" && f.Tag == null)
-                        {
-                            f.Tag = "vu";
-                            titres.Add(f.Text);
-                            f.DialogResult = DialogResult.No;
-                        }
-                };
-                reponse.Start();
-                try { action(); }
-                catch (Exception ex) { erreur = ex; }
-                finally { reponse.Stop(); }
-            });
-            fil.SetApartmentState(ApartmentState.STA);
-            fil.Start();
-            Assert.True(fil.Join(TimeSpan.FromSeconds(120)), "the action did not end");
-            if (erreur != null) throw new Exception("action", erreur);
+                    Thread.Sleep(100);
+                    try
+                    {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                            if (f.GetType().Name == "MessageBoxForm" && f.Tag == null)
+                            {
+                                f.Tag = "vu";
+                                lock (titres) titres.Add(f.Text);
+                                f.BeginInvoke(new Action(() => f.DialogResult = DialogResult.No));
+                            }
+                    }
+                    catch (InvalidOperationException) { }
+                }
+            }) { IsBackground = true };
+            veille.Start();
+            try { action(); }
+            finally { fini = true; }
             return titres;
         }
 
