@@ -37,7 +37,7 @@ namespace Backend.Tests
             racine = TestRoot.Init();
             dossierFtp = Path.Combine(racine, "ftp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dossierFtp);
-            int port = PortLibre();
+            int port = TestRoot.PortLibre();
             ftp = new FTPServer(port, dossierFtp) { ListeningAddress = IPAddress.Loopback };
             ftp.StartServer();
             AttendreEcoute(port);
@@ -61,15 +61,6 @@ namespace Backend.Tests
             Process p = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + arguments) { UseShellExecute = false });
             AttendreEcoute(port);
             return p;
-        }
-
-        static int PortLibre()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static void AttendreEcoute(int port)
@@ -147,7 +138,7 @@ namespace Backend.Tests
             string distant = Path.Combine(dossierFtp, "gros.bin");
             File.WriteAllBytes(distant, contenu);
             string retour = Path.Combine(racine, "retour-" + Guid.NewGuid().ToString("N")), recu = Path.Combine(retour, "gros.bin");
-            int port = PortLibre();
+            int port = TestRoot.PortLibre();
             Func<Process> demarrer = () => Lancer("SynFTPServer.exe", "\"" + dossierFtp + "\" " + port, port);
             Process premier = demarrer(), second = null;
             try
@@ -254,7 +245,7 @@ namespace Backend.Tests
             ini.IniWriteValue("FTP", "PASSWORD", Password);
             if (serviceDonnees)
             {
-                int port = PortLibre();
+                int port = TestRoot.PortLibre();
                 processus.Add(Lancer("ServiceDonneesStandIn.exe", port + " \"" + Path.Combine(racine, "ws-" + port) + "\"", port));
                 ini.IniWriteValue("WS", "URLDONNEES", "http://127.0.0.1:" + port + "/ServiceDonnees.asmx");
             }

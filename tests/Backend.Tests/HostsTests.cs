@@ -37,7 +37,7 @@ namespace Backend.Tests
             string dossier = Path.Combine(TestRoot.Init(), "iisgestion-" + Guid.NewGuid().ToString("N"));
             string courrier = Path.Combine(dossier, "mail");
             Directory.CreateDirectory(courrier);
-            int port = StandIns.PortLibre();
+            int port = TestRoot.PortLibre();
             File.Copy(Path.Combine(bin, "IISGestion.exe"), Path.Combine(dossier, "IISGestion.exe"));
             File.WriteAllText(Path.Combine(dossier, "IISGestion.exe.config"), File.ReadAllText(Path.Combine(bin, "IISGestion.exe.config"))
                 .Replace("127.0.0.1:8099", "127.0.0.1:" + port).Replace("/tmp/syncom-mail", courrier));

@@ -37,21 +37,12 @@ namespace Backend.Tests
             File.WriteAllText(Path.Combine(Donnees, "central.ini"),
                 "[" + Licence + "]\nVEGA=3\nMOBILE=1\n[COMPATIBILITE]\n1=VEGA5;1.5;MOBILE;2.0\n");
 
-            int port = PortLibre();
+            int port = TestRoot.PortLibre();
             UrlDonnees = "http://127.0.0.1:" + port + "/ServiceDonnees.asmx";
             Lance("ServiceDonneesStandIn.exe", port + " \"" + Donnees + "\"", racine, null);
-            port = PortLibre();
+            port = TestRoot.PortLibre();
             UrlMaintenance = "http://127.0.0.1:" + port + "/WcfMaintenance/WcfRemoteSynchoMaintenance.svc";
             Lance("MaintenanceStandIn.exe", port + " " + UrlDonnees, racine, SortieMaintenance);
-        }
-
-        internal static int PortLibre()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         void Lance(string exe, string arguments, string racine, List<string> sortie)

@@ -26,7 +26,7 @@ namespace Backend.Tests
     {
         const string IpA = "127.0.0.2", IpB = "127.0.0.3";
         const string CRYPTAGE_KEY = "CRYPTAGE_KEY_PLACEHOLDER";
-        static readonly int Port = PortLibre();
+        static readonly int Port = TestRoot.PortLibre(IpA);
         static readonly string GuidA = Guid.NewGuid().ToString();
         readonly string guidB = Guid.NewGuid().ToString();
         readonly string licence = new Random().Next(100000, 999999).ToString();
@@ -81,15 +81,6 @@ namespace Backend.Tests
             foreach (string[] cle in anciennes)
                 SynCom.ms_myIni.IniWriteValue(cle[0], cle[1], cle[2]);
             SynCom.Config = new SynConfig();
-        }
-
-        static int PortLibre()
-        {
-            TcpListener l = new TcpListener(IPAddress.Parse(IpA), 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static bool Attendre(Func<bool> condition, int secondes = 60)

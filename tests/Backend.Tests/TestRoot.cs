@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Xunit.Abstractions;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +29,16 @@ namespace Backend.Tests
         internal static void AuChargement()
         {
             Init();
+        }
+
+        /// <summary>A TCP port that is free at this moment on the given address of this machine.</summary>
+        public static int PortLibre(string adresse = "127.0.0.1")
+        {
+            TcpListener l = new TcpListener(IPAddress.Parse(adresse), 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
         }
 
         public static string Init()

@@ -151,7 +151,7 @@ namespace Backend.Tests
             ClassSQL.Execute("DELETE FROM MONTPARNASSES");
             ClassSQL.Execute("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM) VALUES ('127.0.0.1', '" + guid + "', 'gare')");
             string fichier = Path.Combine(racine, "export-" + guid + ".txt");
-            int portGare = ClassConst.PortWebServerGare, port = PortLibre();
+            int portGare = ClassConst.PortWebServerGare, port = TestRoot.PortLibre();
             HttpListener gare = new HttpListener();
             gare.Prefixes.Add("http://127.0.0.1:" + port + "/");
             gare.Start();
@@ -355,15 +355,6 @@ namespace Backend.Tests
         {
             grille.ClearSelection();
             grille.Rows.Cast<DataGridViewRow>().First(r => Convert.ToString(r.Cells[0].Value) == valeurColonne0).Selected = true;
-        }
-
-        static int PortLibre()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static bool Attendre(Func<bool> condition)
