@@ -42,7 +42,7 @@ namespace System.Data.SqlServerCe
             Vacuum(null);
         }
 
-        /// <summary>Copies every readable row into a new file that then takes the place of the database (or goes where the connection string says).</summary>
+        /// <summary>Copies every readable row into a new file, its indexes rebuilt, that then takes the place of the database (or goes where the connection string says).</summary>
         public void Repair(string connectionString, RepairOption options)
         {
             string dest = SqlCeConnection.DataSource(connectionString);
@@ -50,6 +50,7 @@ namespace System.Data.SqlServerCe
             string tmp = path + ".repair";
             if (File.Exists(tmp)) File.Delete(tmp);
             Vacuum(tmp);
+            using (var con = new SqlCeConnection("Data Source=" + tmp)) { con.Open(); using (var cmd = new SqliteCommand("REINDEX", con.Sqlite)) cmd.ExecuteNonQuery(); }
             if (File.Exists(dest)) File.Delete(dest);
             File.Move(tmp, dest);
         }

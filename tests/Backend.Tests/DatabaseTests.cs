@@ -27,6 +27,15 @@ namespace Backend.Tests
 
         static int Count(string sql) { return ClassSQL.NbEnreg(sql); }
 
+        static void Sqlite(string sql)
+        {
+            using (var con = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + ClassSQL.GetBddFile()))
+            {
+                con.Open();
+                using (var cmd = new Mono.Data.Sqlite.SqliteCommand(sql, con)) cmd.ExecuteNonQuery();
+            }
+        }
+
         static MESSAGEDB Message(string id, string xml = "<SyncCom/>")
         {
             return new MESSAGEDB { IDMESSAGE = id, IDMESSAGESANSDATE = id, TYPEDEST = "VEGA5^123456", EMETTEUR = "g^VEGA5^123456", MESSAGE = xml };
@@ -155,17 +164,25 @@ namespace Backend.Tests
         [Fact]
         public void LocalMaintenanceKeepsTheData()
         {
-            string a = Id();
+            string a = Id(), b = Id();
             ClassSQL.ExecuteMessage(a, "T", "E", ClassSQL.Maintenant(), "<a/>");
 
             Assert.True(ClassSQL.TestSqlAccess());
             Assert.True(ClassSQL.VerifyAndRepairDataBase());
             Assert.True(ClassSQL.OptimiseDatabase());
+            // A row missing from index_MESSAGES_TYPEDEST (inserted while the index was made partial): the repair rebuilds it.
+            string sql = "PRAGMA writable_schema=ON; UPDATE sqlite_master SET sql = {0} WHERE name = 'index_MESSAGES_TYPEDEST'";
+            Sqlite(string.Format(sql, "sql || ' WHERE 0'"));
+            ClassSQL.ExecuteMessage(b, "T", "E", ClassSQL.Maintenant(), "<b/>");
+            Sqlite(string.Format(sql, "replace(sql, ' WHERE 0', '')"));
+            var engine = new System.Data.SqlServerCe.SqlCeEngine("Data Source=" + ClassSQL.GetBddFile());
+            Assert.False(engine.Verify());
             Assert.True(ClassSQL.RepairDatabase());
+            Assert.True(engine.Verify());
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(ClassSQL.GetBddFile()), "DB_backup.sdf")));
             ClassSQL.WatchDBLocalSize();
 
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM MESSAGES WHERE IDMESSAGE='" + a + "'"));
+            Assert.Equal(2, Count("SELECT COUNT(*) FROM MESSAGES WHERE IDMESSAGE IN ('" + a + "', '" + b + "')"));
         }
 
         [Fact]

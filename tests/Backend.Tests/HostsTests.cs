@@ -60,6 +60,30 @@ namespace Backend.Tests
             }
         }
 
+        /// <summary>SynGestion's timers, started by Init, fire no more after StopTimer (here the restart timer, due after 1 s).</summary>
+        [Fact]
+        public void SupervisorTimersStopWithStopTimer()
+        {
+            string log = ClassConst.rep_log, texte = "";
+            ChangedTexteDel ecrit = t => { lock (log) texte += t; };
+            SynGestionConfig.RelanceIIS = false;
+            SynGestionConfig.IntervalTimerRestart = 1000;
+            SynGestion.OnTextActionMustChange += ecrit;
+            try
+            {
+                SynGestion.Init();
+                SynGestion.StopTimer();
+                Thread.Sleep(2500);
+                lock (log) Assert.DoesNotContain("RELANCE IIS", texte);
+            }
+            finally
+            {
+                SynGestion.OnTextActionMustChange -= ecrit;
+                ClassConst.ModeWebService = false;
+                ClassConst.rep_log = log;
+            }
+        }
+
         static Process Programme(string exe, string arguments, Action<string> sortie)
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory;

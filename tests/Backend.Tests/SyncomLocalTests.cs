@@ -239,14 +239,23 @@ namespace Backend.Tests
                 Assert.True(syn.ClearArchives());
                 Assert.Equal(0, ClassSQL.NbEnreg("SELECT COUNT(*) FROM ARCHIVES"));
 
-                // Messages older than 15 days go, and old work files move to histo\<date>\.
-                string vieux = Post(a, "LOGB^" + lic);
-                ClassSQL.Execute("UPDATE MESSAGES SET DATEMESSAGE = DATEADD(day, -20, GETDATE()) WHERE IDMESSAGE = '" + vieux + "'");
-                string fichier = ClassConst.rep_travail + "20200101-" + vieux + ".xml";
-                File.WriteAllText(fichier, "<SyncCom/>");
-                syn.purgeMessageQuandToutLu(vieux, b);
-                Assert.False(syn.MessageEstPresent(vieux), "purgeMessageQuandToutLu");
-                Assert.True(File.Exists(Path.Combine(ClassConst.rep_histo() + "20200101", "20200101-" + vieux + ".xml")));
+                // Messages older than 15 days go, today's stay; old work files move to histo\<date>\, today's stay,
+                // on the machine's culture and under fr-FR.
+                foreach (CultureInfo c in new[] { culture, new CultureInfo("fr-FR") })
+                {
+                    CultureInfo.CurrentCulture = c;
+                    string vieux = Post(a, "LOGB^" + lic), neuf = Post(a, "LOGB^" + lic);
+                    ClassSQL.Execute("UPDATE MESSAGES SET DATEMESSAGE = DATEADD(day, -20, GETDATE()) WHERE IDMESSAGE = '" + vieux + "'");
+                    string fichier = ClassConst.rep_travail + "20200101-" + vieux + ".xml";
+                    string recent = ClassConst.rep_travail + DateTime.Today.ToString("yyyyMMdd") + "-" + neuf + ".xml";
+                    File.WriteAllText(fichier, "<SyncCom/>");
+                    File.WriteAllText(recent, "<SyncCom/>");
+                    syn.purgeMessageQuandToutLu(vieux, b);
+                    Assert.False(syn.MessageEstPresent(vieux), "purgeMessageQuandToutLu " + c.Name);
+                    Assert.True(syn.MessageEstPresent(neuf), "purgeMessageQuandToutLu today " + c.Name);
+                    Assert.True(File.Exists(Path.Combine(ClassConst.rep_histo() + "20200101", "20200101-" + vieux + ".xml")));
+                    Assert.True(File.Exists(recent), "today's work file " + c.Name);
+                }
 
                 string log = Path.Combine(ClassConst.rep_log, DateTime.Now.AddDays(-400).ToString("yyyyMMdd") + "-log.txt");
                 File.WriteAllText(log, "ancien");

@@ -994,9 +994,10 @@ namespace syncom
                 // processed records, one pair of statements per message.
                 d = d.AddDays(-15);
                 string date = d.ToShortDateString();
-                // The SQL literal depends on the culture's short date format, with '/' turned into
-                // '.'. For example, 31/01/2024 gives 31.01.2024 in a day-first culture.
+                // The SQL literal takes the engine's date form, as ClassSQL.Aujourdhui gives it.
                 date = date.Replace('/', '.');
+                if (ElsaNor.ClassSQL.UseSqlCe()) date = d.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                if (ClassConst.ModeWebService) date = d.ToString("yyyyMMdd");
 
                 List<object[]> TABmessageARSUPP = new List<object[]>();//contient les messages à supprimer
 
@@ -1011,7 +1012,7 @@ namespace syncom
                 }
 
                 //on deplace les fichiers dans le dossier histo
-                date = date.Split('.')[2] + date.Split('.')[1] + date.Split('.')[0];
+                date = d.ToString("yyyyMMdd");
 
                 string[] fichiers = Directory.GetFiles(ClassConst.rep_travail, "*.xml");
                 for (Int32 i = 0; i <= fichiers.GetUpperBound(0); i++)

@@ -1068,7 +1068,7 @@ namespace syncom
             m_timerVerifie.Enabled = false;
             m_timerCurseur.Enabled = false;
             m_timerPurge.Enabled = false;
-            m_timerCurseur.Enabled = false;
+            m_timerRestart.Enabled = false;
             m_timerPurgeMessageTraites.Enabled = false;
             m_timerPurgeDeadApplications.Enabled = false;
             m_timerPurgeSave.Enabled = false;
