@@ -2042,7 +2042,7 @@ namespace ElsaNor
                     if (sqlerror.Message.Contains("La table spécifiée n'existe pas"))
                     {
                         LogSAT.Fatal("Table manquante dans la base locale.", ex, typeof(ClassSQL));
-                        IniFile ini = new IniFile("C:\\vega5\\Fichiers\\vg5.ini");
+                        IniFile ini = new IniFile(ClassConst.rep_VegaFiles + "vg5.ini");
                         ini.IniWriteValue("SYNCHRO", "TABLEMANQUANTE", "1");
                     }
                 }

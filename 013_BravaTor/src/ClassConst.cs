@@ -86,7 +86,7 @@ namespace BravaTor
 
         /// <summary>
         /// Sous Windows le chemin reste tel quel. Ailleurs c:\Vega5\ devient le dossier racine (variable
-        /// d'environnement VEGA5_ROOT, sinon le dossier du programme) et les \ deviennent des séparateurs.
+        /// d'environnement VEGA5_ROOT, sinon le dossier du programme), c:\ son dossier parent, et les \ deviennent des séparateurs.
         /// </summary>
         public static string CheminVega(string chemin)
         {
@@ -95,6 +95,8 @@ namespace BravaTor
             if (string.IsNullOrEmpty(racine)) racine = AppDomain.CurrentDomain.BaseDirectory;
             if (chemin.StartsWith("c:\\Vega5\\", StringComparison.OrdinalIgnoreCase))
                 chemin = Path.Combine(racine, chemin.Substring(9));
+            else if (chemin.StartsWith("c:\\", StringComparison.OrdinalIgnoreCase))
+                chemin = Path.Combine(Path.GetFullPath(Path.Combine(racine, "..")), chemin.Substring(3));
             return chemin.Replace('\\', Path.DirectorySeparatorChar);
         }
 

@@ -256,7 +256,7 @@ namespace testsyncom
                 {
                     fNameLen = BitConverter.ToInt32(state.buffer, 0);
                     String fName = Path.GetFileName(Encoding.UTF8.GetString(state.buffer, 4, fNameLen));
-                    receivedPath = "C:\\" + fName;
+                    receivedPath = ClassConst.CheminVega("C:\\" + fName);
                     flag++;
                 }
                 if (flag >= 1)

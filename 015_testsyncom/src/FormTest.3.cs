@@ -201,7 +201,7 @@ namespace testsyncom
                             // The second argument false makes the writer overwrite any existing
                             // file rather than append to it. The same applies to each export
                             // below.
-                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter("C:\\Patients.json", false))
+                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(BravaTor.ClassConst.CheminVega("C:\\Patients.json"), false))
                             {
 
                                 // The stylesheet processing instruction is removed by exact string
@@ -234,7 +234,7 @@ namespace testsyncom
                                 node.RemoveChild(node.SelectSingleNode("CORRESPONDANT"));
                                 node.RemoveChild(node.SelectSingleNode("FILLER100"));
                             }
-                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter("C:\\Contact.json", false))
+                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(BravaTor.ClassConst.CheminVega("C:\\Contact.json"), false))
                             {
                                 retouchedRootDocument = xmld.InnerXml.Replace("<?xml-stylesheet href=\"CONTACTS.xsl\" type=\"text/xsl\"?>", "");
                                 sw.Write(BravaTor.DataParsing.XMLJson.XMLToJson(retouchedRootDocument));
@@ -256,7 +256,7 @@ namespace testsyncom
                                 node.RemoveChild(node.SelectSingleNode("ARCHIVE"));
                                 node.RemoveChild(node.SelectSingleNode("FILLER100"));
                             }
-                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter("C:\\medecin.json", false))
+                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(BravaTor.ClassConst.CheminVega("C:\\medecin.json"), false))
                             {
                                 retouchedRootDocument = xmld.InnerXml.Replace("<?xml-stylesheet href=\"MEDECINS.xsl\" type=\"text/xsl\"?>", "");
                                 sw.Write(BravaTor.DataParsing.XMLJson.XMLToJson(retouchedRootDocument));
@@ -287,7 +287,7 @@ namespace testsyncom
                                 node.RemoveChild(node.SelectSingleNode("CORRESPONDANT"));
                                 node.RemoveChild(node.SelectSingleNode("PROFESSION"));
                             }
-                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter("C:\\caisses.json", false))
+                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(BravaTor.ClassConst.CheminVega("C:\\caisses.json"), false))
                             {
                                 // The stylesheet text here uses the mixed-case file name, and the
                                 // match is exact.
@@ -357,7 +357,7 @@ namespace testsyncom
                                 // and throw.
                                 node.RemoveChild(node.SelectSingleNode("REFCONTACT"));
                             }
-                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter("C:\\assures.json", false))
+                            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(BravaTor.ClassConst.CheminVega("C:\\assures.json"), false))
                             {
                                 retouchedRootDocument = xmld.InnerXml.Replace("<?xml-stylesheet href=\"ASSURES.xsl\" type=\"text/xsl\"?>", "");
                                 sw.Write(BravaTor.DataParsing.XMLJson.XMLToJson(retouchedRootDocument));

@@ -164,8 +164,8 @@ namespace testsyncom
 
         private void m_bt_RAZ_FlagBaseCorrompu_Click(object sender, EventArgs e)
         {
-            IniFile CIniFile = new IniFile(ClassConst.CheminVega("C:\\vega5\\Fichiers\\vg5.ini"));           
-            // Writes "0" to the TABLEMANQUANTE key of the SYNCHRO section in a fixed ini path.
+            IniFile CIniFile = new IniFile(ClassConst.rep_VegaFiles + "vg5.ini");           
+            // Writes "0" to the TABLEMANQUANTE key of the SYNCHRO section in the vg5.ini that ClassSQL sets.
             CIniFile.IniWriteValue("SYNCHRO", "TABLEMANQUANTE", "0");
         }
 

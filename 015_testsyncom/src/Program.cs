@@ -13,6 +13,8 @@ namespace testsyncom
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Comme WinForms sous Windows (Mono fermerait la fenêtre) : une exception dans un gestionnaire d'événement est montrée et la fenêtre reste.
+            Application.ThreadException += (s, e) => { if (new ThreadExceptionDialog(e.Exception).ShowDialog() == DialogResult.Abort) Application.Exit(); };
             Application.Run(new FormTest());
         }
     }

@@ -235,7 +235,7 @@ namespace Backend.Tests
             string nom = "envoi-" + Guid.NewGuid().ToString("N") + ".txt";
             string source = Path.Combine(racine, nom);
             File.WriteAllText(source, "données du fichier");
-            string recu = "C:\\" + nom; // where the server writes it (a file of the current folder here)
+            string recu = Path.Combine(Path.GetDirectoryName(racine), nom); // where the server writes it: c:\ stands for the root's parent
             try
             {
                 Fenetre(f =>
@@ -252,6 +252,61 @@ namespace Backend.Tests
             {
                 File.Delete(recu);
             }
+        }
+
+        /// <summary>
+        /// Started as testsyncom.exe starts (Program.Main), a button whose handler throws ("Arrêter le serveur" before the
+        /// server is started), clicked with the mouse, shows its error as WinForms does on Windows, and the window stays.
+        /// </summary>
+        [Fact]
+        public void Start_ErrorInAButtonHandler_IsShownAndTheWindowStays()
+        {
+            Ecran.Init();
+            string erreur = null;
+            bool clic = false, ouverte = false;
+            var fil = new Thread(() =>
+            {
+                var pas = new System.Windows.Forms.Timer { Interval = 100 };
+                pas.Tick += (s, e) =>
+                {
+                    FormTest f = Application.OpenForms.OfType<FormTest>().FirstOrDefault();
+                    ThreadExceptionDialog dialogue = Application.OpenForms.OfType<ThreadExceptionDialog>().FirstOrDefault();
+                    if (dialogue != null)
+                    {
+                        erreur = string.Join("\n", dialogue.Controls.Cast<Control>().Select(c => c.Text));
+                        dialogue.DialogResult = DialogResult.Ignore;
+                    }
+                    else if (f != null && !clic)
+                    {
+                        clic = true;
+                        Souris(Champ<Button>(f, "button28"));
+                    }
+                    else if (f != null && erreur != null)
+                    {
+                        ouverte = f.Visible;
+                        pas.Stop();
+                        f.Close();
+                    }
+                };
+                pas.Start();
+                typeof(FormTest).Assembly.EntryPoint.Invoke(null, null);
+            });
+            fil.SetApartmentState(ApartmentState.STA);
+            fil.Start();
+            Assert.True(fil.Join(TimeSpan.FromSeconds(90)), "la fenêtre ne s'est pas fermée");
+            Assert.Contains("button28_Click", erreur ?? "");
+            Assert.True(ouverte);
+        }
+
+        /// <summary>"RAZ flag base corrompue" clears the flag in the vg5.ini of ClassConst's fichiers folder, where ClassSQL sets it.</summary>
+        [Fact]
+        public void RazFlagBaseCorrompue_ClearsTheFlagThatClassSqlSets()
+        {
+            Directory.CreateDirectory(ClassConst.rep_VegaFiles);
+            IniFile vg5 = new IniFile(ClassConst.rep_VegaFiles + "vg5.ini");
+            vg5.IniWriteValue("SYNCHRO", "TABLEMANQUANTE", "1");
+            Fenetre(f => Clic(f, "m_bt_RAZ_FlagBaseCorrompu"));
+            Assert.Equal("0", vg5.IniReadValue("SYNCHRO", "TABLEMANQUANTE"));
         }
 
         // -------- helpers --------
@@ -339,6 +394,16 @@ namespace Backend.Tests
             object controle = f.GetType().GetField(nom, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
             controle.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(EventArgs) }, null)
                 .Invoke(controle, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>A left click on the control through the window's message queue, as the mouse gives it (Mono's XplatUI).</summary>
+        static void Souris(Control controle)
+        {
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI"), msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            MethodInfo poste = xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            foreach (int message in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP at (5, 5)
+                poste.Invoke(null, new object[] { controle.Handle, Enum.ToObject(msg, message), (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)((5 << 16) | 5) });
         }
 
         static IEnumerable<string> Colonnes(DataGridView grille)
