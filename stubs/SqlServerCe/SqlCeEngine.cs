@@ -149,7 +149,9 @@ namespace System.Data.SqlServerCe
                     case SQLiteErrorCode.CantOpen:
                         throw new SqlCeException(e.Message, 25046, -2147467259, e);
                     default:
-                        throw new SqlCeException(e.Message, 25501, e.Message.Contains("no such table") ? -2147217865 : -2147217900, e);
+                        if (e.Message.Contains("no such table"))
+                            throw new SqlCeException("La table spécifiée n'existe pas. [ " + e.Message.Substring(e.Message.IndexOf("no such table") + 14).Trim() + " ]", 25501, -2147217865, e);
+                        throw new SqlCeException(e.Message, 25501, -2147217900, e);
                 }
             }
         }

@@ -298,13 +298,14 @@ namespace Backend.Tests
             Assert.True(ouverte);
         }
 
-        /// <summary>"RAZ flag base corrompue" clears the flag in the vg5.ini of ClassConst's fichiers folder, where ClassSQL sets it.</summary>
+        /// <summary>A missing table sets the flag in the vg5.ini of ClassConst's fichiers folder; "RAZ flag base corrompue" clears it there.</summary>
         [Fact]
         public void RazFlagBaseCorrompue_ClearsTheFlagThatClassSqlSets()
         {
             Directory.CreateDirectory(ClassConst.rep_VegaFiles);
             IniFile vg5 = new IniFile(ClassConst.rep_VegaFiles + "vg5.ini");
-            vg5.IniWriteValue("SYNCHRO", "TABLEMANQUANTE", "1");
+            ClassSQL.ExecuteAvecRetour("SELECT * FROM TABLE_ABSENTE");
+            Assert.Equal("1", vg5.IniReadValue("SYNCHRO", "TABLEMANQUANTE"));
             Fenetre(f => Clic(f, "m_bt_RAZ_FlagBaseCorrompu"));
             Assert.Equal("0", vg5.IniReadValue("SYNCHRO", "TABLEMANQUANTE"));
         }
