@@ -24,7 +24,6 @@ namespace BravaTor
                 // OverflowException, which lands in the catch and is reported as a port that does
                 // not answer.
                 tcp.Connect(ip, Convert.ToInt16(ClassConst.PortWebServerGare));
-                this.EtatOk = true;
                
                 tcp.Close();
                 Console.WriteLine("online");
@@ -45,7 +44,6 @@ namespace BravaTor
             {
                 System.Net.Sockets.TcpClient tcp2 = new System.Net.Sockets.TcpClient();
                 tcp2.Connect(ip, Convert.ToInt16(5959));
-                this.EtatOk = true;
                 
                  tcp2.Close();
                  Console.WriteLine("online");

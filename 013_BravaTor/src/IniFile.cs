@@ -80,8 +80,8 @@ namespace BravaTor
             StringBuilder temp = new StringBuilder(355);
             GetPrivateProfileString(sSection, sKey, "", temp, 355, path);
             Log.bench("Fin IniReadValue");
-            // Only "0" is false; a missing key, an empty value or "false" all give true.
-            bool result = temp.ToString() != "0";
+            // Only "1" is true; a missing key, an empty value or "0" all give false.
+            bool result = temp.ToString() == "1";
 
             return result;
         }

@@ -76,6 +76,8 @@ namespace syncom
             List<string> reserves = new List<string>();
 
             ComputerName = Environment.MachineName;
+            if (File.Exists(ClassConst.Path_LicenceFile))
+                Licence = "ZALVAREN_" + new IniFile(ClassConst.Path_LicenceFile).IniReadValue("LICENCE", "CLE1");
             TestProcessor();
             Os = Environment.OSVersion.VersionString + (Environment.Is64BitOperatingSystem ? " 64 bits" : " 32 bits");
             Framework = Environment.Version.ToString();

@@ -289,10 +289,6 @@ namespace syncom
             }
             return true;
         }
-        /// <summary>
-        /// The flag is set before the register call, so a failed registration is still treated as
-        /// registered afterwards.
-        /// </summary>
         public bool Enregistre()
         {
             if (this.bo_EstEnregistre)
@@ -303,8 +299,8 @@ namespace syncom
             {
                 return false;
             }
-            this.bo_EstEnregistre = true;
-            return register.Enregistre(this.NomApplicationMetier, ClassConst.ModeWebService);
+            this.bo_EstEnregistre = register.Enregistre(this.NomApplicationMetier, ClassConst.ModeWebService);
+            return this.bo_EstEnregistre;
         }
         /// <summary>
         /// Clears the flag first, so the next Enregistre always calls the register again.

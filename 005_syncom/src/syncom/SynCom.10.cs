@@ -250,7 +250,7 @@ namespace syncom
             }
         }
 
-        public bool SendMessageWS(string filenameWExt, string typedest, string emetteur, string messageXML)
+        public bool SendMessageWS(string filenameWExt, string typedest, string emetteur, string messageXML, bool _bo_prio = false)
         {
             try
             {
@@ -292,7 +292,7 @@ namespace syncom
                     application.EnregistreWS();
                 }              
 
-                List<Object[]> idtest = ClassSQL.ExecuteAvecRetour("SELECT IDNUMMESSAGE FROM WS_MESSAGES WHERE IDMESSAGE='" + EchapperSql(filenameWExt) + "'");
+                List<Object[]> idtest = ClassSQL.ExecuteAvecRetour("SELECT IDNUMMESSAGE FROM " + (_bo_prio ? "WS_MESSAGES_PRIORITAIRES" : "WS_MESSAGES") + " WHERE IDMESSAGE='" + EchapperSql(filenameWExt) + "'");
                 if (idtest != null && idtest.Count > 0)
                 {
                     return true;
@@ -309,11 +309,11 @@ namespace syncom
                     Log.EcrireSynchroDistante("En utilisant les sessions", Log.NIVEAULOG.DEBUG);
                 }
 
-                // dans le cas standard
-                if (m_bo_enregMessageWS)
+                // dans le cas standard (un message prioritaire n'attend pas la fin de session)
+                if (m_bo_enregMessageWS || _bo_prio)
                 {
                     // dans le cas ou l'on met à jour le poste distant directement
-                    string sql = "INSERT INTO WS_MESSAGES (IDMESSAGE , TYPEDEST, EMETTEUR, DATEMESSAGE, MESSAGE)";
+                    string sql = "INSERT INTO " + (_bo_prio ? "WS_MESSAGES_PRIORITAIRES" : "WS_MESSAGES") + " (IDMESSAGE , TYPEDEST, EMETTEUR, DATEMESSAGE, MESSAGE)";
                     sql += "VALUES ('" + EchapperSql(filenameWExt) + "', '" + EchapperSql(typedest) + "', '" + EchapperSql(emetteur) + "', '" + dateMessage + "', '" + EchapperSql(messageXML) + "');";
 
                     if (!ClassSQL.Execute(sql))

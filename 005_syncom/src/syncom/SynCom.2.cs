@@ -590,13 +590,11 @@ namespace syncom
         {
             try
             {
-                // Order matters: the substitutions run before HtmlEncode, so the "<br>" inserted
-                // for CRLF is itself encoded to "&lt;br&gt;", and "rsquo;" is left without its
-                // ampersand. For example, "l'a^b" becomes "lrsquo;a¤b".
-                texte = texte.Replace("'", "rsquo;");
+                texte = System.Web.HttpUtility.HtmlEncode(texte);
+                texte = texte.Replace("&#39;", "&rsquo;");
                 texte = texte.Replace("^", "¤");
                 texte = texte.Replace("\r\n", "<br>");
-                return System.Web.HttpUtility.HtmlEncode(texte);
+                return texte;
             }
             catch (Exception ex)
             {

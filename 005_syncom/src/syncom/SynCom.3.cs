@@ -59,8 +59,7 @@ namespace syncom
             }
             else if (currentReport.Passed == ResultEligibilityTest.Passable)
             {
-                // This text has no space before the mode word, so it reads "réservesdistante".
-                res = "Ce poste est éligible pour la synchronisation mais avec des réserves" + (currentReport.Type == TypeEligibilityReport.Local ? "locale" : "distante");
+                res = "Ce poste est éligible pour la synchronisation mais avec des réserves " + (currentReport.Type == TypeEligibilityReport.Local ? "locale" : "distante");
             }
             return res;
         }
@@ -346,7 +345,7 @@ namespace syncom
                 try
                 {
                     // A missing or non-numeric ini count is treated as 0.
-                    nbmessage = int.Parse(ms_myIni.IniReadValue("ZALVAREN5", "MESSAGES"));
+                    nbmessage = int.Parse(ms_myIni.IniReadValue("VEGA5", "MESSAGES"));
                 }
                 catch { }
 
@@ -623,12 +622,9 @@ namespace syncom
             return ms_config.SlowMachine;
         }
 
-        /// <summary>
-        /// This writes only to the ini. IsSlowMachine reads ms_config, so the change may not show
-        /// until the configuration is reloaded.
-        /// </summary>
         public void SetSlowMachine(bool _slow)
         {
+            ms_config.SlowMachine = _slow;
             if (_slow)
                 ms_myIni.IniWriteValue("SERVICE", "SLOWMACHINE", "1");
             else

@@ -60,9 +60,7 @@ namespace syncom
                 List<object[]> tabmp = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT * FROM MONTPARNASSES ;");
                 if (tabmp == null || tabmp.Count == 0)
                 {
-                    // This resets ms_bo_purgestart rather than ms_bo_purgeMPstart, although the
-                    // finally block resets ms_bo_purgeMPstart on every exit path anyway.
-                    ms_bo_purgestart = false;
+                    ms_bo_purgeMPstart = false;
                     return 0;
                 }
 
@@ -349,10 +347,7 @@ namespace syncom
                 {
                     if (extension == ".log")// on est en mode synchoVega. donc on purge les logs de synchro
                     {
-                        // GetFileName keeps the extension, so a ".log" file can never equal
-                        // "LogConnexionServeurDistant". This check therefore never excludes
-                        // anything.
-                        if (Path.GetFileName(fichiers[i]) != "LogConnexionServeurDistant")
+                        if (Path.GetFileName(fichiers[i]) != "LogConnexionServeurDistant.log")
                         {
                             // When ms_EstChezGardario is set, .log files are always kept.
                             if (!ms_EstChezGardario)

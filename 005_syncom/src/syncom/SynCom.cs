@@ -522,7 +522,7 @@ namespace syncom
                             case SynMessage.AjoutBase.OK:
                                 // An OK from the database is not enough. If forwarding through
                                 // SendMessageWS fails, the caller still gets the failure text.
-                                if (!SendMessageWS(NomFichier, destinataire, emetteur, messageXML))
+                                if (!SendMessageWS(NomFichier, destinataire, emetteur, messageXML, _bo_messageprio))
                                 {
                                     return "Impossible d'ajouter ce message pour synchronisation";
                                 }

@@ -225,9 +225,8 @@ namespace syncom
                 if (_int_nb_message != "")
                     int.TryParse(_int_nb_message, out WsNbMessage);
 
-                // WS/MASTER implies both web service use and the local master role. LocalMaster is
-                // then reassigned just below from SERVICE/MASTERLOCAL, so that later key decides
-                // LocalMaster whenever MASTER is set and NOMADE is not.
+                // WS/MASTER implies both web service use and the local master role, whatever
+                // SERVICE/MASTERLOCAL says.
                 if (myIni.IniReadValue("WS", "MASTER") == "1") // master web service ?
                 {
                     WebServiceActif = true;
@@ -240,7 +239,7 @@ namespace syncom
                 if (myIni.IniReadValue("SERVICE", "MASTERLOCAL") == "1") // master serveur de fichier ?
                     LocalMaster = true;
                 else
-                    LocalMaster = false;
+                    LocalMaster = WsMaster;
 
                 if (myIni.IniReadValue("PURGE", "PURGEDEADMONTPARNASSEACTIVE") == "1") // purge des montparnasse morts ?
                     PurgeDeadMontparnasseActive = true;
@@ -438,9 +437,7 @@ namespace syncom
                 else
                     AutoCompactBD = false;
 
-                // Like BLOCKSTOPOS, this uses "2", not "0", to mean off, and Save writes "1"/"2"
-                // for BLOCKSTOPOS. For AUTOKILLBD, Save writes "0" for false, which Load reads
-                // back as true.
+                // Like BLOCKSTOPOS, this uses "2", not "0", to mean off, and Save writes "1"/"2".
                 if (myIni.IniReadValue("SERVICE", "AUTOKILLBD") == "2")
                     AutoKillBD = false;
                 else
@@ -717,7 +714,7 @@ namespace syncom
                 if (AutoKillBD)
                     myIni.IniWriteValue("SERVICE", "AUTOKILLBD", "1");
                 else
-                    myIni.IniWriteValue("SERVICE", "AUTOKILLBD", "0");
+                    myIni.IniWriteValue("SERVICE", "AUTOKILLBD", "2");
 
                 if (AutoKillExePort5050)
                     myIni.IniWriteValue("SERVICE", "KILLEXEPORT5050", "1");
@@ -758,10 +755,9 @@ namespace syncom
         public String get_IpFromHost(String host, Boolean lectureIni = true)
         {//Permet de recuperer l'ip d'une machine en fonction du hostname, retourne une chaine vide si l'ip n'est pas trouver
             String ip;
-            // A non-empty fixed address in SERVICE/ADRESSE wins over DNS. If the key was empty
-            // when the type first loaded, this branch never runs, even if the key is filled in
-            // later, and the DNS lookup is used instead.
-            if (lectureIni == true && str_IPFIXE != "")
+            // A non-empty fixed address in SERVICE/ADRESSE wins over DNS, even one written after
+            // the type first loaded.
+            if (lectureIni == true && myIni.IniReadValue("SERVICE", "ADRESSE") != "")
             {
                 String str_tmpipfixe = myIni.IniReadValue("SERVICE", "ADRESSE");
                 if (str_IPFIXE != str_tmpipfixe)

@@ -566,9 +566,9 @@ namespace syncom
                             if (_ls_lock[i][2].ToString() != s_App)
                             {
                                 
-                                // The `&=` accumulates results. Once one upload fails, the method
-                                // returns false even if later uploads succeed.
-                                _bo_return &= wsApi.WS_Donnees.LOCK_AddLockRecording(Crypte.CrypteChaine(Secure.GetMotDePasseWS(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
+                                // Once one upload fails, the method returns false even if later
+                                // uploads succeed; each lock is kept or deleted on its own result.
+                                bool _bo_envoye = wsApi.WS_Donnees.LOCK_AddLockRecording(Crypte.CrypteChaine(Secure.GetMotDePasseWS(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
                                     , Crypte.CrypteChaine(_ls_lock[i][0].ToString(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
                                     , Crypte.CrypteChaine(_ls_lock[i][1].ToString(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
                                     , Crypte.CrypteChaine(_ls_lock[i][2].ToString(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
@@ -576,8 +576,9 @@ namespace syncom
                                     , Crypte.CrypteChaine(_ls_lock[i][4].ToString(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
                                     , Crypte.CrypteChaine(_ls_lock[i][5].ToString(), CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS)
                                     , System.DateTime.Parse(_ls_lock[i][6].ToString()));
+                                _bo_return &= _bo_envoye;
 
-                                if (!_bo_return)
+                                if (!_bo_envoye)
                                 {
 
                                     LogSAT.Error("Impossible d'enregistrer le lock d'enregistrement en local : enregistrement " + _ls_lock[i][3].ToString() + " du fichier " + _ls_lock[i][4].ToString() + " est locké pour " + _ls_lock[i][2].ToString() + " par " + s_App, typeof(SynCom));
