@@ -331,6 +331,8 @@ namespace ServiceDonneesStandIn
                     File.WriteAllBytes(Path.Combine(Vm3(a.S("_licence")), "binaires.zip"), a.O("_zip"));
                     return Resultat.De(true);
                 case "LOCK_AddLockRecording":
+                    // LockRecordingInsert creates LOCKENREGISTREMENT_<licence of the sender> unquoted: it fails for a licence that names no table
+                    if (!Regex.IsMatch(Licence(a.D("_sender")), @"^\w*$")) return Resultat.De(false);
                     verrous.Add(new Verrou
                     {
                         IdLock = a.D("_ID_LOCK"), Emetteur = a.D("_sender"), Destinataire = a.D("_dest"),

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using BravaTor;
 using BravaTor.DataParsing;
@@ -71,7 +73,25 @@ namespace Backend.Tests
 
             Assert.Equal("", ini.IniReadValue("BDD", "ABSENT"));
             Assert.Equal(7, ini.IniReadInt("BDD", "ABSENT", 7));
-            Assert.True(ini.IniReadBool("BDD", "ABSENT"));
+            Assert.False(ini.IniReadBool("BDD", "ABSENT"));
+        }
+
+        [Fact]
+        public void Firewall_APortThatDoesNotAnswerIsNotOk_WhateverTheLaterPorts()
+        {
+            // No station server on 127.0.0.4, but the SynSync port 5959 answers there.
+            TcpListener synsync = new TcpListener(IPAddress.Parse("127.0.0.4"), 5959);
+            synsync.Start();
+            try
+            {
+                Firewall ports = new Firewall("127.0.0.4");
+                Assert.Equal("Le port TCP " + ClassConst.PortWebServerGare + " ne répond pas", ports.etat.ToString().Trim());
+                Assert.False(ports.EtatOk);
+            }
+            finally
+            {
+                synsync.Stop();
+            }
         }
 
         [Fact]

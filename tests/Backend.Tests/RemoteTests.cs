@@ -223,6 +223,23 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void PriorityMessagePostedOnTheMasterReachesTheOtherSiteAsPriority()
+        {
+            string lic = Licence();
+            string distante = Enregistre("MOBILE", lic);
+            Assert.True(syn.ApplicationDesenregistre(distante));
+            string a = Enregistre("VEGA5", lic);
+            string id = syn.GetGuid();
+            Assert.Equal("OK", syn.MessagePoste(a, Message(id, a, distante), true));
+            Assert.True(syncomexe.WS_syn.SendMessagePrio());
+
+            // The other site asks the server for its priority messages, as WS_syn.GetMessagePrio does
+            string cle = "CRYPTAGE_KEY_PLACEHOLDER", mdp = SynSecure.Crypte.CrypteChaine(SynSecure.Secure.GetMotDePasseWS(), cle, cle);
+            byte[] lot = new ServiceDonnees { Url = centre.UrlDonnees }.MessageReceptionZip(mdp, SynSecure.Crypte.CrypteChaine(distante, cle, cle), EnumCompressionType.TARBZIP2, true);
+            Assert.Contains(id, SynSecure.Crypte.DeCrypteChaine(Compression.Decompress(lot, EnumCompressionType.TAR_BZIP2), cle, cle, false));
+        }
+
+        [Fact]
         public void ApplicationRemovedFromTheServerNoLongerTakesASeat()
         {
             string lic = Licence();
@@ -346,6 +363,19 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void LocksSavedLocallyAreEachKeptOrDroppedOnTheirOwnUpload()
+        {
+            string lic = Licence();
+            // The server takes no lock of the first sender (its licence names no table), those of the second one.
+            string refuse = Local(App("LOGA", lic + "-x")), emetteur = Local(App("LOGA", lic)), dest = App("LOGA", lic);
+            foreach (string app in new[] { refuse, emetteur })
+                Assert.True(ClassSQL.Execute("INSERT INTO LOCKENREGISTREMENT (ID_LOCK, Emetteur, Destinataire, ID_Enregistrement, HF_Fichier, Chemin_Fichier, Date, Unlock) VALUES ('" + Guid.NewGuid() + "', '" + app + "', '" + dest + "', '5', 'CLIENT', 'f', '" + ClassSQL.Maintenant() + "', 0)"));
+            Assert.False(syn.SendLockRecordingSaveInLocal());
+            Assert.Equal(0, ClassSQL.NbEnreg("SELECT COUNT(*) FROM LOCKENREGISTREMENT WHERE Emetteur = '" + emetteur + "'"));
+            Assert.True(syn.RecordingIsLockOnServerForMe("5", "CLIENT", dest));
+        }
+
+        [Fact]
         public void AllLocksOfASenderAreReleased()
         {
             string lic = Licence();
@@ -392,14 +422,16 @@ namespace Backend.Tests
         public void EligibilityReportSentOverWcfGetsAnIdThatTheWorkstationRecovers()
         {
             string lic = Licence();
-            EligibilityReport rapport = new EligibilityReport(TypeEligibilityReport.Remote) { Licence = "ZALVAREN_" + lic, ComputerName = Environment.MachineName };
-            rapport.TestProcessor();
-            Assert.True(syn.SendEligibilityReport(rapport));
-            Assert.True(rapport.Id > 0);
+            Licence(lic);
+            syn.DoEligibilityTest(TypeEligibilityReport.Remote);
+            Assert.True(syn.SendCurrentEligibilityReport());
+            long id = syn.currentReport.Id;
+            Assert.True(id > 0);
 
+            // Found again, not sent anew
             Poste poste = new Poste { EligibilityReport = new EligibilityReport(), ListLicences = new List<string> { lic } };
             syn.RecoverEligibilityReportID(poste);
-            Assert.Equal(rapport.Id, poste.EligibilityReport.Id);
+            Assert.Equal(id, poste.EligibilityReport.Id);
         }
     }
 }

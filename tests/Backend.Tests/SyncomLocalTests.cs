@@ -124,6 +124,7 @@ namespace Backend.Tests
             Assert.Equal("2.5", syn.xml_getVersionEmetteur(id));
             Assert.Equal("FICHE_Add", syn.xml_getCommand(id));
             Assert.Equal("a<b&c", syn.HTMLdecode(syn.xml_getValue(id, "NOM")));
+            Assert.Equal("l&rsquo;a<br>b", syn.HTMLencode("l'a\r\nb"));
             Assert.Equal(id + ".xml", syn.GetNomFichierXML(id));
             Assert.Equal("LOGA^" + lic, syn.get_Logiciel(app));
             Assert.Equal(lic, syn.get_Licence(app));
@@ -178,7 +179,7 @@ namespace Backend.Tests
         [Fact]
         public void StationListAndRolesKeptLocally()
         {
-            string guid = Guid.NewGuid().ToString();
+            string guid = Guid.NewGuid().ToString(), adresse = SynCom.ms_myIni.IniReadValue("SERVICE", "ADRESSE");
             syn.AddGare("127.0.0.2", guid);
             try
             {
@@ -197,13 +198,24 @@ namespace Backend.Tests
                 Assert.True(syn.IsLocalMaster());
                 syn.SetWsMaster(true);
                 Assert.True(syn.IsWSMaster());
+                // A web-service master is the local master, even without SERVICE/MASTERLOCAL.
+                SynCom.ms_myIni.IniWriteValue("SERVICE", "MASTERLOCAL", "");
+                Assert.True(new SynConfig().LocalMaster);
                 syn.SetWsMaster(false);
                 Assert.False(syn.IsWSMaster());
                 Assert.False(syn.ModePermissif());
                 Assert.False(syn.IsSlowMachine());
+                syn.SetSlowMachine(true);
+                Assert.True(syn.IsSlowMachine());
+                syn.SetSlowMachine(false);
+
+                // The station's own address, written after the start, is read in this process.
+                SynCom.ms_myIni.IniWriteValue("SERVICE", "ADRESSE", "127.0.0.2");
+                Assert.Equal("127.0.0.2", syn.get_IpFromHost(System.Net.Dns.GetHostName()));
             }
             finally
             {
+                SynCom.ms_myIni.IniWriteValue("SERVICE", "ADRESSE", adresse);
                 syn.deleteGare("127.0.0.2");
                 syn.SetWsMaster(false);
                 syn.SetLocalMaster(false);
@@ -226,6 +238,12 @@ namespace Backend.Tests
                 string a = Registered("LOGA"), b = Registered("LOGB");
                 string lu = Post(a, "LOGB^" + lic);
                 Assert.True(syn.MessageTraite(b, lu));
+                // While a purge runs (its guard set), the priority purge leaves that guard alone.
+                System.Reflection.FieldInfo garde = typeof(SynCom).GetField("ms_bo_purgestart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                garde.SetValue(null, true);
+                syn.purgeMessagePrioritaire();
+                Assert.Equal(0, syn.purgeBDD(true));
+                garde.SetValue(null, false);
                 Assert.Equal(1, syn.purgeBDD(true));
                 Assert.False(syn.MessageEstPresent(lu), "purgeBDD");
 
@@ -250,8 +268,10 @@ namespace Backend.Tests
 
                 string log = Path.Combine(ClassConst.rep_log, DateTime.Now.AddDays(-400).ToString("yyyyMMdd") + "-log.txt");
                 File.WriteAllText(log, "ancien");
+                File.WriteAllText(ClassConst.rep_log + "LogConnexionServeurDistant.log", "garde");
                 syn.purgeLogs();
                 Assert.False(File.Exists(log), "purgeLogs");
+                Assert.True(File.Exists(ClassConst.rep_log + "LogConnexionServeurDistant.log"));
                 syn.OptimiseDatabase();
                 Assert.True(syn.ApplicationEstEnregistre(a));
             }
@@ -400,9 +420,17 @@ namespace Backend.Tests
             int timeout = SynCom.Config.TimeOut;
             try
             {
+                SynCom.ms_myIni.IniWriteValue("SERVICE", "AUTOKILLBD", "2");
+                SynCom.Config.Load();
                 SynCom.Config.TimeOut = 12345;
                 syn.SauvegardeConfiguration();
                 Assert.Equal("12345", new IniFile(ClassConst.rep_travail + "config.ini").IniReadValue("SERVICE", "TIMEOUT"));
+                Assert.Equal("2", SynCom.ms_myIni.IniReadValue("SERVICE", "AUTOKILLBD"));
+
+                // Messages waiting for the applications, as SynConfig counts them, fail the service test.
+                SynCom.ms_myIni.IniWriteValue("VEGA5", "MESSAGES", (ClassConst.nbMessagesMaxPourBase + 1).ToString());
+                Assert.False(syn.TestService());
+                Assert.StartsWith("Il y a ", SynCom.ms_myIni.IniReadValue("RAPPORT", "MESSAGETESTSERVICE"));
             }
             finally
             {
@@ -452,11 +480,16 @@ namespace Backend.Tests
             Assert.Contains(mails, f => File.ReadAllText(f).Contains(rapport.objet));
             Assert.Equal("0", SynCom.ms_myIni.IniReadValue("RAPPORT", "VEGARELANCESERVICE"));
 
+            // The report is mailed once: REPPORTSENT absent means not sent yet.
+            SynCom.ms_myIni.IniWriteValue("ELIGIBILITY", "SENDTOCLIENTELE", "1");
             syn.InitEligibilityTest((int)TypeEligibilityReport.Local);
             syn.DoEligibilityTest(TypeEligibilityReport.Local);
+            Assert.Equal("1", SynCom.ms_myIni.IniReadValue("ELIGIBILITY", "REPPORTSENT"));
             Assert.Equal(Environment.MachineName, syn.currentReport.ComputerName);
             Assert.NotEqual(ResultEligibilityTest.NoDefine, syn.currentReport.Passed);
             Assert.Contains("locale", syn.GetEligibilitySummary());
+            syn.currentReport.Passed = ResultEligibilityTest.Passable;
+            Assert.EndsWith("avec des réserves locale", syn.GetEligibilitySummary());
             syn.SaveCurrentReportOnDisk();
             string html = File.ReadAllText(syn.currentReport.ReportFilePath);
             Assert.Contains(Environment.MachineName, html);

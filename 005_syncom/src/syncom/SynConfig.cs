@@ -12,7 +12,7 @@ namespace syncom
         static BravaTor.IniFile myIni = new BravaTor.IniFile(System.IO.Path.Combine(BravaTor.ClassConst.rep_travail, "config.ini")); //ini
         /// <summary>
         /// This is read once when the type initializes; get_IpFromHost refreshes it from the file
-        /// on each call, but only while it was non-empty at startup.
+        /// on each call.
         /// </summary>
         static String str_IPFIXE = myIni.IniReadValue("SERVICE", "ADRESSE");
         static String str_NomService = myIni.IniReadValue("SERVICE", "NOM");
@@ -611,7 +611,7 @@ namespace syncom
 
                 // This writes the resolved or fixed address back as the fixed address. Once it is
                 // saved, later get_IpFromHost calls with lectureIni return it instead of resolving
-                // DNS again, provided the key was non-empty at startup.
+                // DNS again.
                 myIni.IniWriteValue("SERVICE", "ADRESSE", this.IpServeur);
 
                 if (PurgeActive)
