@@ -220,20 +220,11 @@ namespace Backend.Tests
             syn.GetApplicationOnWs();
             Assert.Contains(distante + "£", syn.RemoteApplication(false));
             Assert.Equal(1L, syn.LstRemoteApplication.Single(r => r.GetApplication() == distante).NbMessagesOnServer);
-        }
 
-        [Fact]
-        public void PriorityMessagePostedOnTheMasterReachesTheOtherSiteAsPriority()
-        {
-            string lic = Licence();
-            string distante = Enregistre("MOBILE", lic);
-            Assert.True(syn.ApplicationDesenregistre(distante));
-            string a = Enregistre("VEGA5", lic);
-            string id = syn.GetGuid();
+            // A priority message posted by a reaches the other site among its priority messages (WS_syn.GetMessagePrio)
+            id = syn.GetGuid();
             Assert.Equal("OK", syn.MessagePoste(a, Message(id, a, distante), true));
             Assert.True(syncomexe.WS_syn.SendMessagePrio());
-
-            // The other site asks the server for its priority messages, as WS_syn.GetMessagePrio does
             string cle = "CRYPTAGE_KEY_PLACEHOLDER", mdp = SynSecure.Crypte.CrypteChaine(SynSecure.Secure.GetMotDePasseWS(), cle, cle);
             byte[] lot = new ServiceDonnees { Url = centre.UrlDonnees }.MessageReceptionZip(mdp, SynSecure.Crypte.CrypteChaine(distante, cle, cle), EnumCompressionType.TARBZIP2, true);
             Assert.Contains(id, SynSecure.Crypte.DeCrypteChaine(Compression.Decompress(lot, EnumCompressionType.TAR_BZIP2), cle, cle, false));

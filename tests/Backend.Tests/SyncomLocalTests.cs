@@ -140,6 +140,9 @@ namespace Backend.Tests
             Assert.True(syn.ApplicationEnregistre(a));
             Assert.True(syn.ApplicationEstEnregistre(a));
             Assert.Contains(a + "$", syn.GetApplications());
+            SynApplicationMetier refusee = new SynApplicationMetier("g^LOGA", true, syn);
+            Assert.False(refusee.Enregistre());
+            Assert.False(refusee.EstEnregistre());
             Assert.Equal(a, syn.GetNomLogiciel("LOGA", lic, ""));
             Assert.True(syn.UpdateApplicationName(a, "Poste d'accueil", false, false));
             Assert.Equal("Poste d'accueil", syn.GetApplicationName(a));
