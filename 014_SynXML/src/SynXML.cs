@@ -45,8 +45,6 @@ namespace SynXML
         /// <returns></returns>
         public int xml_countMessages()
         {
-            // Resets the counter used by xml_addMessage and always returns zero.
-            nb_messages = 0;
             return nb_messages;
         }
 
@@ -112,9 +110,9 @@ namespace SynXML
                 guid_session = guid_session.Trim();
                 information_name = information_name.Trim();
 
-                // The counter only grows here and is reset to zero by xml_countMessages, not by
-                // xml_RAZMessage or xml_LoadMessages, so after a reload it no longer matches the
-                // number of message nodes in the document.
+                // The counter only grows here; it is not reset by xml_RAZMessage or
+                // xml_LoadMessages, so after a reload it no longer matches the number of message
+                // nodes in the document.
                 if (nb_messages == 0)
                 {
                     XmlNode rootXml = XmlDoc.SelectSingleNode(CONST_XMLBALISE);
@@ -528,8 +526,7 @@ namespace SynXML
                             switch (reader.NodeType)
                             {
                                 // Empty elements such as <a/> produce no EndElement from the
-                                // reader, so their start tag stays open and the writer nests the
-                                // following siblings inside them.
+                                // reader, so they are closed here.
                                 case XmlNodeType.Element:
                                     writer.WriteStartElement(reader.Name);
 
@@ -540,6 +537,8 @@ namespace SynXML
                                     while (reader.MoveToNextAttribute())
                                         writer.WriteAttributes(reader, true);
                                     reader.MoveToElement();
+                                    if (reader.IsEmptyElement)
+                                        writer.WriteEndElement();
                                     break;
                                 case XmlNodeType.Text:
                                     writer.WriteString(reader.Value);

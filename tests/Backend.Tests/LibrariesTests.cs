@@ -134,6 +134,7 @@ namespace Backend.Tests
             emission.xml_addMessage("g1", "emetteur^1^123456", "5.0", "dest^2^123456", "s1", "BINAIRE_Add", 1, true);
             emission.xml_addItem("g1", "FICHIER", "a<b>&c", "1");
             emission.xml_addMessage("g2", "emetteur^1^123456", "5.0", "dest^2^123456", "s1", "PARTAGEDEL", 1);
+            Assert.Equal(2, emission.xml_countMessages());
 
             SynXML.SynXML reception = new SynXML.SynXML();
             Assert.True(reception.xml_LoadMessages(emission.xml_getXML()));
@@ -147,6 +148,8 @@ namespace Backend.Tests
             Assert.True(Crypte.VerifieFluxSignature(reception.xml_getSignature("g1")));
 
             Assert.False(reception.xml_LoadMessages("<SyncCom><message>"));
+            // an empty element is closed: its next sibling stays beside it
+            Assert.Contains("<b />" + Environment.NewLine + "  <c>1</c>" + Environment.NewLine + "</a>", reception.xml_View("<a><b/><c>1</c></a>"));
         }
 
         [Fact]

@@ -332,6 +332,36 @@ namespace Backend.Tests
             Assert.DoesNotContain(messages, m => m.Contains("test.txt"));
         }
 
+        // Rules: under Mono a rename comes as Created and Deleted at once; every file saved in one second, both halves of
+        // a rename and each watcher's recipient get their message; a (Windows) rename goes through the ignore rules.
+        [Fact]
+        public void FolderWatcherPostsEveryEventForEachRecipientButNoIgnoredRename()
+        {
+            string a = Registered("LOGA"), b = Registered("LOGB"), c = Registered("LOGC");
+            string dossier = Path.Combine(TestRoot.Init(), "veille" + lic);
+            Directory.CreateDirectory(dossier);
+            syn.FileWatch(a, "LOGB^" + lic, "1.0", dossier);
+            FileWatch second = new FileWatch(syn, a, "LOGC^" + lic, "1.0", dossier);
+            System.Threading.Thread.Sleep(1000);
+            foreach (string nom in new[] { "a.doc", "b.doc", "c.doc" })
+                File.WriteAllText(Path.Combine(dossier, nom), nom);
+            System.Threading.Thread.Sleep(1500);
+            File.Move(Path.Combine(dossier, "a.doc"), Path.Combine(dossier, "d.doc"));
+            File.WriteAllText(Path.Combine(dossier, "~$x.docx"), "verrou");
+            typeof(FileSystemWatcher).GetMethod("OnRenamed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(second.fileSystemWatcher, new object[] { new RenamedEventArgs(WatcherChangeTypes.Renamed, dossier, "~$x.docx", "x.tmp") });
+
+            string sql = "SELECT MESSAGE FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
+            for (int i = 0; i < 40 && ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'") < 10; i++)
+                System.Threading.Thread.Sleep(500);
+            System.Threading.Thread.Sleep(1000);
+            var messages = ClassSQL.ExecuteAvecRetour(sql).Select(r => r[0].ToString()).ToList();
+            foreach (string dest in new[] { "LOGB^" + lic, "LOGC^" + lic })
+                foreach (string attendu in new[] { "BINAIRE_Add a.doc", "BINAIRE_Add b.doc", "BINAIRE_Add c.doc", "BINAIRE_Del a.doc", "BINAIRE_Add d.doc" })
+                    Assert.Contains(messages, m => m.Contains(dest) && m.Contains(attendu.Split(' ')[0]) && m.Contains(Path.Combine(dossier, attendu.Split(' ')[1])));
+            Assert.DoesNotContain(messages, m => m.Contains("~$x.docx") || m.Contains("x.tmp"));
+        }
+
         // Job 10
         [Fact]
         public void ExportToAnotherStationAndVm3LocalExport()

@@ -12,11 +12,15 @@ namespace syncom
     public class FileWatch
     {
         /// <summary>
-        /// Static, so the last posted file and its content are shared by every FileWatch instance
-        /// in the process, not kept per watcher.
+        /// The last posted file and its content, kept per watcher.
         /// </summary>
-        private static string oldFichier = "";
-        private static byte[] oldFichierBytes = null;
+        private string oldFichier = "";
+        private byte[] oldFichierBytes = null;
+        /// <summary>
+        /// Serialises the handling of events of every watcher: they share the SynCom XML buffer and
+        /// MessagePoste refuses a second post while one is in progress.
+        /// </summary>
+        private static readonly object verrou = new object();
 
         public FileSystemWatcher fileSystemWatcher;
         private string path;
@@ -25,8 +29,8 @@ namespace syncom
         private string destinataire = "";
         private string fichierignore = "";
         /// <summary>
-        /// Last write time of the last accepted non-delete event, kept as text; two events with the
-        /// same time are treated as duplicates even when they concern different files.
+        /// Path and last write time of the last accepted event, kept as text; two events with the
+        /// same path and time are treated as duplicates.
         /// </summary>
         private string str_lastDate = "";
         private SynCom syn;
@@ -63,10 +67,10 @@ namespace syncom
             // overflow reaches the Error handler.
             this.fileSystemWatcher.InternalBufferSize = 65536;
             this.fileSystemWatcher.IncludeSubdirectories = true;
-            this.fileSystemWatcher.Changed += new FileSystemEventHandler(fsw_Changed);
-            this.fileSystemWatcher.Deleted += new FileSystemEventHandler(fsw_Changed);
-            this.fileSystemWatcher.Created += new FileSystemEventHandler(fsw_Changed);
-            this.fileSystemWatcher.Renamed += new RenamedEventHandler(fsw_Renamed);
+            this.fileSystemWatcher.Changed += (s, e) => { lock (verrou) fsw_Changed(s, e); };
+            this.fileSystemWatcher.Deleted += (s, e) => { lock (verrou) fsw_Changed(s, e); };
+            this.fileSystemWatcher.Created += (s, e) => { lock (verrou) fsw_Changed(s, e); };
+            this.fileSystemWatcher.Renamed += (s, e) => { lock (verrou) fsw_Renamed(s, e); };
             fileSystemWatcher.Error += FileSystemWatcherOnError;
             this.fileSystemWatcher.EnableRaisingEvents = true;
         }
@@ -82,14 +86,16 @@ namespace syncom
 
         /// <summary>
         /// A rename is sent as a delete of the old path and then an add of the new one, in that
-        /// order, so the receiver never holds both names. Neither path goes through AcceptFile.
+        /// order, so the receiver never holds both names. Each path goes through AcceptFile.
         /// </summary>
         private void fsw_Renamed(object source, RenamedEventArgs e)
         {
             try
             {
-                this.PosteXml("BINAIRE_Del", e.OldFullPath.ToString());
-                this.PosteXml("BINAIRE_Add", e.FullPath.ToString());
+                if (AcceptFile(e.OldFullPath.ToString(), false))
+                    this.PosteXml("BINAIRE_Del", e.OldFullPath.ToString());
+                if (AcceptFile(e.FullPath.ToString()))
+                    this.PosteXml("BINAIRE_Add", e.FullPath.ToString());
 
             }
             catch (System.Exception Exception)
@@ -117,7 +123,7 @@ namespace syncom
                     return;
                 }
                 FileInfo fileinfo = new FileInfo(e.FullPath.ToString());
-                String LastDate = fileinfo.LastWriteTime.ToString();
+                String LastDate = e.FullPath + fileinfo.LastWriteTime.ToString();
                 // Directory events are dropped; only files are synchronized.
                 if (System.IO.Directory.Exists(e.FullPath))
                 {
@@ -134,8 +140,8 @@ namespace syncom
                 }
                 else
                 {
-                    // Saving a file often raises several Changed events with the same write time;
-                    // only the first one is posted.
+                    // Saving a file often raises several Changed events with the same path and
+                    // write time; only the first one is posted.
                     if (this.str_lastDate == LastDate)
                     {
                         return;
