@@ -332,8 +332,9 @@ namespace Backend.Tests
             Assert.DoesNotContain(messages, m => m.Contains("test.txt"));
         }
 
-        // Rules: under Mono a rename comes as Created and Deleted at once; every file saved in one second, both halves of
-        // a rename and each watcher's recipient get their message; a (Windows) rename goes through the ignore rules.
+        // Rules: each watcher's recipient gets its message of one file; under Mono a rename comes as Created and Deleted at
+        // once; every file saved in one second and both halves of a rename get their message; a (Windows) rename goes
+        // through the ignore rules.
         [Fact]
         public void FolderWatcherPostsEveryEventForEachRecipientButNoIgnoredRename()
         {
@@ -342,22 +343,24 @@ namespace Backend.Tests
             Directory.CreateDirectory(dossier);
             syn.FileWatch(a, "LOGB^" + lic, "1.0", dossier);
             FileWatch second = new FileWatch(syn, a, "LOGC^" + lic, "1.0", dossier);
+            string compte = "SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
+            Action<int> attendre = n => { for (int k = 0; k < 40 && ClassSQL.NbEnreg(compte) < n; k++) System.Threading.Thread.Sleep(500); };
             System.Threading.Thread.Sleep(1000);
+            File.WriteAllText(Path.Combine(dossier, "e.doc"), "seul");
+            attendre(2);
             foreach (string nom in new[] { "a.doc", "b.doc", "c.doc" })
                 File.WriteAllText(Path.Combine(dossier, nom), nom);
-            System.Threading.Thread.Sleep(1500);
+            attendre(8);
             File.Move(Path.Combine(dossier, "a.doc"), Path.Combine(dossier, "d.doc"));
             File.WriteAllText(Path.Combine(dossier, "~$x.docx"), "verrou");
             typeof(FileSystemWatcher).GetMethod("OnRenamed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(second.fileSystemWatcher, new object[] { new RenamedEventArgs(WatcherChangeTypes.Renamed, dossier, "~$x.docx", "x.tmp") });
-
-            string sql = "SELECT MESSAGE FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
-            for (int i = 0; i < 40 && ClassSQL.NbEnreg("SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'") < 10; i++)
-                System.Threading.Thread.Sleep(500);
+            attendre(12);
             System.Threading.Thread.Sleep(1000);
+            string sql = "SELECT MESSAGE FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
             var messages = ClassSQL.ExecuteAvecRetour(sql).Select(r => r[0].ToString()).ToList();
             foreach (string dest in new[] { "LOGB^" + lic, "LOGC^" + lic })
-                foreach (string attendu in new[] { "BINAIRE_Add a.doc", "BINAIRE_Add b.doc", "BINAIRE_Add c.doc", "BINAIRE_Del a.doc", "BINAIRE_Add d.doc" })
+                foreach (string attendu in new[] { "BINAIRE_Add e.doc", "BINAIRE_Add a.doc", "BINAIRE_Add b.doc", "BINAIRE_Add c.doc", "BINAIRE_Del a.doc", "BINAIRE_Add d.doc" })
                     Assert.Contains(messages, m => m.Contains(dest) && m.Contains(attendu.Split(' ')[0]) && m.Contains(Path.Combine(dossier, attendu.Split(' ')[1])));
             Assert.DoesNotContain(messages, m => m.Contains("~$x.docx") || m.Contains("x.tmp"));
         }
