@@ -181,7 +181,7 @@ namespace syncom
                 if (methode == "BINAIRE_Add")
                 {
                     // Waits as long as another process holds the file; there is no time limit, so
-                    // a file that stays locked blocks this event thread.
+                    // a file that stays locked blocks the events of every watcher (see verrou).
                     while (Tools.IsFileinUse(fichier))
                     {
                         System.Threading.Thread.Sleep(1000);
