@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,7 @@ using System.Threading;
 using BravaTor;
 using ElsaNor;
 using SynSync.Client;
+using SynSync.Common;
 using SynSync.Server;
 using Xunit;
 
@@ -271,7 +273,25 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void OldMessageCleanUpDropsUndeliveredMessagesAndKeepsDeliveredOnes()
+        public void MessageToAKilledClientIsNotReportedFound()
+        {
+            ConcurrentQueue<string> received; string label;
+            using (Client a = NewClient(out received, out label))
+            {
+                Connect(a, label);
+                // a client registered on a port where nothing listens any more
+                string killed = Guid.NewGuid() + "^VEGA5^KILLED";
+                a.Send(a.CONST_DEFAULT_CLIENT_PING + "|" + killed + "|" + TestRoot.PortLibre(), true);
+                Assert.True(WaitFor(() => Known(killed) != null));
+
+                a.SendMessage(Xml(Guid.NewGuid().ToString(), label, killed, "Bonjour"));
+
+                Assert.False(WaitFor(() => received.Contains("FOUND"), 3000));
+            }
+        }
+
+        [Fact]
+        public void OldMessageCleanUpKeepsMessagesForThirtyMinutesThenReportsUndeliveredOnesNotFound()
         {
             ConcurrentQueue<string> receivedA, receivedB; string labelA, labelB;
             using (Client a = NewClient(out receivedA, out labelA))
@@ -284,15 +304,30 @@ namespace Backend.Tests
                 a.SendMessage(Xml(undelivered, labelA, Guid.NewGuid() + "^VEGA5^NOWHERE", "PourPersonne"));
                 Assert.True(WaitFor(() => receivedA.Contains("FOUND") && receivedA.Contains("NOT FOUND")));
 
-                typeof(Server).GetMethod("ClearOldMessagesTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fixture.Server, new object[] { null, null });
+                Action clean = () => typeof(Server).GetMethod("ClearOldMessagesTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fixture.Server, new object[] { null, null });
+                Func<string> content = () =>
+                {
+                    string ignored;
+                    while (receivedA.TryDequeue(out ignored)) { }
+                    a.GetMessagesContentFromServer();
+                    Assert.True(WaitFor(() => receivedA.Any(m => m.StartsWith("ANSWER_GetMessagesContent_"))));
+                    return receivedA.First(m => m.StartsWith("ANSWER_GetMessagesContent_"));
+                };
 
-                string ignored;
-                while (receivedA.TryDequeue(out ignored)) { }
-                a.GetMessagesContentFromServer();
-                Assert.True(WaitFor(() => receivedA.Any(m => m.StartsWith("ANSWER_GetMessagesContent_"))));
-                string content = receivedA.First(m => m.StartsWith("ANSWER_GetMessagesContent_"));
-                Assert.Contains(delivered, content);
-                Assert.DoesNotContain(undelivered, content);
+                clean();
+                string kept = content();
+                Assert.Contains(delivered, kept);
+                Assert.Contains(undelivered, kept);
+
+                // both sent 31 minutes ago
+                var messages = (List<SyncMessage>)typeof(Server).GetProperty("ReceivedMessages", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fixture.Server);
+                foreach (SyncMessage m in messages.Where(m => m.GuidMessage == delivered || m.GuidMessage == undelivered).ToList())
+                    m.SendTime = DateTime.Now.AddMinutes(-31);
+                clean();
+                Assert.True(WaitFor(() => receivedA.Contains("NOT FOUND")));
+                string left = content();
+                Assert.DoesNotContain(delivered, left);
+                Assert.DoesNotContain(undelivered, left);
             }
         }
 

@@ -218,7 +218,7 @@ namespace SynSync.Server
 
             LogActivity.Start();
 
-            ClearOldMessagesTimer = new Timer(CONST_DEFAULT_MINUTE_TO_CLEAN_OLD_MESSAGES * 10000);
+            ClearOldMessagesTimer = new Timer(CONST_DEFAULT_MINUTE_TO_CLEAN_OLD_MESSAGES * 60000);
             ClearOldMessagesTimer.Elapsed += ClearOldMessagesTimer_Elapsed;
             ClearOldMessagesTimer.AutoReset = true;
 
@@ -298,17 +298,15 @@ namespace SynSync.Server
 
             if (ReceivedMessages != null && ReceivedMessages.Count > 0)
             {
-                ReceivedMessages = ReceivedMessages.Where(m => m.SendTime > DateTime.Now.AddMinutes(-30) && m.IsDelivered == true).ToList();
+                ReceivedMessages = ReceivedMessages.Where(m => m.SendTime > DateTime.Now.AddMinutes(-30) || m.IsDelivered == false).ToList();
 
-                var unreachbleMessages = ReceivedMessages.Where(m => m.SendTime > DateTime.Now.AddMinutes(-30) && m.IsDelivered == false);
+                var unreachbleMessages = ReceivedMessages.Where(m => m.SendTime <= DateTime.Now.AddMinutes(-30) && m.IsDelivered == false).ToList();
 
                 if (unreachbleMessages != null && unreachbleMessages.Count() > 0)
                 {
                     foreach (SyncMessage oMess in unreachbleMessages)
                     {
-                        MontparnasseInfo oMont = this.ListMontparnasses.FirstOrDefault(m => m.MontparnasseGUID == oMess.InitialSender && m.IsAlive == true);
-
-                        this.SendToMontparnasseInfo(this.CreateStatusMessage(oMess), oMont);
+                        this.TreatMessageAsXML(this.CreateStatusMessage(oMess));
 
                         ReceivedMessages.Remove(oMess);
                     }
@@ -376,7 +374,7 @@ namespace SynSync.Server
                 if (oSentTo != null && oSentTo.Count > 0)
                 {
                     bool bIsCorrectlySend = true;
-                    oSentTo.ForEach(oClient => bIsCorrectlySend |= oClient.SendMessage(oClearMessage));
+                    oSentTo.ForEach(oClient => bIsCorrectlySend &= oClient.SendMessage(oClearMessage));
 
                     bTryToSendAll = bIsCorrectlySend;
                     if (bIsCorrectlySend)
