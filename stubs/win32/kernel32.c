@@ -7,6 +7,9 @@
 #include <string.h>
 #include <strings.h>
 #include <ctype.h>
+#include <fcntl.h>
+#include <unistd.h>
+#include <sys/file.h>
 
 static char *trim(char *s)
 {
@@ -115,12 +118,18 @@ int GetPrivateProfileSection(const char *section, char *ret, int size, const cha
 long WritePrivateProfileString(const char *section, const char *key, const char *val, const char *path)
 {
     long len = 0;
-    char *buf = slurp(path, &len), *p, *next, *k;
+    char *buf, *p, *next, *k, tmp[4096], lock[4096];
     FILE *f;
-    int in = 0, seen = 0, done = 0;
+    int in = 0, seen = 0, done = 0, fd;
     if (!section) return 0;
-    f = fopen(path, "wb");
-    if (!f) { free(buf); return 0; }
+    /* Readers never see a half-written file: the new content goes beside it and is renamed over it, one writer at a time. */
+    snprintf(tmp, sizeof tmp, "%s.tmp", path);
+    snprintf(lock, sizeof lock, "%s.lock", path);
+    fd = open(lock, O_RDWR | O_CREAT, 0666);
+    flock(fd, LOCK_EX);
+    buf = slurp(path, &len);
+    f = fopen(tmp, "wb");
+    if (!f) { free(buf); close(fd); return 0; }
     for (p = buf; p && *p; p = next) {
         char line[4096], copy[4096];
         size_t n = strcspn(p, "\n");
@@ -146,6 +155,8 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
         fprintf(f, "%s=%s\r\n", key, val);
     }
     fclose(f);
+    rename(tmp, path);
+    close(fd);
     free(buf);
     return 1;
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
 using BravaTor;
 using BravaTor.DataParsing;
 using BravaTor.Report;
@@ -72,6 +74,23 @@ namespace Backend.Tests
             Assert.Equal("", ini.IniReadValue("BDD", "ABSENT"));
             Assert.Equal(7, ini.IniReadInt("BDD", "ABSENT", 7));
             Assert.True(ini.IniReadBool("BDD", "ABSENT"));
+        }
+
+        [Fact]
+        public void IniFile_ReadersNeverSeeAHalfWrittenFile_WritersLoseNoKey()
+        {
+            IniFile ini = new IniFile(Fichier("config.ini"));
+            ini.IniWriteValue("SERVICE", "GUID", "station-guid");
+            Func<string, Thread> writer = section => new Thread(() => { for (int i = 0; i < 200; i++) ini.IniWriteValue(section, "CLE" + i % 20, i.ToString()); });
+            Thread one = writer("UN"), two = writer("DEUX");
+            one.Start(); two.Start();
+            List<string> read = new List<string>();
+            while (one.IsAlive || two.IsAlive) read.Add(ini.IniReadValue("SERVICE", "GUID"));
+            one.Join(); two.Join();
+
+            Assert.Equal(new[] { "station-guid" }, read.Distinct());
+            Assert.Equal("199", ini.IniReadValue("UN", "CLE19"));
+            Assert.Equal("199", ini.IniReadValue("DEUX", "CLE19"));
         }
 
         [Fact]
