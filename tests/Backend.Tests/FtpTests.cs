@@ -108,8 +108,17 @@ namespace Backend.Tests
             Assert.Equal("save.zip|", tools.ListFileInDirectory(serveur, Login, Password, "Sauvegarde_Vega/123456"));
             Assert.Equal("123456|", tools.ListDirectories(serveur, Login, Password, "Sauvegarde_Vega"));
             Assert.True(tools.CheckFileIfExist(serveur, Login, Password, "save.zip", "Sauvegarde_Vega/123456"));
+            Assert.False(tools.CheckFileIfExist(serveur, Login, Password, "ave.zip", "Sauvegarde_Vega/123456"));
+            // names with spaces are listed whole
+            File.WriteAllText(Path.Combine(dossierFtp, "Sauvegarde_Vega", "My File.txt"), "x");
+            Directory.CreateDirectory(Path.Combine(dossierFtp, "Sauvegarde_Vega", "123456", "Mon Dossier"));
+            Assert.Equal("My File.txt|", tools.ListFileInDirectory(serveur, Login, Password, "Sauvegarde_Vega"));
+            Assert.Equal("Mon Dossier|", tools.ListDirectories(serveur, Login, Password, "Sauvegarde_Vega/123456"));
 
+            // fetched over an older, longer file of the same name
             string retour = Path.Combine(racine, "retour-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(retour);
+            File.WriteAllBytes(Path.Combine(retour, "save.zip"), new byte[50000]);
             tools.GetFile(serveur, Login, Password, "save.zip", retour, "Sauvegarde_Vega/123456", true, false);
             Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(Path.Combine(retour, "save.zip")));
 

@@ -431,12 +431,13 @@ namespace syncom.FTP
                             using (Stream oStreamFtp = oFtpWebResponse.GetResponseStream())
                             {
                                 // OpenWrite does not truncate an existing file. Together with the
-                                // seek, this is what allows a resume, but a longer leftover file
-                                // keeps its tail beyond the new data.
+                                // seek, this is what allows a resume; SetLength drops whatever an
+                                // older, longer file of the same name had beyond the bytes received.
                                 using (Stream oFileStream = File.OpenWrite(sLocalFilePath))
                                 {
                                     //On se place à la position déjà téléchargée en cas de reprise
                                     oFileStream.Seek(filepos, SeekOrigin.Begin);
+                                    oFileStream.SetLength(filepos);
                                     // The percentage restarts at 0 on each attempt, but it is
                                     // recomputed from the cumulative filepos, so reported progress
                                     // does not go backwards.
@@ -539,13 +540,12 @@ namespace syncom.FTP
             // The name is required so the search has a target.
             if (string.IsNullOrEmpty(sFileToTest)) { throw new ArgumentNullException("sFileToTest", "FTPTools.GetFile() : Need name to delete file must be filled"); }
 
-            // Contains does a substring search on the '|'-joined listing, so "a.txt" also matches
-            // "data.txt". An entry is matched only by its full name plus separator when the name
-            // itself contains no '|'.
+            // The '|'-joined listing is split into names, so "a.txt" matches only an entry of that
+            // exact name, not "data.txt".
             try
             {
                 //On scanne le contenu du dossier distant à la recherche du fichier spécifié
-                bExist = this.ListFileInDirectory(sServer, sLogin, sPassword, sFTPDirectory).Contains(sFileToTest);
+                bExist = Array.IndexOf(this.ListFileInDirectory(sServer, sLogin, sPassword, sFTPDirectory).Split(CONST_FTP_FILE_SEPARATOR), sFileToTest) >= 0;
             }
             catch (Exception s_X)
             {
@@ -626,7 +626,7 @@ namespace syncom.FTP
                                     
                                      Avec RemoveEmptyEntries nous supprimons tous les tableaux vides pour éviter les problèmes (comme on l'a vu ci dessus)
                                      */
-                                    sFileResult = string.Concat(sFileResult, sLine.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries)[8], CONST_FTP_FILE_SEPARATOR);
+                                    sFileResult = string.Concat(sFileResult, sLine.Split(new string[] { " " }, 9, StringSplitOptions.RemoveEmptyEntries)[8], CONST_FTP_FILE_SEPARATOR);
                                 }
 
                             }
@@ -711,7 +711,7 @@ namespace syncom.FTP
                                     
                                      Avec RemoveEmptyEntries nous supprimons tous les tableaux vides pour éviter les problèmes (comme on l'a vu ci dessus)
                                      */
-                                    sFileResult = string.Concat(sFileResult, sLine.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries)[8], CONST_FTP_FILE_SEPARATOR);
+                                    sFileResult = string.Concat(sFileResult, sLine.Split(new string[] { " " }, 9, StringSplitOptions.RemoveEmptyEntries)[8], CONST_FTP_FILE_SEPARATOR);
                                 }
 
                             }
