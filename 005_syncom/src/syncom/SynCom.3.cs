@@ -378,7 +378,7 @@ namespace syncom
                     }
                 }
 
-                if (httprequete("http://localhost:" + BravaTor.ClassConst.PortWebServerGare + "/TEST") != "OK")
+                if (httprequete("http://" + ms_config.IpServeur + ":" + BravaTor.ClassConst.PortWebServerGare + "/TEST") != "OK")
                 {
                     ms_myIni.IniWriteValue("RAPPORT", "MESSAGETESTSERVICE", "Le service local ne répond pas");
                     return false;

@@ -296,7 +296,7 @@ namespace syncom
                                 Directory.CreateDirectory(MsgsAckPath);
                             int essai_httpMarq = 0;
                             string reponse = "";
-                            foreach (string ackFile in Directory.GetFiles(MsgsAckPath, "*.Ack"))
+                            foreach (string ackFile in Directory.GetFiles(MsgsAckPath, "*.ack"))
                             {
                                 string ackFileName = Path.GetFileName(ackFile);
                                 str_url = "http://" + montparnasse.ip + ":" + ClassConst.PortWebServerGare + "/MESSAGESBIENRECU:" + HttpUtility.UrlEncode(ackFileName);

@@ -16,7 +16,6 @@ namespace syncom
     {
         private static readonly object ms_lockServeurGare = new object();
         private static HttpListener ms_serveurGare = null;
-        private static SynCom ms_synServeurGare = null;
 
         /// <summary>
         /// Démarre le serveur http de la gare s'il n'est pas déjà démarré. Il appartient à syncomexe :
@@ -41,7 +40,6 @@ namespace syncom
                     return;
                 }
 
-                ms_synServeurGare = new SynCom(false);
                 ms_serveurGare = serveur;
                 Thread boucle = new Thread(BoucleServeurGare);
                 boucle.IsBackground = true;
@@ -63,24 +61,30 @@ namespace syncom
                     return;
                 }
 
-                try
-                {
-                    ms_synServeurGare.RepondGare(contexte);
-                }
-                catch (Exception ex)
-                {
-                    Log.HttpEcrire(ex.StackTrace + "\n" + ex.Message + "\n" + ex.Source, Log.NIVEAULOG.ERREUR);
-                }
-                finally
+                // Chaque demande a son fil et sa SynCom : une demande qui rappelle la gare qui la fait n'attend pas la précédente.
+                Thread reponse = new Thread(() =>
                 {
                     try
                     {
-                        contexte.Response.Close();
+                        new SynCom(false).RepondGare(contexte);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Log.HttpEcrire(ex.StackTrace + "\n" + ex.Message + "\n" + ex.Source, Log.NIVEAULOG.ERREUR);
                     }
-                }
+                    finally
+                    {
+                        try
+                        {
+                            contexte.Response.Close();
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                });
+                reponse.IsBackground = true;
+                reponse.Start();
             }
         }
 
