@@ -143,7 +143,11 @@ namespace syncom
                 reponse = _m.EstEnBase() ? "OUI" : "NON";
             }
             else if (demande.StartsWith("NBMESSAGESMONTPARNASSES?"))
-                reponse = getNbMessagesMontparnasse(Parametre(demande, '?')).ToString();
+            {
+                // Les messages que la gare n'a pas encore reçus : après ses accusés, elle ne redemande pas d'export.
+                string gare = EchapperIdentifiantSql(Parametre(demande, '?'));
+                reponse = ElsaNor.ClassSQL.NbEnreg("SELECT COUNT(*) FROM \"MESSAGES_" + gare + "\" AS m LEFT OUTER JOIN \"MESSAGESTRAITESRESEAU_" + gare + "\" AS mtr ON m.IDNUMMESSAGE = mtr.IDNUMMESSAGE WHERE mtr.IDNUMMESSAGE IS NULL").ToString();
+            }
             else if (demande.StartsWith("EXPORTMESSAGES?"))
                 reponse = ExportMessagesPourGare(Parametre(demande, '?')) ? "OK" : "NON";
             else if (demande.StartsWith("EXPORTFILEREADY?"))
@@ -245,6 +249,7 @@ namespace syncom
                 return false;
 
             ReadXmlMessages(messages, gare, this, ms_myIni.IniReadValue("SERVICE", "GUID"), 0, true);
+            ms_config.SetExportMessageAsking(false);
             return true;
         }
     }
