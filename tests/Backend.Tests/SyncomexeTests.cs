@@ -56,7 +56,8 @@ namespace Backend.Tests
             // Station A: a plain station (no web service, not master) on 127.0.0.2; the keys are given back in Dispose.
             foreach (string[] cle in new[] { new[] { "SERVICE", "GUID", GuidA }, new[] { "SERVICE", "ADRESSE", IpA }, new[] { "SERVICE", "PORTGARE", Port.ToString() },
                 new[] { "SERVICE", "NOM", "GareA" }, new[] { "SERVICE", "START", "1" }, new[] { "SERVICE", "MASTERLOCAL", "0" }, new[] { "WS", "TIMERSYNCHRODISTANTE", "300" },
-                new[] { "WS", "UTILISEWS", "0" }, new[] { "WS", "MASTER", "0" }, new[] { "WS", "NOMADE", "0" }, new[] { "WS", "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx" } })
+                new[] { "WS", "UTILISEWS", "0" }, new[] { "WS", "MASTER", "0" }, new[] { "WS", "NOMADE", "0" }, new[] { "WS", "URLDONNEES", "http://127.0.0.1:9/ServiceDonnees.asmx" },
+                new[] { "SERVICE", "EXPORTBYMESSAGE", "0" }, new[] { "SERVICE", "EXPORTMESSAGESASKING", "0" } })
             {
                 anciennes.Add(new[] { cle[0], cle[1], SynCom.ms_myIni.IniReadValue(cle[0], cle[1]) });
                 SynCom.ms_myIni.IniWriteValue(cle[0], cle[1], cle[2]);
@@ -131,7 +132,7 @@ namespace Backend.Tests
             Assert.True(Attendre(() => { try { return SqlB("SELECT COUNT(*) FROM VERSION WHERE IDVERSION = '1.9'") == 1; } catch (Exception) { return false; } }), "no database on B");
             string appB = Guid.NewGuid() + "^VEGA5^" + licence;
             SqlB("INSERT INTO APPLICATIONS (APPLICATION) VALUES('" + appB + "')");
-            SqlB("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM) VALUES ('" + IpA + "','" + GuidA + "','GareA')");
+            SqlB("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID, NOM, DATEDERNIERCONTACT) VALUES ('" + IpA + "','" + GuidA + "','GareA', GETDATE())");
             SqlB("CREATE TABLE \"MESSAGES_" + GuidA + "\" ( IDMESSAGE NVARCHAR(255) NOT NULL, TYPEDEST NVARCHAR(255) NOT NULL ,EMETTEUR NVARCHAR(255) NOT NULL , DATEMESSAGE datetime ,MESSAGE  NTEXT NOT NULL,IDNUMMESSAGE bigint IDENTITY(1,1) PRIMARY KEY)");
             SqlB("CREATE TABLE \"MESSAGESTRAITESRESEAU_" + GuidA + "\" (IDMESSAGE NVARCHAR(255) NOT NULL,IDNUMMESSAGE bigint  NOT NULL)");
             syn.AddGare(IpB, guidB);
@@ -203,6 +204,64 @@ namespace Backend.Tests
             // A name given on a station goes to its master.
             Assert.True(syn.UpdateApplicationName(appB, "Accueil"));
             Assert.Equal(1, SqlB("SELECT COUNT(*) FROM APPLICATIONS WHERE APPLICATION = '" + appB + "' AND NAME = 'Accueil'"));
+        }
+
+        [Fact]
+        public void StationServerAnswersTestWhileAnotherRequestIsStillAnswered()
+        {
+            DemarreGares(false);
+            SqlB("INSERT INTO \"MESSAGES_" + GuidA + "\" (IDMESSAGE, TYPEDEST, EMETTEUR, DATEMESSAGE, MESSAGE) VALUES ('x','1','e',GETDATE(),'" + Message(Guid.NewGuid().ToString(), "e", "d") + "')");
+            // Nothing answers on station A's address: B's export stays open while it tells A that the file is ready.
+            TcpListener muette = new TcpListener(IPAddress.Parse(IpA), Port);
+            muette.Start();
+            try
+            {
+                Thread export = new Thread(() => Http(IpB, "EXPORTMESSAGES?" + GuidA)) { IsBackground = true };
+                export.Start();
+                Assert.True(Attendre(() => muette.Pending()), "B does not call A back");
+
+                Stopwatch chrono = Stopwatch.StartNew();
+                Assert.Equal("OK", Http(IpB, "TEST"));
+                Assert.True(chrono.ElapsedMilliseconds < 2000 && export.IsAlive, "/TEST waited " + chrono.ElapsedMilliseconds + " ms");
+            }
+            finally
+            {
+                muette.Stop();
+            }
+        }
+
+        [Fact]
+        public void ReceiptFileLeftOverIsSentOnTheNextPull()
+        {
+            DemarreGares(false);
+            // Station A's server serves its receipt files; the test pulls as A, so A's syncomexe knows no station.
+            ClassSQL.Execute("DELETE FROM MONTPARNASSES");
+            Syncomexe(racineA, IpA);
+            string app = Guid.NewGuid() + "^VEGA5^" + licence;
+            Assert.True(syn.ApplicationEnregistre(app));
+            string id = Guid.NewGuid().ToString();
+            SqlB("INSERT INTO \"MESSAGES_" + GuidA + "\" (IDMESSAGE, TYPEDEST, EMETTEUR, DATEMESSAGE, MESSAGE) VALUES ('" + id + "','1','e',GETDATE(),'" + Message(id, Guid.NewGuid() + "^VEGA5^" + licence, app) + "')");
+            string reste = Guid.NewGuid().ToString();
+            string dossierAck = Path.Combine(ClassConst.rep_binaire(), ClassConst.rep_Ack);
+            Directory.CreateDirectory(dossierAck);
+            File.WriteAllText(Path.Combine(dossierAck, "AckTo_" + guidB + "_20260101-000000.ack"), reste);
+            SynCom.ms_myIni.IniWriteValue("SERVICE", "EXPORTBYMESSAGE", "1");
+            SynCom.ms_myIni.IniWriteValue("SERVICE", "EXPORTMESSAGESASKING", "1");
+            SynCom.Config = new SynConfig();
+            // B knows its stations by address: A's requests leave from A's address, as from A's own machine.
+            ServicePoint versB = ServicePointManager.FindServicePoint(new Uri("http://" + IpB + ":" + Port + "/"));
+            versB.BindIPEndPointDelegate = (point, distant, essai) => new IPEndPoint(IPAddress.Parse(IpA), 0);
+            try
+            {
+                syn.GetMessagesFromGare(syn, new SynGare { ip = IpB, guid = guidB });
+            }
+            finally
+            {
+                versB.BindIPEndPointDelegate = null;
+            }
+
+            Assert.Equal(1, SqlB("SELECT COUNT(*) FROM \"MESSAGESTRAITESRESEAU_" + GuidA + "\" WHERE IDMESSAGE = '" + reste + "'"));
+            Assert.Empty(Directory.GetFiles(dossierAck));
         }
 
         [Fact]
