@@ -15,6 +15,7 @@ namespace syncom
     public partial class SynCom : Isyncom
     {
         private static readonly object ms_lockServeurGare = new object();
+        private static readonly object ms_lockExportGare = new object();
         private static HttpListener ms_serveurGare = null;
 
         /// <summary>
@@ -229,9 +230,13 @@ namespace syncom
                 Directory.CreateDirectory(dossier);
             File.WriteAllText(Path.Combine(dossier, nomFichier), messages);
 
-            ms_str_MontparnasseCible = guidGare;
-            ms_str_FileExportName = ClassConst.rep_ExportDirectory.Replace('\\', '/') + nomFichier;
-            EndExportTranfertLocalInSingleFile();
+            // Les demandes ont chacune leur fil : la cible et le fichier d'export, communs, servent à une seule à la fois.
+            lock (ms_lockExportGare)
+            {
+                ms_str_MontparnasseCible = guidGare;
+                ms_str_FileExportName = ClassConst.rep_ExportDirectory.Replace('\\', '/') + nomFichier;
+                EndExportTranfertLocalInSingleFile();
+            }
             return true;
         }
 
