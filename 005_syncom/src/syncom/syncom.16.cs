@@ -15,8 +15,8 @@ namespace syncom
     public partial class SynCom : Isyncom
     {
         private static readonly object ms_lockServeurGare = new object();
+        private static readonly object ms_lockExportGare = new object();
         private static HttpListener ms_serveurGare = null;
-        private static SynCom ms_synServeurGare = null;
 
         /// <summary>
         /// Démarre le serveur http de la gare s'il n'est pas déjà démarré. Il appartient à syncomexe :
@@ -41,7 +41,6 @@ namespace syncom
                     return;
                 }
 
-                ms_synServeurGare = new SynCom(false);
                 ms_serveurGare = serveur;
                 Thread boucle = new Thread(BoucleServeurGare);
                 boucle.IsBackground = true;
@@ -63,24 +62,30 @@ namespace syncom
                     return;
                 }
 
-                try
-                {
-                    ms_synServeurGare.RepondGare(contexte);
-                }
-                catch (Exception ex)
-                {
-                    Log.HttpEcrire(ex.StackTrace + "\n" + ex.Message + "\n" + ex.Source, Log.NIVEAULOG.ERREUR);
-                }
-                finally
+                // Chaque demande a son fil et sa SynCom : une demande qui rappelle la gare qui la fait n'attend pas la précédente.
+                Thread reponse = new Thread(() =>
                 {
                     try
                     {
-                        contexte.Response.Close();
+                        new SynCom(false).RepondGare(contexte);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Log.HttpEcrire(ex.StackTrace + "\n" + ex.Message + "\n" + ex.Source, Log.NIVEAULOG.ERREUR);
                     }
-                }
+                    finally
+                    {
+                        try
+                        {
+                            contexte.Response.Close();
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                });
+                reponse.IsBackground = true;
+                reponse.Start();
             }
         }
 
@@ -139,7 +144,11 @@ namespace syncom
                 reponse = _m.EstEnBase() ? "OUI" : "NON";
             }
             else if (demande.StartsWith("NBMESSAGESMONTPARNASSES?"))
-                reponse = getNbMessagesMontparnasse(Parametre(demande, '?')).ToString();
+            {
+                // Les messages que la gare n'a pas encore reçus : après ses accusés, elle ne redemande pas d'export.
+                string gare = EchapperIdentifiantSql(Parametre(demande, '?'));
+                reponse = ElsaNor.ClassSQL.NbEnreg("SELECT COUNT(*) FROM \"MESSAGES_" + gare + "\" AS m LEFT OUTER JOIN \"MESSAGESTRAITESRESEAU_" + gare + "\" AS mtr ON m.IDNUMMESSAGE = mtr.IDNUMMESSAGE WHERE mtr.IDNUMMESSAGE IS NULL").ToString();
+            }
             else if (demande.StartsWith("EXPORTMESSAGES?"))
                 reponse = ExportMessagesPourGare(Parametre(demande, '?')) ? "OK" : "NON";
             else if (demande.StartsWith("EXPORTFILEREADY?"))
@@ -221,9 +230,13 @@ namespace syncom
                 Directory.CreateDirectory(dossier);
             File.WriteAllText(Path.Combine(dossier, nomFichier), messages);
 
-            ms_str_MontparnasseCible = guidGare;
-            ms_str_FileExportName = ClassConst.rep_ExportDirectory.Replace('\\', '/') + nomFichier;
-            EndExportTranfertLocalInSingleFile();
+            // Les demandes ont chacune leur fil : la cible et le fichier d'export, communs, servent à une seule à la fois.
+            lock (ms_lockExportGare)
+            {
+                ms_str_MontparnasseCible = guidGare;
+                ms_str_FileExportName = ClassConst.rep_ExportDirectory.Replace('\\', '/') + nomFichier;
+                EndExportTranfertLocalInSingleFile();
+            }
             return true;
         }
 
@@ -241,6 +254,7 @@ namespace syncom
                 return false;
 
             ReadXmlMessages(messages, gare, this, ms_myIni.IniReadValue("SERVICE", "GUID"), 0, true);
+            ms_config.SetExportMessageAsking(false);
             return true;
         }
     }
