@@ -166,12 +166,6 @@ namespace Backend.Tests
             catch (InvalidOperationException) { }
         }
 
-        static bool Attend(Func<bool> condition)
-        {
-            for (int i = 0; i < 300 && !condition(); i++)
-                Thread.Sleep(100);
-            return condition();
-        }
 
         // --- registration and status (J10)
 
@@ -298,7 +292,7 @@ namespace Backend.Tests
         {
             string a = App("VEGA5", Licence());
             syn.RecalculCursorOnServer(a);
-            Assert.True(Attend(() => { lock (centre.SortieMaintenance) return centre.SortieMaintenance.Contains("RecalculCursor " + a); }));
+            Assert.True(TestRoot.Attendre(() => { lock (centre.SortieMaintenance) return centre.SortieMaintenance.Contains("RecalculCursor " + a); }, 30));
         }
 
         [Fact]
@@ -314,7 +308,7 @@ namespace Backend.Tests
             // The job ends on a message box: it runs on a thread of its own and the box is closed as a user would
             Thread job = new Thread(() => { try { SynCom.GetReservationRemoteSynchro(); } catch (TypeInitializationException) { } }) { IsBackground = true };
             job.Start();
-            Assert.True(Attend(() => { FermeBoites(); return !job.IsAlive; }));
+            Assert.True(TestRoot.Attendre(() => { FermeBoites(); return !job.IsAlive; }, 30));
             Assert.Equal(Guid.Empty, maintenance.Get_ReservationRemoteApplication(mdp, lic, false).Guid);
             Assert.Equal(reservation.Application, new IniFile(ClassConst.Path_IniVGSYNC).IniReadValue("LOGICIEL", "GUID"));
         }

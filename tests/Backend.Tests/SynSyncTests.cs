@@ -88,12 +88,7 @@ namespace Backend.Tests
 
         static bool WaitFor(Func<bool> condition, int milliseconds = 15000)
         {
-            for (int waited = 0; waited < milliseconds; waited += 50)
-            {
-                if (condition()) return true;
-                Thread.Sleep(50);
-            }
-            return condition();
+            return TestRoot.Attendre(condition, milliseconds / 1000);
         }
 
         static string Xml(string guid, string sender, string receiver, string command, bool prio = false)

@@ -376,7 +376,7 @@ namespace Backend.Tests
             syn.FileWatch(a, "LOGB^" + lic, "1.0", dossier);
             FileWatch second = new FileWatch(syn, a, "LOGC^" + lic, "1.0", dossier);
             string compte = "SELECT COUNT(*) FROM MESSAGES WHERE EMETTEUR = '" + a + "'";
-            Action<int> attendre = n => { for (int k = 0; k < 40 && ClassSQL.NbEnreg(compte) < n; k++) System.Threading.Thread.Sleep(500); };
+            Action<int> attendre = n => TestRoot.Attendre(() => ClassSQL.NbEnreg(compte) >= n, 20);
             System.Threading.Thread.Sleep(1000);
             File.WriteAllText(Path.Combine(dossier, "e.doc"), "seul");
             attendre(2);

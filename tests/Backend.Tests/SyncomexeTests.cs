@@ -11,6 +11,7 @@ using BravaTor;
 using ElsaNor;
 using syncom;
 using Xunit;
+using static Backend.Tests.TestRoot;
 
 namespace Backend.Tests
 {
@@ -84,16 +85,6 @@ namespace Backend.Tests
             SynCom.Config = new SynConfig();
         }
 
-        static bool Attendre(Func<bool> condition, int secondes = 60)
-        {
-            DateTime fin = DateTime.Now.AddSeconds(secondes);
-            while (DateTime.Now < fin)
-            {
-                if (condition()) return true;
-                Thread.Sleep(200);
-            }
-            return condition();
-        }
 
         string Http(string ip, string demande)
         {

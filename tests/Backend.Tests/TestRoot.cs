@@ -41,6 +41,18 @@ namespace Backend.Tests
             return port;
         }
 
+        /// <summary>Waits until the condition holds, at most the given seconds; gives the condition's last value.</summary>
+        public static bool Attendre(Func<bool> condition, int secondes = 60)
+        {
+            DateTime fin = DateTime.Now.AddSeconds(secondes);
+            while (DateTime.Now < fin)
+            {
+                if (condition()) return true;
+                System.Threading.Thread.Sleep(200);
+            }
+            return condition();
+        }
+
         public static string Init()
         {
             lock (verrou)
