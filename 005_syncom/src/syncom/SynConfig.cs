@@ -757,9 +757,9 @@ namespace syncom
             String ip;
             // A non-empty fixed address in SERVICE/ADRESSE wins over DNS, even one written after
             // the type first loaded.
-            if (lectureIni == true && myIni.IniReadValue("SERVICE", "ADRESSE") != "")
+            String str_tmpipfixe = lectureIni == true ? myIni.IniReadValue("SERVICE", "ADRESSE") : "";
+            if (str_tmpipfixe != "")
             {
-                String str_tmpipfixe = myIni.IniReadValue("SERVICE", "ADRESSE");
                 if (str_IPFIXE != str_tmpipfixe)
                     str_IPFIXE = str_tmpipfixe;
                 return str_IPFIXE.Trim();
