@@ -235,8 +235,13 @@ namespace Backend.Tests
             SynXML.SynXML xml = new SynXML.SynXML();
             xml.xml_addMessage("g1", "emetteur", "5.0", "MOBILE", "", "PATIENT_Add", 1);
             xml.xml_addItem("g1", "NOM", "Dupont", "1");
+            xml.xml_addMessage("g2", "emetteur", "5.0", "MOBILE", "", "PATIENT_Del", 1);
             string json = XMLJson.XMLToJsonForTitan(xml.xml_getXML());
             Assert.DoesNotContain("signature", json);
+            // Two messages: the mobile's JSON holds them in an array, which the plain conversion puts back under SyncCom
+            SynXML.SynXML simple = new SynXML.SynXML();
+            Assert.True(simple.xml_LoadMessages(XMLJson.JsonToXML(json)));
+            Assert.Equal("PATIENT_Del", simple.xml_getCommand("g2"));
 
             string signature = Crypte.GetFluxSignature();
             SynXML.SynXML retour = new SynXML.SynXML();
@@ -244,6 +249,7 @@ namespace Backend.Tests
             Assert.Equal("PATIENT_Add", retour.xml_getCommand("g1"));
             Assert.Equal("Dupont", retour.xml_getValue("g1", "NOM"));
             Assert.Equal(signature, retour.xml_getSignature("g1"));
+            Assert.Equal("PATIENT_Del", retour.xml_getCommand("g2"));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Xml;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace BravaTor.DataParsing
 {
@@ -20,7 +22,9 @@ namespace BravaTor.DataParsing
 
         public static string JsonToXML(string json)
         {
-            return JsonConvert.DeserializeXmlNode(json).OuterXml;
+            // Plusieurs messages (un tableau à la racine, comme le mobile les envoie) ne tiennent que sous la racine SyncCom
+            bool plusieurs = JObject.Parse(json).Properties().Any(p => p.Value is JArray);
+            return (plusieurs ? JsonConvert.DeserializeXmlNode(json, SynXMLRacine) : JsonConvert.DeserializeXmlNode(json)).OuterXml;
         }
 
         /// <summary>
