@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using BravaTor;
 using ElsaNor;
@@ -27,6 +28,9 @@ namespace Backend.Tests
     {
         const string IpA = "127.0.0.2", IpB = "127.0.0.3";
         const string CRYPTAGE_KEY = "CRYPTAGE_KEY_PLACEHOLDER";
+        // StartStopService stops every syncomexe of the machine: a second run of these tests would stop this run's
+        // stations. One run at a time holds this lock, from its first syncomexe test to its end.
+        static readonly FileStream UnSeulLancement = Verrouille();
         static readonly int Port = TestRoot.PortLibre(IpA);
         static readonly string GuidA = Guid.NewGuid().ToString();
         readonly string guidB = Guid.NewGuid().ToString();
@@ -85,6 +89,16 @@ namespace Backend.Tests
             SynCom.Config = new SynConfig();
         }
 
+
+        [DllImport("libc")]
+        static extern int flock(int fd, int operation);
+
+        static FileStream Verrouille()
+        {
+            FileStream verrou = new FileStream(Path.Combine(Path.GetTempPath(), "backend-syncomexe-tests.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            flock((int)verrou.SafeFileHandle.DangerousGetHandle(), 2);
+            return verrou;
+        }
 
         string Http(string ip, string demande)
         {
