@@ -24,7 +24,7 @@ namespace BravaTor.DataParsing
         {
             // Plusieurs messages (un tableau à la racine, comme le mobile les envoie) ne tiennent que sous la racine SyncCom
             bool plusieurs = JObject.Parse(json).Properties().Any(p => p.Value is JArray);
-            return (plusieurs ? JsonConvert.DeserializeXmlNode(json, SynXMLRacine) : JsonConvert.DeserializeXmlNode(json)).OuterXml;
+            return JsonConvert.DeserializeXmlNode(json, plusieurs ? SynXMLRacine : null).OuterXml;
         }
 
         /// <summary>
