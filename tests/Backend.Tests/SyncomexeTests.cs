@@ -89,14 +89,13 @@ namespace Backend.Tests
             SynCom.Config = new SynConfig();
         }
 
-
         [DllImport("libc")]
         static extern int flock(int fd, int operation);
 
         static FileStream Verrouille()
         {
             FileStream verrou = new FileStream(Path.Combine(Path.GetTempPath(), "backend-syncomexe-tests.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            flock((int)verrou.SafeFileHandle.DangerousGetHandle(), 2);
+            flock((int)verrou.SafeFileHandle.DangerousGetHandle(), 2); // LOCK_EX: waits while another run holds it
             return verrou;
         }
 
