@@ -177,6 +177,7 @@ namespace EligibilityTest
             boxe.MyMessage = message;
             boxe.Mode = mode;
             boxe.Theme = theme;
+            boxe.ApplyTheme();
             // ShowDialog blocks until Fermer closes the window, so result is read only after the
             // user's choice is recorded.
             boxe.ShowDialog();
