@@ -104,11 +104,14 @@ namespace syncom
                 // Null or empty names return -1 without touching the cache or the database.
                 if (string.IsNullOrEmpty(application)) return -1;
 
-                if (CacheApplications.ContainsKey(application))
+                lock (_s_objAdd)
                 {
-                    Log.DebugEcrire(String.Format("On  connait  {0}, on le renvoit du dictionnaire.", application), true);
-                    // on connait, on le renvoit du dictionnaire
-                    return Int32.Parse(CacheApplications[application]);
+                    if (CacheApplications.ContainsKey(application))
+                    {
+                        Log.DebugEcrire(String.Format("On  connait  {0}, on le renvoit du dictionnaire.", application), true);
+                        // on connait, on le renvoit du dictionnaire
+                        return Int32.Parse(CacheApplications[application]);
+                    }
                 }
 
                 // The key is checked again inside the lock because another thread may have added
