@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using ElsaNor;
 using System.Data;
 using BravaTor;
@@ -106,11 +107,11 @@ namespace syncom.Maintenance
             //Insertion du log
             try
             {
-                // Level is stored as its byte value and the date in the current culture's text
-                // form; the message and exception have quotes doubled here directly, so a null one
+                // Level is stored as its byte value and the date in a culture-independent ISO 8601
+                // text form; the message and exception have quotes doubled here directly, so a null one
                 // throws and false is returned.
                 return ClassSQL.Execute(@"INSERT INTO LOGSERVEUR(LEVEL,DATE,[USER],SERVER,SITE,MESSAGE,EXCEPTION)
-                VALUES (" + (byte)m_level + ",'" + m_date + "','" + EscapeSql(m_user) + "','" + EscapeSql(m_server) + "','" + EscapeSql(m_site) + "','" + m_message.Replace("'", "''") + "','" + m_exception.Replace("'", "''") + "')");
+                VALUES (" + (byte)m_level + ",'" + m_date.ToString("yyyy-MM-dd'T'HH:mm:ss.fff", CultureInfo.InvariantCulture) + "','" + EscapeSql(m_user) + "','" + EscapeSql(m_server) + "','" + EscapeSql(m_site) + "','" + m_message.Replace("'", "''") + "','" + m_exception.Replace("'", "''") + "')");
             }
             catch (Exception e)
             {
@@ -235,8 +236,8 @@ namespace syncom.Maintenance
             {
                 List<LogServeur> logs = new List<LogServeur>();
                 // Only entries strictly after the given date are read; the date is embedded as
-                // current-culture text, as in Insert.
-                DataSet ds = ClassSQL.ExecuteAvecDataSet("SELECT [ID]\r\n      ,[DATE]\r\n      ,[LEVEL]\r\n      ,[SERVER]\r\n      ,[SITE]\r\n      ,[USER]\r\n      ,[MESSAGE]\r\n      ,[EXCEPTION]\r\n  FROM [dbo].[LOGSERVEUR]\r\nWHERE [DATE] >'" + date + "'");
+                // culture-independent ISO 8601 text, as in Insert.
+                DataSet ds = ClassSQL.ExecuteAvecDataSet("SELECT [ID]\r\n      ,[DATE]\r\n      ,[LEVEL]\r\n      ,[SERVER]\r\n      ,[SITE]\r\n      ,[USER]\r\n      ,[MESSAGE]\r\n      ,[EXCEPTION]\r\n  FROM [dbo].[LOGSERVEUR]\r\nWHERE [DATE] >'" + date.ToString("yyyy-MM-dd'T'HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'");
                 if (ds != null && ds.Tables != null && ds.Tables.Count > 0)
                 {
                     LogServeur log = new LogServeur();
