@@ -39,10 +39,10 @@ namespace syncom
                     List<object[]> table = ClassSQL.ExecuteAvecRetour("SELECT * FROM APPLICATIONS WHERE APPLICATION LIKE '%" + (NomLogiciel ?? "").Replace("'", "''") + "^" + (NumVersion ?? "").Replace("'", "''") + "'");
                     if (table == null)
                     {
-                        // A null result from the query makes the method call itself again with the
-                        // same arguments; nothing bounds the retries, so a query that keeps
-                        // returning null never comes back.
-                        return GetNomLogiciel(NomLogiciel, NumVersion, lstPS);
+                        // A null result from the query is treated as a failure, like an exception
+                        // below, and the method returns null.
+                        SynLog.Ecrire("GetNomLogiciel: la requête APPLICATIONS n'a rien retourné", Log.NIVEAULOG.LOGFATAL);
+                        return null;
                     }
                     if (table.Count > 0)
                     {
