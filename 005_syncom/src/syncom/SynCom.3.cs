@@ -1227,19 +1227,23 @@ namespace syncom
                             }
                         }
 
-                        // In web service mode the loop never ends by itself. It always reads the
-                        // next page, and stops only when an exception or a null result ends the
-                        // method.
+                        // In web service mode the loop always reads the next page, and stops when
+                        // that page is empty or when an exception or a null result ends the method.
                         if (BravaTor.ClassConst.ModeWebService)
                         {
+                            tableMessage = "MESSAGES";
+                            if (_prio)
+                            {
+                                tableMessage += "_PRIORITAIRES";
+                            }
                             res = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT TOP (" + nbMessagesTest + ") IDMESSAGE,TYPEDEST,EMETTEUR" +
-                                                                    " FROM MESSAGES WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE FROM MESSAGES ORDER  BY IDMESSAGE ASC)" +
+                                                                    " FROM " + tableMessage + " WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE FROM " + tableMessage + " ORDER  BY IDMESSAGE ASC)" +
                                                                                  " ORDER  BY IDMESSAGE ASC");
                             if (res == null)
                             {
                                 return -1;
                             }
-                            doit = true;
+                            doit = res.Count > 0;
                         }
                         else if (estarchive == true)
                         {
@@ -1265,7 +1269,20 @@ namespace syncom
                         }
                         else if (SyncomexeMustStop())
                         {//Ceci sert à accélerer la purge lors du fermetûre de l'application.
-                            doit = true;
+                            tableMessage = "MESSAGES";
+                            if (_prio)
+                            {
+                                tableMessage += "_PRIORITAIRES";
+                            }
+                            res = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT TOP (" + nbMessagesTest + ") IDMESSAGE,TYPEDEST,EMETTEUR" +
+                                                                    " FROM " + tableMessage + " WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE " +
+                                                                                                  " FROM " + tableMessage + " ORDER  BY IDMESSAGE ASC)" +
+                                                                                 " ORDER  BY IDMESSAGE ASC");
+                            if (res == null)
+                            {
+                                return -1;
+                            }
+                            doit = res.Count > 0;
                         }
                         else
                         {
