@@ -224,22 +224,26 @@ namespace syncom
                 request.KeepAlive = false;
                 request.Timeout = ms_config.TimeOutDownload;
                 request.ReadWriteTimeout = ms_config.ReadWriteTimeOutDownload;
-                System.IO.Stream responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream();
-
-                if (System.IO.File.Exists(localFilename))
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (System.IO.Stream responseStream = response.GetResponseStream())
                 {
-                    System.IO.File.Delete(localFilename);
+                    if (System.IO.File.Exists(localFilename))
+                    {
+                        System.IO.File.Delete(localFilename);
+                    }
+                    using (System.IO.FileStream fs = new System.IO.FileStream(localFilename, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write))
+                    {
+                        byte[] buffer = new byte[1024 * 100];
+                        int bytesRead = 0;
+                        while ((bytesRead = responseStream.Read(buffer, 0, 10400)) > 0)
+                        {
+                            fs.Write(buffer, 0, bytesRead);
+                            fs.Flush();
+                        }
+                        fs.Close();
+                    }
+                    responseStream.Close();
                 }
-                System.IO.FileStream fs = new System.IO.FileStream(localFilename, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
-                byte[] buffer = new byte[1024 * 100];
-                int bytesRead = 0;
-                while ((bytesRead = responseStream.Read(buffer, 0, 10400)) > 0)
-                {
-                    fs.Write(buffer, 0, bytesRead);
-                    fs.Flush();
-                }
-                fs.Close();
-                responseStream.Close();
                 return true;
             }
             catch (System.Exception e)
@@ -614,7 +618,8 @@ namespace syncom
 
                 // 20170713 on vérifie pas si le tampon est plein pour toutes les RS uniquement pour ceux qui ont des apps
                 // On check nbApp car on sait que le master a déjà un contrôle avant de répondre à une demande de message
-                if (!m_bo_DisconnectLimit && ms_config.LimitMessagesInTable * (synReception.GetApplications(ms_config.WsMaster).Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries)).Length <= synReception.getNbMessages())
+                int nbApp = 0;
+                if (!m_bo_DisconnectLimit && (nbApp = (synReception.GetApplications(ms_config.WsMaster).Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries)).Length) > 0 && ms_config.LimitMessagesInTable * nbApp <= synReception.getNbMessages())
                 {
                     EnvoyerEvenementWindows("Demande message : " + montparnasse.ip + " annulée car tampon plein");
                     if (ms_config.WsMaster)
