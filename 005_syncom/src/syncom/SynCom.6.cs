@@ -943,20 +943,20 @@ namespace syncom
                     }
                     if (!string.IsNullOrEmpty(requeteEmetteur))
                     {
-                        requeteEmetteur = ")";
+                        requeteEmetteur += ")";
                     }
                 }
 
                 string groupSelection = "SUBSTRING(TYPEDEST,(CHARINDEX('^',TYPEDEST)+1),6) =  '" + licence + "'";
                 if (_TestWithGroup)
                 {
-                    groupSelection = "'" + logiciel + "',";
+                    groupSelection = "TYPEDEST = '" + logiciel + "'";
                 }
                 string requete = @"
                                 SELECT TOP(" + nb_curseur + @") IDNUMMESSAGE 
                                 FROM " + insertTable + @" 
                                 WHERE IDNUMMESSAGE >= " + curseurSta + @" " + requeteTypedest + @" AND 
-                                (TYPEDEST = '" + groupSelection + @"' OR TYPEDEST = '" + EchapperSql(Application) + @"')                               
+                                (" + groupSelection + @" OR TYPEDEST = '" + EchapperSql(Application) + @"'
                                  " + requeteEmetteur + @"
                                 ) ORDER BY IDNUMMESSAGE";
 
