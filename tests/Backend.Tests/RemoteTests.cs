@@ -282,8 +282,10 @@ namespace Backend.Tests
         public void RemoteStateListsTheWorkstationsOfTheLicence()
         {
             string lic = Licence();
-            string a = Enregistre("VEGA5", lic);
             Licence(lic);
+            // A licence without workstations on the server gets the common fields alone
+            Assert.EndsWith("^" + Environment.MachineName, syn.StateSynchroNetwork(1));
+            string a = Enregistre("VEGA5", lic);
             Assert.Contains("$" + syn.get_Guid(a) + "^distant^True^0^VEGA5^", syn.StateSynchroNetwork(1));
         }
 

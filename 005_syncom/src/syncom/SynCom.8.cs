@@ -72,9 +72,9 @@ namespace syncom
 			string resultString = wsAccess.WS_Donnees.GetRemotePostes(Crypte.CrypteChaine(Secure.GetMotDePasseWS(), "KEYPLACEHOLDER16", "KEYPLACEHOLDER16"), Crypte.CrypteChaine(licencekey, "KEYPLACEHOLDER16", "KEYPLACEHOLDER16"));
 
 			// The service answer is a "$"-separated list of entries, each of the form guid£date
-			// with an optional third field £type. An entry without "£", such as the single empty
-			// entry of an empty answer, makes the index 1 access throw.
-			foreach (string remote_poste in resultString.Split(new char[] { '$' }))
+			// with an optional third field £type. Empty entries are dropped, so an empty answer
+			// gives no records; a non-empty entry without "£" makes the index 1 access throw.
+			foreach (string remote_poste in resultString.Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string guid_remote_peer = remote_poste.Split(new char[] { '£' })[0];
 				string datePoste = remote_poste.Split(new char[] { '£' })[1];
