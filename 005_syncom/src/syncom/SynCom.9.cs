@@ -852,6 +852,9 @@ namespace syncom
                                     if (!EstDansDossier(ClassConst.rep_binaire(false), cheminFichier))
                                     {
                                         Log.EcrireSynchroDistante("Nom de fichier binaire invalide : " + fichier, Log.NIVEAULOG.ERROR);
+                                        InsertTraite = true;
+                                        ClassConst.VerifieSignature = true;
+                                        fromWS = false;
                                         return false;
                                     }
                                     FileStream fstr = new FileStream(cheminFichier, FileMode.Create);
@@ -861,6 +864,9 @@ namespace syncom
                                 catch (Exception exp)
                                 {
                                     Log.EcrireSynchroDistante("Impossible de télécharger \n" + exp.Message + messages, Log.NIVEAULOG.ERROR);
+                                    InsertTraite = true;
+                                    ClassConst.VerifieSignature = true;
+                                    fromWS = false;
                                     return false;
                                 }
                             }
