@@ -482,7 +482,7 @@ namespace syncom
             {
                 bases += "_PRIORITAIRES";
             }
-            else if (!string.IsNullOrEmpty(emetteur))
+            else if (!string.IsNullOrEmpty(emetteur) && emetteur.Split(new char[] { '^' }).Length >= 3)
             {
                 bases += "_" + emetteur.Split(new char[] { '^' })[2];
             }
@@ -594,7 +594,7 @@ namespace syncom
 
                 sqlQueryVerifie = "SELECT COUNT(IDMESSAGE) FROM " + bases + " WHERE IDNUMMESSAGE = (SELECT IDNUMMESSAGE FROM " + basem + " WHERE IDMESSAGE='" + Echappe(this.idMessage) + "') AND IDNUMAPPLICATION = '" + uneApp.IDNum + "';";
             }
-            else if (!BravaTor.ClassConst.ModeWebService)
+            else
             {
                 sqlQueryVerifie = "SELECT COUNT(IDMESSAGE) FROM " + bases + " WHERE IDMESSAGE='" + Echappe(this.idMessage) + "' AND APPLICATION = '" + Echappe(uneApp.Get_NomApplicationMetier()) + "';";
 
