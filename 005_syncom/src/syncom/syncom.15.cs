@@ -164,7 +164,7 @@ namespace syncom
                 Log.wsEcrire($"On va supprimer la correspondance VM3 pour {application}", Log.NIVEAULOG.NIVEAU_MIN);
                 // Only rows keyed by application are removed; rows matched by licence stay, as the
                 // summary warns.
-                return ClassSQL.Execute($"DELETE FROM VM3_USINGCONSTRAINT WHERE APPLICATION='{EchapperSql(application)}'");
+                return ClassSQL.Execute($"DELETE FROM VM3_CORRESPONDENCE WHERE DORSATIX_APPLICATION_ID='{EchapperSql(application)}'");
             }
             catch (Exception ex)
             {
