@@ -54,15 +54,16 @@ namespace SynRegister
                                 DeleteNoRegister(Application);
                             }
                         }
+                        else { return false; }
                     }
                     else
                     {
-                        ClassSQL.Execute("INSERT INTO APPLICATIONS (APPLICATION) VALUES('" + Echappe(Application) + "');");
+                        if (!ClassSQL.Execute("INSERT INTO APPLICATIONS (APPLICATION) VALUES('" + Echappe(Application) + "');")) { return false; }
                     }
                 
             }
-            // True is also returned when the application already exists or when the insert's
-            // result was not checked.
+            // True is also returned when the application already exists or when the insert
+            // succeeded.
             return true;
         }
 
