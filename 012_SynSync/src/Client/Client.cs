@@ -37,6 +37,7 @@ namespace SynSync.Client
         public const int CONST_DEFAULT_SECONDS_TIMEOUT_FOR_SERVERCOMMUNICATION = 30;
         public const int CONST_DEFAULT_SECONDS_TIMEOUT_FOR_CONNECT = 10;
         public static object XML_LockObject = new object();
+        private readonly object moSocketSendLock = new object();
         public readonly string CONST_DEFAULT_CLIENT_PING = "PING__CLIENT__";
         private readonly int CONST_TIMER_CLIENT_AUTOLOG_SECONDS = 30;
         private readonly int CONST_TIMER_CLIENT_SERVER_TEST_SECONDS = 30;
@@ -151,9 +152,15 @@ namespace SynSync.Client
         /// <param name="iLocalPortForSend">Port client local pour écouter les messages du serveur</param>
         /// <param name="bAutoStart">Client séparé dans un thread dédié</param>
         public Client(string sAppliClientGUID, int iServerSocketPort, int iLocalPortForSend, bool bAutoStart = true)
-            : this(sAppliClientGUID, iServerSocketPort, bAutoStart)
+            : this(sAppliClientGUID, iServerSocketPort, false)
         {
             this.ListenDefaultSocketPort = iLocalPortForSend;
+            if (bAutoStart)
+            {
+                Log.EcrireSyncClient("Client Started", Log.NIVEAULOG.Information, this.MyGUID);
+                this.ListeningThread = new Thread(new ThreadStart(this.ListenServer));
+                this.ListeningThread.Start();
+            }
         }
 
         /// <summary>
@@ -246,7 +253,7 @@ namespace SynSync.Client
                 {
                     ElsaNor.ClassSQL.Execute(string.Format("UPDATE MONTPARNASSES SET MONTPARNASSE = '{0}' WHERE GUID = '{1}'", sIp, montparnasseGUID));
                 }
-                else
+                else if (string.IsNullOrEmpty(montparnasse))
                 {
                     ElsaNor.ClassSQL.Execute("INSERT INTO MONTPARNASSES (MONTPARNASSE, GUID) VALUES('" + sIp + "','" + montparnasseGUID + "');");
                 }
@@ -295,7 +302,11 @@ namespace SynSync.Client
         {
             try
             {
-                SynSync.Common.SyncMessage oReceivedMessage = this.moSocketHelper.SendMessageAndRetrieveResponse(message, this.SocketSendToServer);
+                SynSync.Common.SyncMessage oReceivedMessage;
+                lock (this.moSocketSendLock)
+                {
+                    oReceivedMessage = this.moSocketHelper.SendMessageAndRetrieveResponse(message, this.SocketSendToServer);
+                }
                 if (oReceivedMessage != null)
                 {
                     if (bo_V_ForPing)
@@ -681,6 +692,7 @@ namespace SynSync.Client
                         this.moSocketHelper.SendMessage(new SynSync.Common.SyncMessage("NOK", false, false), oReceivedState.moWorkingSocket);
                     }
                 }
+                oSck.Close();
             }
             catch (AccessViolationException ex) { throw ex; }
             catch (Exception ex)
