@@ -77,7 +77,7 @@ namespace SynSync.Common
                 {
                     return false;
                 }
-                if (!string.IsNullOrEmpty(oResponse.Message))
+                if (!string.IsNullOrEmpty(sExpectedResponse))
                 {
                     bSuccessSending = oResponse.Message == sExpectedResponse;
                 }
@@ -155,15 +155,17 @@ namespace SynSync.Common
                 {
                     throw new ArgumentException("sIP", string.Format("SocketHelper.SendMessageAndRetrieveReponse : IP provided seems not be in correct format. Actual {0}", sIP));
                 }
-                TcpClient oSenderClient = new TcpClient();
-                oSenderClient.Connect(new IPEndPoint(oIP, iPort));
-                Socket oSocketMessage = oSenderClient.Client;
-                // if we need to read some data, we just set a read timeout
-                // even if we do not wait a return, this timeout is necessary
-                // because we use Available property to read data returned by the socket
-                oSocketMessage.ReceiveTimeout = DefaultCommunicationTimeOut;
+                using (TcpClient oSenderClient = new TcpClient())
+                {
+                    oSenderClient.Connect(new IPEndPoint(oIP, iPort));
+                    Socket oSocketMessage = oSenderClient.Client;
+                    // if we need to read some data, we just set a read timeout
+                    // even if we do not wait a return, this timeout is necessary
+                    // because we use Available property to read data returned by the socket
+                    oSocketMessage.ReceiveTimeout = DefaultCommunicationTimeOut * 1000;
 
-                return SendMessageAndRetrieveResponse(oMessage, oSocketMessage);
+                    return SendMessageAndRetrieveResponse(oMessage, oSocketMessage);
+                }
             }
             catch (Exception ex)
             {
@@ -204,7 +206,7 @@ namespace SynSync.Common
                         {
                             SocketError socketErrorOperation;
                             byte[] arrResponse = new byte[1 << 17];
-                            var arSocket = oSocketMessage.BeginReceive(arrResponse, 0, oSocketMessage.Available, SocketFlags.None, out socketErrorOperation, null, null);
+                            var arSocket = oSocketMessage.BeginReceive(arrResponse, 0, arrResponse.Length, SocketFlags.Peek, out socketErrorOperation, null, null);
                             if (arSocket.AsyncWaitHandle.WaitOne(new TimeSpan(0, 0, DefaultCommunicationTimeOut)))
                             {
                                 var sentCountSocket = oSocketMessage.EndReceive(arSocket, out socketErrorOperation);
@@ -213,7 +215,7 @@ namespace SynSync.Common
                                     // traitement à effectuer
                                     try
                                     {
-                                        using (System.IO.MemoryStream oMemoryStreaming = new System.IO.MemoryStream(arrResponse))
+                                        using (System.IO.Stream oMemoryStreaming = new NetworkStream(oSocketMessage, false))
                                         {
                                             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter oBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                                             oBF.Binder = new SyncMessageBinder();
