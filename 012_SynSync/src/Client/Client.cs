@@ -630,7 +630,7 @@ namespace SynSync.Client
                 so.abBuffer = abBuffer;
                 so.moWorkingSocket = sock;
 
-                sock.BeginReceive(so.abBuffer, 0, CONST_DEFAULT_BUFFER_SIZE, SocketFlags.None, new AsyncCallback(ReceiveData), so);
+                sock.BeginReceive(so.abBuffer, 0, CONST_DEFAULT_BUFFER_SIZE, SocketFlags.Peek, new AsyncCallback(ReceiveData), so);
                 
 
             }
@@ -658,7 +658,7 @@ namespace SynSync.Client
                         {
                             // Deserialize
                             SyncMessage receivedMessage = null;
-                            using (var ms = new MemoryStream(oReceivedState.abBuffer))
+                            using (var ms = new NetworkStream(oSck, false))
                             {
                                 BinaryFormatter oFormatter = new BinaryFormatter();
                                 oFormatter.Binder = new SyncMessageBinder();
