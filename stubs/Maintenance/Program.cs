@@ -14,8 +14,8 @@ using syncom.Maintenance;
 namespace MaintenanceStandIn
 {
     /// <summary>
-    /// The operations of syncom.IMaintenance that the code calls (SynCom.3 RecoverEligibilityReportID, SynCom.7
-    /// GetApplicationOnWs, SynCom.9 RecalculCursorOnServer, SynCom.10 GetReservationRemoteSynchro,
+    /// The operations of syncom.IMaintenance that the code calls (SynCom.RecoverEligibilityReportID, SynCom.GetApplicationOnWs,
+    /// SynCom.RecalculCursorOnServer, SynCom.GetReservationRemoteSynchro,
     /// EligibilityReport.SendOnWCF), under the contract's own name and namespace; Reserve_RemoteApplications is how
     /// reservations reach the service.
     /// </summary>
@@ -48,10 +48,10 @@ namespace MaintenanceStandIn
     public class MaintenanceService : IMaintenanceStandIn
     {
         // Keys of the callers
-        const string SYNCOM7 = "KEY_PLACEHOLDER_";           // SynCom.7 GetApplicationOnWs
-        const string ELIGIBILITE = "KEY_PLACEHOLDER!";       // SynCom.3, EligibilityReport.SendOnWCF
-        const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";   // SynCom.CLE_CRYPTAGE_WS (SynCom.10)
-        const string SYNCOM9 = "abc123deaoezdf78";           // SynCom.9 RecalculCursorOnServer
+        const string STATIONS_APPLICATIONS = "KEY_PLACEHOLDER_"; // SynCom.GetApplicationOnWs
+        const string ELIGIBILITE = "KEY_PLACEHOLDER!";       // SynCom.RecoverEligibilityReportID, EligibilityReport.SendOnWCF
+        const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";   // SynCom.CLE_CRYPTAGE_WS
+        const string REMOTE_INSTALLATION = "abc123deaoezdf78"; // SynCom.RecalculCursorOnServer
 
         readonly string urlDonnees;
         readonly List<EligibilityReport> rapports = new List<EligibilityReport>();
@@ -78,7 +78,7 @@ namespace MaintenanceStandIn
         /// </summary>
         public long GetNbMessages(string _password, string _application, bool _BDtest)
         {
-            Verifie(_password, SYNCOM7, _application);
+            Verifie(_password, STATIONS_APPLICATIONS, _application);
             using (ServiceDonnees ws = new ServiceDonnees())
             {
                 ws.Url = urlDonnees;
@@ -144,7 +144,7 @@ namespace MaintenanceStandIn
         /// </summary>
         public bool RecalculCursor(string password, string application, bool bdtest)
         {
-            Verifie(password, SYNCOM9, application);
+            Verifie(password, REMOTE_INSTALLATION, application);
             return true;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the central SOAP web service ServiceDonnees.asmx: the operations that the code calls (callers in
-// 005_syncom SynCom.*.cs, syncom.12/13.cs, SynGestion.cs, 006_syncomexe WS_syn.cs, 015_testsyncom FormTest*.cs),
+// 005_syncom SynCom.*.cs, SynGestion.cs, 006_syncomexe WS_syn.cs, 015_testsyncom FormTest*.cs),
 // answering from what it is sent: applications, shares, messages with their acknowledgements, binaries, record locks,
 // saves and VM3 uploads. Binaries and VM3 uploads go to the data folder; the data the central server holds from its
 // own administration (seat quotas per licence, compatible synchro versions) is read from <data folder>/central.ini.
@@ -96,49 +96,49 @@ namespace ServiceDonneesStandIn
 
         // Keys of the callers (each caller's own literal or SynConst call)
         const string WS_SYN = "CRYPTAGE_KEY_PLACEHOLDER";       // WS_syn.CRYPTAGE_KEY
-        const string SYNGESTION = "KEY_PLACEHOLDER_";           // SynGestion.VerifieWS, SynCom.7
-        const string SYNCOM9 = "abc123deaoezdf78";              // SynCom.9, SynCom.9 RecalculCursorOnServer
-        const string SYNCOM13 = "YOUR_16_CHAR_KEY";             // syncom.13
-        const string SYNCOM8 = "KEYPLACEHOLDER16";              // SynCom.8
-        const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";      // SynCom.CLE_CRYPTAGE_WS (SynCom.10, syncom.12)
+        const string SYNGESTION = "KEY_PLACEHOLDER_";           // SynGestion.VerifieWS, SynCom.GetApplicationOnWs
+        const string REMOTE_INSTALLATION = "abc123deaoezdf78";  // SynCom.RemoteInstallationAndSaves.cs
+        const string RECORDING_LOCKS = "YOUR_16_CHAR_KEY";      // SynCom.RecordingLocks.cs
+        const string NETWORK_STATE = "KEYPLACEHOLDER16";        // SynCom.NetworkStateAndCounts.cs
+        const string CLE_CRYPTAGE_WS = "CHANGE_ME_WS_KEY";      // SynCom.CLE_CRYPTAGE_WS
         const string FORMTEST = "CHANGE_ME_KEY_16";             // FormTest.crypte
-        const string FORMTEST4 = "CRYPT_KEY_PLACEHOLDER";       // FormTest.4
-        static readonly Profil SynCom2 = new Profil(Const.GetKey("abcdefg12345hi67"), Const.GetVector("abcdefg12345hi67")); // syncom.15 cleCrypte/vecteurCrypte
+        const string FORMTEST_VERSIONS = "CRYPT_KEY_PLACEHOLDER"; // FormTest.VersionsAndMaintenance.cs
+        static readonly Profil CleCrypte = new Profil(Const.GetKey("abcdefg12345hi67"), Const.GetVector("abcdefg12345hi67")); // SynCom.cleCrypte/vecteurCrypte
         static readonly Profil WsSyn = new Profil(WS_SYN, WS_SYN);
 
         static readonly Dictionary<string, Profil[]> profils = new Dictionary<string, Profil[]>
         {
             { "up", new[] { new Profil(SYNGESTION, SYNGESTION), WsSyn } },
             { "GetApplications", new[] { WsSyn } },
-            { "GetPartages", new[] { new Profil(SynCom2.Cle, SynCom2.Vecteur, false, Const.GetKey("REPLACE_WITH_KEY"), Const.GetVector("REPLACE_WITH_KEY")), WsSyn } },
-            { "PartageAjoute", new[] { SynCom2 } },
-            { "ApplicationEnregistre", new[] { new Profil(SYNCOM9, SYNCOM9), new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
-            { "ApplicationDesenregistre", new[] { SynCom2 } },
-            { "ApplicationDesenregistreWithSecurity", new[] { SynCom2 } },
-            { "GetNbMessages", new[] { SynCom2 } },
-            { "GetNbApplicationMax", new[] { SynCom2 } },
-            { "GetNbApplicationUsed", new[] { SynCom2 } },
-            { "ChangeApplicationSynchroVersion", new[] { SynCom2, new Profil(FORMTEST4, FORMTEST4) } },
-            { "ApplicationIsCompatible", new[] { SynCom2, new Profil(FORMTEST4, FORMTEST4, true) } },
+            { "GetPartages", new[] { new Profil(CleCrypte.Cle, CleCrypte.Vecteur, false, Const.GetKey("REPLACE_WITH_KEY"), Const.GetVector("REPLACE_WITH_KEY")), WsSyn } },
+            { "PartageAjoute", new[] { CleCrypte } },
+            { "ApplicationEnregistre", new[] { new Profil(REMOTE_INSTALLATION, REMOTE_INSTALLATION), new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
+            { "ApplicationDesenregistre", new[] { CleCrypte } },
+            { "ApplicationDesenregistreWithSecurity", new[] { CleCrypte } },
+            { "GetNbMessages", new[] { CleCrypte } },
+            { "GetNbApplicationMax", new[] { CleCrypte } },
+            { "GetNbApplicationUsed", new[] { CleCrypte } },
+            { "ChangeApplicationSynchroVersion", new[] { CleCrypte, new Profil(FORMTEST_VERSIONS, FORMTEST_VERSIONS) } },
+            { "ApplicationIsCompatible", new[] { CleCrypte, new Profil(FORMTEST_VERSIONS, FORMTEST_VERSIONS, true) } },
             { "AllApplicationToLicence", new[] { new Profil(SYNGESTION, SYNGESTION) } },
             { "UpdateApplicationName", new[] { new Profil(SYNGESTION, SYNGESTION) } },
-            { "UpdateApplicationDateLastAccess", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS), new Profil(FORMTEST4, FORMTEST4) } },
-            { "GetRemotePostes", new[] { new Profil(SYNCOM8, SYNCOM8) } },
-            { "GetNbLocalMessageToSend", new[] { new Profil(SYNCOM8, SYNCOM8) } },
-            // SynCom.9 GetMessageSaved decrypts the answer with SynConst's key for "abcdefg12345hi67"
-            { "GetMessagesToStarting", new[] { new Profil(SYNCOM9, SYNCOM9, false, Const.GetKey("abcdefg12345hi67"), Const.GetVector("abcdefg12345hi67")) } },
-            { "NoteTreatedMessageToInstallation", new[] { new Profil(SYNCOM9, SYNCOM9) } },
-            { "UploadNewVegaSave", new[] { new Profil(SYNCOM9, SYNCOM9) } },
-            { "GetFichierBinSaved", new[] { new Profil(SYNCOM9, SYNCOM9) } },
+            { "UpdateApplicationDateLastAccess", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS), new Profil(FORMTEST_VERSIONS, FORMTEST_VERSIONS) } },
+            { "GetRemotePostes", new[] { new Profil(NETWORK_STATE, NETWORK_STATE) } },
+            { "GetNbLocalMessageToSend", new[] { new Profil(NETWORK_STATE, NETWORK_STATE) } },
+            // SynCom.GetMessageSaved decrypts the answer with SynConst's key for "abcdefg12345hi67"
+            { "GetMessagesToStarting", new[] { new Profil(REMOTE_INSTALLATION, REMOTE_INSTALLATION, false, Const.GetKey("abcdefg12345hi67"), Const.GetVector("abcdefg12345hi67")) } },
+            { "NoteTreatedMessageToInstallation", new[] { new Profil(REMOTE_INSTALLATION, REMOTE_INSTALLATION) } },
+            { "UploadNewVegaSave", new[] { new Profil(REMOTE_INSTALLATION, REMOTE_INSTALLATION) } },
+            { "GetFichierBinSaved", new[] { new Profil(REMOTE_INSTALLATION, REMOTE_INSTALLATION) } },
             { "VM3_UploadInitialExportWithIP", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
             { "VM3_UploadInitialExportBinaries", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
             { "LOCK_AddLockRecording", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
             { "LOCK_UnlockRecording", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
-            { "LOCK_UnlockRecordingByID", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS), new Profil(SYNCOM13, SYNCOM13, true) } },
+            { "LOCK_UnlockRecordingByID", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS), new Profil(RECORDING_LOCKS, RECORDING_LOCKS, true) } },
             { "LOCK_RecordingIsLock", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
             { "LOCK_GetRecordingLock", new[] { new Profil(CLE_CRYPTAGE_WS, CLE_CRYPTAGE_WS) } },
-            { "LOCK_UnlockAllForSender", new[] { new Profil(SYNCOM13, SYNCOM13) } },
-            { "LOCK_GetLockForOneDest", new[] { new Profil(SYNCOM13, SYNCOM13) } },
+            { "LOCK_UnlockAllForSender", new[] { new Profil(RECORDING_LOCKS, RECORDING_LOCKS) } },
+            { "LOCK_GetLockForOneDest", new[] { new Profil(RECORDING_LOCKS, RECORDING_LOCKS) } },
             { "MessagesPoste", new[] { WsSyn } },
             { "MessagesPosteZip", new[] { WsSyn } },
             { "MessageReceptionZip", new[] { WsSyn, new Profil(FORMTEST, FORMTEST) } },
@@ -148,7 +148,7 @@ namespace ServiceDonneesStandIn
             { "SendBinaire", new[] { WsSyn } },
             { "SendBinaireWithMd5", new[] { WsSyn } },
             { "SendBinaireWithMd5V2", new[] { WsSyn } },
-            { "GetFichierBin", new[] { WsSyn, new Profil(FORMTEST4, FORMTEST4) } },
+            { "GetFichierBin", new[] { WsSyn, new Profil(FORMTEST_VERSIONS, FORMTEST_VERSIONS) } },
             { "GetFichierBinV2", new[] { WsSyn } },
             { "GetFichierBinAzure", new[] { WsSyn } },
             { "GetMd5", new[] { WsSyn } },
@@ -285,7 +285,7 @@ namespace ServiceDonneesStandIn
                     }
                 case "GetMessagesToStarting":
                     {
-                        // Messages of the licence since its last save, as <message> elements; SynCom.9 reads the bytes
+                        // Messages of the licence since its last save, as <message> elements; SynCom.GetMessageSaved reads the bytes
                         // with EnumCompressionType.DontCompress whatever type it asks for.
                         string licence = a.D("Licence");
                         DateTime depuis;
