@@ -1,5 +1,5 @@
 // Stand-in for the central SOAP web service ServiceDonnees.asmx: the operations that the code calls (callers in
-// 005_syncom SynCom.*.cs, SynGestion.cs, 006_syncomexe WS_syn.cs, 015_testsyncom FormTest*.cs),
+// syncom SynCom.*.cs, SynGestion.cs, syncomexe WS_syn.cs, testsyncom FormTest*.cs),
 // answering from what it is sent: applications, shares, messages with their acknowledgements, binaries, record locks,
 // saves and VM3 uploads. Binaries and VM3 uploads go to the data folder; the data the central server holds from its
 // own administration (seat quotas per licence, compatible synchro versions) is read from <data folder>/central.ini.

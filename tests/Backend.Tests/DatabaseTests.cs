@@ -281,10 +281,10 @@ namespace Backend.Tests
         public void ServerSchemaHoldsEveryObjectTheCodeNames()
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
-            string source = File.ReadAllText(Path.Combine(root, "011_ElsaNor", "src", "ClassSQL.cs"));
+            string source = File.ReadAllText(Path.Combine(root, "ElsaNor", "src", "ClassSQL.cs"));
             Func<string, string, string> between = (from, to) => source.Substring(source.IndexOf(from), source.IndexOf(to) - source.IndexOf(from));
             string schema = between("bool createSQLDATABASE()", "bool UseSqlCe()") + between("void CreateProcedureStock()", "bool ExecuteXml(");
-            string code = string.Join("\n", Directory.GetFiles(Path.Combine(root, "005_syncom", "src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText));
+            string code = string.Join("\n", Directory.GetFiles(Path.Combine(root, "syncom", "src"), "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText));
             string sql = string.Join(" | ", Regex.Matches(code, @"@""(?:[^""]|"""")*""|""(?:[^""\\\n]|\\.)*""").Cast<Match>().Select(m => m.Value));
             const string name = @"(?:\[dbo\]\.)?\[?([A-Z][A-Z0-9_]*[A-Z0-9])\]?(?![\w.\]])";
             Func<string, string> table = t => string.Join(" ", Regex.Matches(schema, @"(?:CREATE TABLE|ALTER TABLE)\s+(?:\[dbo\]\.)?\[?" + t + @"\]?[\s(][^""]*").Cast<Match>().Select(m => m.Value));

@@ -21,7 +21,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The jobs of the test window (015_testsyncom, FormTest): each one from its own control, on input typed into the window.
+    /// The jobs of the test window (testsyncom, FormTest): each one from its own control, on input typed into the window.
     /// The window runs on an STA thread on an X display (Xvfb started here when none is set); every message box is
     /// answered Yes and its text kept.
     /// </summary>
