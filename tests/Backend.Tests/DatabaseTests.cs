@@ -12,8 +12,8 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The local database (issue 3): ClassSQL on its default engine (SQL Server Compact, here the SQLite stand-in) and the
-    /// small libraries over it, on a fresh DB.sdf in the temporary root; plus the server schema text (issue 11).
+    /// The local database: ClassSQL on its default engine (SQL Server Compact, here the SQLite stand-in) and the
+    /// small libraries over it, on a fresh DB.sdf in the temporary root; plus the server schema text.
     /// </summary>
     public class DatabaseTests
     {
@@ -274,7 +274,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Issue 11: ClassSQL's schema creation (createSQLDATABASE, createSQLTableSpecifiqueWS, CreateProcedureStock) holds every
+        /// ClassSQL's schema creation (createSQLDATABASE, createSQLTableSpecifiqueWS, CreateProcedureStock) holds every
         /// stored procedure, table and column that the syncom code (client and server) names in its SQL.
         /// </summary>
         [Fact]

@@ -10,7 +10,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The hosted parts: the WinDev bridge (WL) on its host stand-in, the server supervisor (IISGestion) and the web
-    /// service's password check (W1).
+    /// service's password check.
     /// </summary>
     public class HostsTests
     {

@@ -79,8 +79,8 @@ namespace Backend.Tests
     }
 
     /// <summary>
-    /// The remote jobs of syncom.SynCom on a WS master whose config.ini points at the stand-ins of the central server
-    /// (issue 7): registration and status, record locks, the VM3 export sent to the server, the eligibility report.
+    /// The remote jobs of syncom.SynCom on a WS master whose config.ini points at the stand-ins of the central server:
+    /// registration and status, record locks, the VM3 export sent to the server, the eligibility report.
     /// </summary>
     public class RemoteTests : IClassFixture<StandIns>, IDisposable
     {
@@ -167,7 +167,7 @@ namespace Backend.Tests
         }
 
 
-        // --- registration and status (J10)
+        // --- registration and status
 
         [Fact]
         public void LocalApplicationsAreRegisteredOnTheServerAndListedBack()
@@ -315,7 +315,7 @@ namespace Backend.Tests
             Assert.Equal(reservation.Application, new IniFile(ClassConst.Path_IniVGSYNC).IniReadValue("LOGICIEL", "GUID"));
         }
 
-        // --- record locks on the server (J11)
+        // --- record locks on the server
 
         [Fact]
         public void LockSentToTheServerHoldsForItsDestinationUntilUnlocked()
@@ -388,7 +388,7 @@ namespace Backend.Tests
             Assert.False(syn.RecordingIsLockOnServerForMe("9", "CLIENT", dest));
         }
 
-        // --- VM3 export sent to the server (J15)
+        // --- VM3 export sent to the server
 
         [Fact]
         public void Vm3ExportIsUploadedToTheServer()
@@ -403,7 +403,7 @@ namespace Backend.Tests
             Assert.Contains(id, File.ReadAllText(Path.Combine(centre.Donnees, "vm3", lic, "export")));
         }
 
-        // --- eligibility report sent over WCF (J13)
+        // --- eligibility report sent over WCF
 
         [Fact]
         public void EligibilityReportSentOverWcfGetsAnIdThatTheWorkstationRecovers()

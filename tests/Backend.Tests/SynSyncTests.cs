@@ -17,7 +17,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// SynSync (issue 9): one Server on a free port for the class, clients of the first commit's Client class
+    /// SynSync: one Server on a free port for the class, clients of the first commit's Client class
     /// registered in APPLICATIONS; [SERVICE] ADRESSEMACWHITE names a MAC no interface has, so GetMonIp keeps 127.0.0.1.
     /// Client.IsListening is static: disposing one client stops the others' listeners, so the server's pushes to them
     /// fail; the server's communication timeout is short and each test starts once the server is done pushing.

@@ -11,7 +11,7 @@ using static Backend.Tests.SyncomTests;
 namespace Backend.Tests
 {
     /// <summary>
-    /// syncom's local jobs (issue 5), each through SynCom as a host application calls it, on the local database in the
+    /// syncom's local jobs, each through SynCom as a host application calls it, on the local database in the
     /// temporary root; then the rules they rest on.
     /// </summary>
     public class SyncomLocalTests

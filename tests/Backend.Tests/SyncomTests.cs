@@ -7,7 +7,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The engine syncom.SynCom as a host application calls it, on the local database (SQLite stand-in of SQL Server
-    /// Compact) in the temporary root: a message between local applications (issue 4).
+    /// Compact) in the temporary root: a message between local applications.
     /// </summary>
     public class SyncomTests
     {

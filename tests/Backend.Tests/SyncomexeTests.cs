@@ -17,7 +17,7 @@ using static Backend.Tests.TestRoot;
 namespace Backend.Tests
 {
     /// <summary>
-    /// syncomexe (issue 8): the real syncomexe.exe runs the stations of a LAN on one machine. Station A works in the
+    /// syncomexe: the real syncomexe.exe runs the stations of a LAN on one machine. Station A works in the
     /// test root (the test process is its application side, a syncomexe process serves it on 127.0.0.2); station B,
     /// the local master, is a second syncomexe process with its own root on 127.0.0.3. AddGare refuses 127.0.0.1,
     /// so the stations use .2 and .3. B learns of A the way a station is recorded on the master (its MONTPARNASSES

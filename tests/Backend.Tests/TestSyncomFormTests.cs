@@ -459,7 +459,7 @@ namespace Backend.Tests
     }
 
     /// <summary>
-    /// The web-service job of the test window (T10) against the stand-in of the central SOAP service, which config.ini
+    /// The web-service job of the test window against the stand-in of the central SOAP service, which config.ini
     /// [WS] URLDONNEES points at.
     /// </summary>
     public class TestSyncomFormRemoteTests : IClassFixture<StandIns>, IDisposable
