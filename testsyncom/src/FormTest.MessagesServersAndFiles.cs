@@ -647,7 +647,7 @@ namespace testsyncom
 
         private void m_bt_BnMessageWS_Click(object sender, EventArgs e)
         {
-            int nb = ((List<object[]>)ClassSQL.ExecuteAvecRetour("SELECT  * FROM WS_MESSAGES ORDER BY IDMESSAGE ASC ;")).Count;
+            int nb = ClassSQL.ExecuteAvecRetour("SELECT  * FROM WS_MESSAGES ORDER BY IDMESSAGE ASC ;").Count;
             MessageBox.Show("Message dans WS_MESSAGES :" + nb);
         }
 

@@ -44,24 +44,21 @@ namespace testsyncom
 
         private void m_bt_NbMessagesPrio_Click(object sender, EventArgs e)
         {
-            var returnobjectr = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGES_PRIORITAIRES ORDER BY IDMESSAGE ASC ;");
-            // The cast relies on ExecuteAvecRetour returning a List<object[]>. Only the row count
-            // is used, so the selected columns and the ordering do not affect the result.
-            int iNbRecord = ((List<object[]>)returnobjectr).Count;
+            // Only the row count is used, so the selected columns and the ordering do not affect
+            // the result.
+            int iNbRecord = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGES_PRIORITAIRES ORDER BY IDMESSAGE ASC ;").Count;
             MessageBox.Show("Message dans MESSAGES_PRIORITAIRES :" + iNbRecord);
         }
 
         private void m_bt_NBMessageTraitesPrio_Click(object sender, EventArgs e)
         {
-            var returnobjectr = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGESTRAITES_PRIORITAIRES ORDER BY IDMESSAGE ASC ;");
-            int iNbRecord = ((List<object[]>)returnobjectr).Count;
+            int iNbRecord = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGESTRAITES_PRIORITAIRES ORDER BY IDMESSAGE ASC ;").Count;
             MessageBox.Show("Message dans MESSAGESTRAITES_PRIORITAIRES :" + iNbRecord);
         }
 
         private void m_bt_NbMessageTraiteReseauPrio_Click(object sender, EventArgs e)
         {
-            var returnobjectr = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGESTRAITESRESEAU_PRIORITAIRES ORDER BY IDMESSAGE ASC ;");
-            int iNbRecord = ((List<object[]>)returnobjectr).Count;
+            int iNbRecord = ElsaNor.ClassSQL.ExecuteAvecRetour(@"SELECT  * FROM MESSAGESTRAITESRESEAU_PRIORITAIRES ORDER BY IDMESSAGE ASC ;").Count;
             MessageBox.Show("Message dans MESSAGESTRAITESRESEAU_PRIORITAIRES :" + iNbRecord);
         }
 

@@ -247,7 +247,7 @@ namespace SynSync.Client
             montparnasseGUID = montparnasseGUID.Split(':')[1].Replace("'", "''");
             try
             {
-                object[] oRow = System.Linq.Enumerable.FirstOrDefault((System.Collections.Generic.List<object[]>)ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT MONTPARNASSE FROM MONTPARNASSES WHERE GUID='" + montparnasseGUID + "'"));
+                object[] oRow = System.Linq.Enumerable.FirstOrDefault(ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT MONTPARNASSE FROM MONTPARNASSES WHERE GUID='" + montparnasseGUID + "'"));
                 string montparnasse = oRow == null ? string.Empty : oRow[0].ToString();
                 if (!string.IsNullOrEmpty(montparnasse) && montparnasse != sIp)
                 {
