@@ -658,11 +658,11 @@ namespace SynSync.Client
                         {
                             // Deserialize
                             SyncMessage receivedMessage = null;
-                            using (var ms = new NetworkStream(oSck, false))
+                            using (var oStream = new NetworkStream(oSck, false))
                             {
                                 BinaryFormatter oFormatter = new BinaryFormatter();
                                 oFormatter.Binder = new SyncMessageBinder();
-                                receivedMessage = (SyncMessage)oFormatter.Deserialize(ms);
+                                receivedMessage = (SyncMessage)oFormatter.Deserialize(oStream);
                             }
                             if (receivedMessage != null)
                             {

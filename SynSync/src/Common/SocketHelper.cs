@@ -215,11 +215,11 @@ namespace SynSync.Common
                                     // traitement à effectuer
                                     try
                                     {
-                                        using (System.IO.Stream oMemoryStreaming = new NetworkStream(oSocketMessage, false))
+                                        using (NetworkStream oResponseStream = new NetworkStream(oSocketMessage, false))
                                         {
                                             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter oBF = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                                             oBF.Binder = new SyncMessageBinder();
-                                            oResponse = (SyncMessage)oBF.Deserialize(oMemoryStreaming);
+                                            oResponse = (SyncMessage)oBF.Deserialize(oResponseStream);
                                         }
                                     }
                                     catch (Exception ex)
