@@ -1227,53 +1227,20 @@ namespace syncom
                             }
                         }
 
-                        // In web service mode the loop always reads the next page, and stops when
-                        // that page is empty or when an exception or a null result ends the method.
-                        if (BravaTor.ClassConst.ModeWebService)
-                        {
-                            tableMessage = "MESSAGES";
-                            if (_prio)
-                            {
-                                tableMessage += "_PRIORITAIRES";
-                            }
-                            res = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT TOP (" + nbMessagesTest + ") IDMESSAGE,TYPEDEST,EMETTEUR" +
-                                                                    " FROM " + tableMessage + " WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE FROM " + tableMessage + " ORDER  BY IDMESSAGE ASC)" +
-                                                                                 " ORDER  BY IDMESSAGE ASC");
-                            if (res == null)
-                            {
-                                return -1;
-                            }
-                            doit = res.Count > 0;
-                        }
-                        else if (estarchive == true)
-                        {
-                            tableMessage = "MESSAGES";
-                            if (_prio)
-                            {
-                                tableMessage += "_PRIORITAIRES";
-                            }
-
-                            // The next page skips ids already walked. Rows deleted in this pass
-                            // also shift the window, so the skipped count can run past ids that
-                            // were never tested.
-                            res = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT TOP (" + nbMessagesTest + ") IDMESSAGE,TYPEDEST,EMETTEUR" +
-                                                                    " FROM " + tableMessage + " WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE " +
-                                                                                                  " FROM " + tableMessage + " ORDER  BY IDMESSAGE ASC)" +
-                                                                                 " ORDER  BY IDMESSAGE ASC");
-                            if (res == null)
-                            {
-                                return -1;
-                            }
-                            doit = true;
-
-                        }
-                        else if (SyncomexeMustStop())
+                        // The next page skips ids already walked. Rows deleted in this pass
+                        // also shift the window, so the skipped count can run past ids that
+                        // were never tested. In web service mode, and while syncomexe stops, the
+                        // loop goes on while pages come back; after an archived message outside
+                        // web service mode it goes on in any case. An exception or a null result
+                        // ends the method.
+                        if (BravaTor.ClassConst.ModeWebService || estarchive == true || SyncomexeMustStop())
                         {//Ceci sert à accélerer la purge lors du fermetûre de l'application.
                             tableMessage = "MESSAGES";
                             if (_prio)
                             {
                                 tableMessage += "_PRIORITAIRES";
                             }
+
                             res = ElsaNor.ClassSQL.ExecuteAvecRetour("SELECT TOP (" + nbMessagesTest + ") IDMESSAGE,TYPEDEST,EMETTEUR" +
                                                                     " FROM " + tableMessage + " WHERE IDMESSAGE NOT IN (SELECT TOP (" + nbMessagesEstArchive + ")  IDMESSAGE " +
                                                                                                   " FROM " + tableMessage + " ORDER  BY IDMESSAGE ASC)" +
@@ -1282,7 +1249,8 @@ namespace syncom
                             {
                                 return -1;
                             }
-                            doit = res.Count > 0;
+                            doit = (estarchive == true && !BravaTor.ClassConst.ModeWebService) || res.Count > 0;
+
                         }
                         else
                         {
