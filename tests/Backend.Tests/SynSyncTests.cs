@@ -112,6 +112,21 @@ namespace Backend.Tests
                 tcp.Connect(IPAddress.Loopback, fixture.Port);
                 Assert.True(tcp.Connected);
             }
+            // The server closes its side of a connection that the peer has closed (none left in CLOSE_WAIT).
+            Assert.True(WaitFor(() => !TcpState(fixture.Port, "08")));
+
+            // Stopped, the server no longer listens on its port; started again, it listens anew.
+            fixture.Server.StopServer();
+            Assert.True(WaitFor(() => !TcpState(fixture.Port, "0A"), 5000));
+            fixture.Server.StartServer();
+            Assert.True(WaitFor(() => TcpState(fixture.Port, "0A")));
+        }
+
+        /// <summary>Whether a socket of this machine on that local port is in that state (hex code of /proc/net/tcp).</summary>
+        static bool TcpState(int port, string state)
+        {
+            return File.ReadAllLines("/proc/net/tcp").Skip(1).Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Any(c => c[1].EndsWith(":" + port.ToString("X4")) && c[3] == state);
         }
 
         [Fact]

@@ -272,9 +272,9 @@ namespace SynSync.Common
         }
 
         /// <summary>
-        /// Restricts deserialized responses to the types a SyncMessage is made of
+        /// Restricts deserialized messages to the types a SyncMessage is made of
         /// </summary>
-        private sealed class SyncMessageBinder : SerializationBinder
+        internal sealed class SyncMessageBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
@@ -290,7 +290,7 @@ namespace SynSync.Common
                 {
                     return typeof(List<string>);
                 }
-                throw new SerializationException(string.Format("SocketHelper : Type {0} is not allowed in a response", typeName));
+                throw new SerializationException(string.Format("SocketHelper : Type {0} is not allowed in a message", typeName));
             }
         }
         #endregion

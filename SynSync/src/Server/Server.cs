@@ -255,6 +255,9 @@ namespace SynSync.Server
                 SocketRefreshTimer.Dispose();
             }
 
+            if (ServerSocket != null)
+                ServerSocket.Close();
+
             if (moThreadListening != null)
             {
                 moThreadListening.Abort();
@@ -534,6 +537,7 @@ namespace SynSync.Server
                         using (var stream = new System.IO.MemoryStream(oCurrentState.abBuffer))
                         {
                             BinaryFormatter formatter = new BinaryFormatter();
+                            formatter.Binder = new SocketHelper.SyncMessageBinder();
                             oClearMessage = formatter.Deserialize(stream) as SyncMessage;
                         }
 
@@ -559,6 +563,7 @@ namespace SynSync.Server
                         oMont.MontparnasseSocket.Close();
                         oMont.MontparnasseSocket = null;
                     }
+                    moSockethandler.Close();
                 }
             }
             catch
