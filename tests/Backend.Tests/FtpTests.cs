@@ -168,6 +168,11 @@ namespace Backend.Tests
 
                 Assert.NotNull(second);
                 Assert.Equal(Empreinte(distant), Empreinte(recu));
+
+                // A server that goes away for good fails the download: no partial file is taken for the whole.
+                FTPTools coupe = new FTPTools();
+                coupe.DownloadFTPProgression += pourcent => { if (!second.HasExited) { second.Kill(); second.WaitForExit(); } };
+                Assert.Throws<Exception>(() => coupe.GetFile("127.0.0.1:" + port, Login, Password, "gros.bin", retour, "", true, false));
             }
             finally
             {

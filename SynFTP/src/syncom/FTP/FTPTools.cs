@@ -366,7 +366,7 @@ namespace syncom.FTP
             //Le destination folder, le filename et le fichier local
             FtpWebRequest oFtpWebRequest = null;
             // This size is the stop condition for the download loop. If the server reports -1
-            // (unknown), filepos never matches it and all 7 attempts are used.
+            // (unknown), filepos never matches it, all 7 attempts are used and the download fails.
             long iRemoteFileSize = 0;
             // The size request is separate from the download. A server that rejects the SIZE
             // command makes the whole download fail here.
@@ -394,7 +394,7 @@ namespace syncom.FTP
             #endregion
 
             // Only exceptions escaping the retry loop reach this catch, mainly the request
-            // creation error, even though the message mentions file size.
+            // creation error and an incomplete download, even though the message mentions file size.
             try
             {
                 #region Téléchargement du fichier (avec capacité de monitoring des erreurs réseau)
@@ -499,10 +499,12 @@ namespace syncom.FTP
                         break;
                     }
 
-                    // If all 7 attempts end without data, the loop exits and the method returns
-                    // without an exception, leaving a partial file.
+                    // If all 7 attempts end without data, the loop exits and the partial file is
+                    // reported below.
                     iTimeOut++;
                 }
+                if (filepos != iRemoteFileSize)
+                    throw new Exception(string.Format("FTPTools.GetFile() : Download of {0} stopped at {1} of {2} bytes.", sFileToRetrieve, filepos, iRemoteFileSize));
 
                 #endregion
 
@@ -603,8 +605,8 @@ namespace syncom.FTP
                     // The reader uses the default UTF-8 encoding for file names.
                     using (StreamReader sreader = new StreamReader(response.GetResponseStream()))
                     {
-                        // Parse errors stop the listing but are only written to the console, so a
-                        // partial result is returned without any error.
+                        // Parse errors stop the listing; they are written to the console and
+                        // rethrown, so no partial result is returned.
                         try
                         {
                             //Tant sue l'on as des fichiers à lire
@@ -631,7 +633,7 @@ namespace syncom.FTP
 
                             }
                         }
-                        catch (Exception Ex) { Console.WriteLine(Ex.ToString()); }
+                        catch (Exception Ex) { Console.WriteLine(Ex.ToString()); throw; }
 
                     }
                 }
@@ -689,7 +691,7 @@ namespace syncom.FTP
                     // The reader uses the default UTF-8 encoding.
                     using (StreamReader sreader = new StreamReader(response.GetResponseStream()))
                     {
-                        // Parse errors end the listing silently, only writing to the console.
+                        // Parse errors end the listing; they are written to the console and rethrown.
                         try
                         {
                             //Tant sue l'on as des fichiers à lire
@@ -716,7 +718,7 @@ namespace syncom.FTP
 
                             }
                         }
-                        catch (Exception Ex) { Console.WriteLine(Ex.ToString()); }
+                        catch (Exception Ex) { Console.WriteLine(Ex.ToString()); throw; }
 
                     }
                 }
