@@ -187,6 +187,14 @@ namespace Backend.Tests
             try
             {
                 Assert.Contains("127.0.0.2$", syn.get_gares());
+                // A message recorded twice for a station is kept once in that station's table (a local master's).
+                Assert.True(ClassSQL.CreateTableMessageMontparnasse(guid));
+                string a = Registered("LOGA"), pour = syn.GetGuid();
+                Registered("LOGB");
+                SynMessage m = new SynMessage(pour, a, "LOGB^" + lic, Message(syn, pour, a, "LOGB^" + lic), syn);
+                Assert.Equal(SynMessage.AjoutBase.OK, m.Enregistre(false, true, false, guid));
+                Assert.Equal(SynMessage.AjoutBase.DEJAPRESENT, m.Enregistre(false, true, false, guid));
+                Assert.Equal(1, ClassSQL.NbEnreg("SELECT COUNT(*) FROM \"MESSAGES_" + guid + "\" WHERE IDMESSAGE = '" + pour + "'"));
                 Assert.Contains(syn.GetMontparnasses(), g => g.guid == guid && g.ip == "127.0.0.2");
                 Assert.Equal(guid, syn.GetMontparnassesByIP("127.0.0.2").guid);
                 Assert.Equal("127.0.0.2", syn.GetMontparnassesByGUID(guid).ip);
@@ -446,11 +454,24 @@ namespace Backend.Tests
             // VM3 local export: messages for MOBILE go to the export, which ends as one binary message.
             string a = Registered("LOGA"), mobile = Registered("MOBILE");
             syn.StartExport(SynCom.ExportType.VM3LOCAL, true, "", "");
+            // A binary whose copy is already in the export folder is refused; the export file stays usable.
+            string piece = Path.Combine(TestRoot.Init(), "piece-" + Guid.NewGuid() + ".bin"), refuse = syn.GetGuid();
+            File.WriteAllBytes(piece, new byte[] { 1 });
+            Directory.CreateDirectory(Path.Combine(ClassConst.rep_binaire(false), ClassConst.rep_ExportDirectory));
+            File.WriteAllBytes(Path.Combine(ClassConst.rep_binaire(false), ClassConst.rep_ExportDirectory + refuse), new byte[0]);
+            syn.xml_RAZMessage();
+            syn.xml_addMessage(refuse, a, "1.0", "MOBILE^" + lic, "", "BINAIRE_Add", 0);
+            syn.xml_addItem(refuse, "FICHIER", piece, "1");
+            Assert.NotEqual("OK", syn.MessagePoste(a, syn.xml_getXML()));
             string id = Post(a, "MOBILE^" + lic);
             Assert.False(syn.MessageEstPresent(id));
             Assert.True(syn.EndExport("MOBILE^" + lic, a));
             string binaire = SynCom.Config.GetMessageExport();
             Assert.True(syn.MessageEstPresent(binaire));
+            // The binary message names the copy that it carries, which outlives the export file.
+            syn.xml_RAZMessage();
+            syn.xml_LoadMessage(syn.MessageLire(binaire));
+            Assert.True(File.Exists(syn.HTMLdecode(syn.xml_getValue(binaire, "FICHIER"))));
             string export = File.ReadAllText(ClassConst.rep_binaire(false) + binaire);
             Assert.StartsWith("{ \"Export\": [", export);
             Assert.Contains(id, export);
@@ -471,6 +492,9 @@ namespace Backend.Tests
                 syn.SauvegardeConfiguration();
                 Assert.Equal("12345", new IniFile(ClassConst.rep_travail + "config.ini").IniReadValue("SERVICE", "TIMEOUT"));
                 Assert.Equal("2", SynCom.ms_myIni.IniReadValue("SERVICE", "AUTOKILLBD"));
+                // Settings are read on load, without a save.
+                SynCom.ms_myIni.IniWriteValue("WS", "URLWEBDAV", "http://127.0.0.1:9/dav/");
+                Assert.Equal("http://127.0.0.1:9/dav/", new SynConfig().UrlWebDav);
 
                 // Messages waiting for the applications, as SynConfig counts them, fail the service test.
                 SynCom.ms_myIni.IniWriteValue("VEGA5", "MESSAGES", (ClassConst.nbMessagesMaxPourBase + 1).ToString());

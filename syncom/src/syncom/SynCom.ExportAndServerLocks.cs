@@ -36,6 +36,7 @@ namespace syncom
             
            
             string _str_path = BravaTor.ClassConst.rep_binaire(false);
+            System.IO.StreamWriter sw = null;
             try
             {
                
@@ -53,7 +54,6 @@ namespace syncom
                xml_RAZMessage();
                xml_LoadMessage(unMessage.Message);
 
-                System.IO.StreamWriter sw;
                 if (ms_bo_ExportInSingleFile)
                 {
                     // Single-file mode appends every message for one recipient to the same
@@ -91,7 +91,7 @@ namespace syncom
                         {
                             // The binary is copied into the export area under the message id.
                             // File.Copy throws if that name already exists, and the catch below
-                            // then returns the error text.
+                            // then closes the export file and returns the error text.
                             System.IO.File.Copy(_fichier, System.IO.Path.Combine(BravaTor.ClassConst.rep_binaire(false), BravaTor.ClassConst.rep_ExportDirectory + unMessage.idMessage));
                             // An empty directory path puts the entry at the root of the archive,
                             // named only by the message id.
@@ -140,6 +140,8 @@ namespace syncom
             }
             catch (System.Exception e)
             {
+                if (sw != null)
+                    sw.Close();
                 Log.Ecrire("erreur pour " + unMessage.Destinataire + " : " + e.Message + Environment.NewLine + e.StackTrace, Log.NIVEAULOG.ERREUR );
                 LogSAT.Fatal("erreur pour " + unMessage.Destinataire + " : " + e.Message, e, typeof(SynCom));
                 return "Impossible d'ajouter ce message pour synchronisation";
@@ -298,7 +300,7 @@ namespace syncom
                 //on crée le message binaire permettant de synchroniser l'export.
                 xml_RAZMessage();
                 xml_addMessage(_GuidMessage, _str_emetteur, "0.1", _str_application, "", "BINAIRE_Add", (int)BravaTor.ClassConst.LIBELLEBOOL.VRAI, false);
-                xml_addItem(_GuidMessage, "FICHIER", _str_filepath, ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));
+                xml_addItem(_GuidMessage, "FICHIER", System.IO.Path.Combine(BravaTor.ClassConst.rep_binaire(false), _GuidMessage), ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));
                 // The download URL points to the configured server IP on a fixed port 5050, with
                 // the GUID as the query string.
                 xml_addItem(_GuidMessage, "EXPORTINITIAL", "http://" + ms_config.IpServeur + ":5050/GETEXPORTFILE?" + _GuidMessage, ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));

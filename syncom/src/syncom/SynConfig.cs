@@ -540,6 +540,15 @@ namespace syncom
                 if (String.IsNullOrEmpty(myIni.IniReadValue("SERVICE", "KEEPMONTHARCHIVE")) == false)
                     this.KeepMonthArchive = myIni.IniReadValue("SERVICE", "KEEPMONTHARCHIVE");
 
+                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "URLWEBDAV")) == false)
+                    this.UrlWebDav = myIni.IniReadValue("WS", "URLWEBDAV");
+
+                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "USERWEBDAV")) == false)
+                    this.UserWebDav = myIni.IniReadValue("WS", "USERWEBDAV");
+
+                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "PASSWEBDAV")) == false)
+                    this.PassWebDav = myIni.IniReadValue("WS", "PASSWEBDAV");
+
             }
             catch (Exception e)
             {
@@ -732,15 +741,6 @@ namespace syncom
                     myIni.IniWriteValue("SERVICE", "BLOCKSTOPOS", "1");
                 else
                     myIni.IniWriteValue("SERVICE", "BLOCKSTOPOS", "2");
-
-                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "URLWEBDAV")) == false)
-                    this.UrlWebDav = myIni.IniReadValue("WS", "URLWEBDAV");
-
-                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "USERWEBDAV")) == false)
-                    this.UserWebDav = myIni.IniReadValue("WS", "USERWEBDAV");
-
-                if (String.IsNullOrEmpty(myIni.IniReadValue("WS", "PASSWEBDAV")) == false)
-                    this.PassWebDav = myIni.IniReadValue("WS", "PASSWEBDAV");
 
             }
             catch (Exception e)

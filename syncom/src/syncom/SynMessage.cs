@@ -460,7 +460,7 @@ namespace syncom
                 bases += "_" + _application;
             }
 
-            List<object[]> result = ClassSQL.ExecuteAvecRetour("SELECT IDMESSAGE FROM " + bases + " WHERE  IDMESSAGE = '" + Echappe(idMessage) + "';");
+            List<object[]> result = ClassSQL.ExecuteAvecRetour("SELECT IDMESSAGE FROM \"" + bases + "\" WHERE  IDMESSAGE = '" + Echappe(idMessage) + "';");
 
             if (result == null )
                 return false;
@@ -686,7 +686,7 @@ namespace syncom
 
                 Log.Ecrire("traitement id OK ", Log.NIVEAULOG.DEBUG);
 
-                //controle si le message est deja present dans la base
+                //controle si le message est deja present dans la table où il sera enregistré
                 if (BravaTor.ClassConst.ModeWebService)
                 {
                     if (EstEnBaseServeur() == true)
@@ -694,7 +694,7 @@ namespace syncom
                         return AjoutBase.DEJAPRESENT;
                     }
                 }
-                else if (EstEnBase() == true)
+                else if (EstEnBase(_bo_messageprio ? "" : _montparnasse) == true)
                 {
                     return AjoutBase.DEJAPRESENT;
                 }
