@@ -295,12 +295,13 @@ namespace syncom
 
                 // The copy under a fresh GUID is the file that the binary message refers to. The
                 // original export file is deleted at the end of this method.
-                System.IO.File.Copy(_str_filepath, System.IO.Path.Combine(BravaTor.ClassConst.rep_binaire(false), _GuidMessage));
+                string _str_copie = System.IO.Path.Combine(BravaTor.ClassConst.rep_binaire(false), _GuidMessage);
+                System.IO.File.Copy(_str_filepath, _str_copie);
 
                 //on crée le message binaire permettant de synchroniser l'export.
                 xml_RAZMessage();
                 xml_addMessage(_GuidMessage, _str_emetteur, "0.1", _str_application, "", "BINAIRE_Add", (int)BravaTor.ClassConst.LIBELLEBOOL.VRAI, false);
-                xml_addItem(_GuidMessage, "FICHIER", System.IO.Path.Combine(BravaTor.ClassConst.rep_binaire(false), _GuidMessage), ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));
+                xml_addItem(_GuidMessage, "FICHIER", _str_copie, ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));
                 // The download URL points to the configured server IP on a fixed port 5050, with
                 // the GUID as the query string.
                 xml_addItem(_GuidMessage, "EXPORTINITIAL", "http://" + ms_config.IpServeur + ":5050/GETEXPORTFILE?" + _GuidMessage, ((int)BravaTor.ClassConst.IMPORTANCEMESSAGE.HMESSAGE + ""));
