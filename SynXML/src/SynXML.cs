@@ -250,16 +250,12 @@ namespace SynXML
             }
             else  //Liste des messages chargés
             {
-                // The descendant axis also picks up message elements nested at any depth, unlike
-                // the other lookups which use /SyncCom/message.
-                XmlNodeList nodeListMessages = docElem.SelectNodes("//message");
+                XmlNodeList nodeListMessages = docElem.SelectNodes("/SyncCom/message");
                 SynList listMessageArray = new SynList();
 
 
                 foreach (XmlNode node in nodeListMessages)
                 {
-                    // Every message node must carry guid_message; one without it makes the indexer
-                    // return null and this line throws.
                     listMessageArray.Add(node.Attributes["guid_message"].Value);
                 }
                 return listMessageArray.ToString();
@@ -615,10 +611,10 @@ namespace SynXML
 
                 XmlSerializer xmlSerializer = new XmlSerializer(ObjectToSerialize.GetType());
                 using (MemoryStream memoryStream = new MemoryStream())
+                using (StreamWriter writer = new StreamWriter(memoryStream, new UTF8Encoding(false)))
                 {
-                    xmlSerializer.Serialize(memoryStream, ObjectToSerialize, ns);
-                    // XmlSerializer writes UTF-8 with a byte order mark to the stream, so the
-                    // returned string starts with U+FEFF ahead of the declaration.
+                    xmlSerializer.Serialize(writer, ObjectToSerialize, ns);
+                    writer.Flush();
                     return Encoding.UTF8.GetString(memoryStream.ToArray());
                 }
             }

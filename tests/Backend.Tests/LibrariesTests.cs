@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Xml;
 using BravaTor;
 using BravaTor.DataParsing;
 using BravaTor.Report;
@@ -185,6 +186,14 @@ namespace Backend.Tests
             Assert.Equal("FICHIER", reception.xml_getItems("g1"));
             Assert.Equal("1", reception.xml_getPrio("g1"));
             Assert.True(Crypte.VerifieFluxSignature(reception.xml_getSignature("g1")));
+
+            // an item named message is not listed as a message
+            emission.xml_addItem("g2", "message", "x", "1");
+            Assert.Equal("g1^g2", emission.xml_getMessages());
+            // the converted object is XML that loads, declaration first
+            string converti = SynXML.SynXML.xml_ConvertObject(new List<string> { "a" });
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", converti);
+            new XmlDocument().LoadXml(converti);
 
             Assert.False(reception.xml_LoadMessages("<SyncCom><message>"));
             // an empty element is closed: its next sibling stays beside it
