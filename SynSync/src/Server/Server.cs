@@ -58,6 +58,7 @@ namespace SynSync.Server
         private int _DefaultSocketPort;
         private int _DefaultIntervalToLogActivity;
         private ManualResetEvent moWaiterEvent;
+        private object moReceivedMessagesLock = new object();
         private ManualResetEvent moWaiterReceive;
         private Timer SocketRefreshTimer;
         private Timer LogActivity;
@@ -301,9 +302,13 @@ namespace SynSync.Server
 
             if (ReceivedMessages != null && ReceivedMessages.Count > 0)
             {
-                ReceivedMessages = ReceivedMessages.Where(m => m.SendTime > DateTime.Now.AddMinutes(-30) || m.IsDelivered == false).ToList();
+                List<SyncMessage> unreachbleMessages;
+                lock (moReceivedMessagesLock)
+                {
+                    ReceivedMessages = ReceivedMessages.Where(m => m.SendTime > DateTime.Now.AddMinutes(-30) || m.IsDelivered == false).ToList();
 
-                var unreachbleMessages = ReceivedMessages.Where(m => m.SendTime <= DateTime.Now.AddMinutes(-30) && m.IsDelivered == false).ToList();
+                    unreachbleMessages = ReceivedMessages.Where(m => m.SendTime <= DateTime.Now.AddMinutes(-30) && m.IsDelivered == false).ToList();
+                }
 
                 if (unreachbleMessages != null && unreachbleMessages.Count() > 0)
                 {
@@ -311,7 +316,8 @@ namespace SynSync.Server
                     {
                         this.TreatMessageAsXML(this.CreateStatusMessage(oMess));
 
-                        ReceivedMessages.Remove(oMess);
+                        lock (moReceivedMessagesLock)
+                            ReceivedMessages.Remove(oMess);
                     }
                 }
             }
@@ -689,11 +695,13 @@ namespace SynSync.Server
 
                     if (!oReceivedMessage.HighPriority)
                     {
-                        ReceivedMessages.Add(oReceivedMessage);
+                        lock (moReceivedMessagesLock)
+                            ReceivedMessages.Add(oReceivedMessage);
                     }
                     else
                     {
-                        ReceivedHighPriorityMessages.Add(oReceivedMessage);
+                        lock (moReceivedMessagesLock)
+                            ReceivedHighPriorityMessages.Add(oReceivedMessage);
                         if (!ElsaNor.ClassSQL.ExecuteMessage(oReceivedMessage.GuidMessage,
                                                         oReceivedMessage.Receiver,
                                                         oReceivedMessage.InitialSender,
@@ -868,33 +876,40 @@ namespace SynSync.Server
 
         private void UpdateAllClients()
         {
-            if (UpdateInProcess) return;
-            UpdateInProcess = true;
-
-            if (ListLocalClients != null && ListLocalClients.Count > 0)
+            lock (LockObject)
             {
-                string sClientsLine = GetAllClients();
-                if (!String.IsNullOrEmpty(sClientsLine))
-                {
-                    for (int i = 0; i < ListLocalClients.Count; i++)
-                    {
-                        if (i >= ListLocalClients.Count)
-                            break;
+                if (UpdateInProcess) return;
+                UpdateInProcess = true;
+            }
 
-                        ClientInfo oClient = ListLocalClients[i];
-                        if (oClient != null)
+            try
+            {
+                if (ListLocalClients != null && ListLocalClients.Count > 0)
+                {
+                    string sClientsLine = GetAllClients();
+                    if (!String.IsNullOrEmpty(sClientsLine))
+                    {
+                        for (int i = 0; i < ListLocalClients.Count; i++)
                         {
-                            if (oClient.IsAlive)
+                            if (i >= ListLocalClients.Count)
+                                break;
+
+                            ClientInfo oClient = ListLocalClients[i];
+                            if (oClient != null)
                             {
-                                oClient.SendMessage(new SyncMessage(sClientsLine, false));
+                                if (oClient.IsAlive)
+                                {
+                                    oClient.SendMessage(new SyncMessage(sClientsLine, false));
+                                }
                             }
                         }
                     }
                 }
             }
-
-            UpdateInProcess = false;
-
+            finally
+            {
+                UpdateInProcess = false;
+            }
         }
 
         /// <summary>
@@ -1551,8 +1566,9 @@ namespace SynSync.Server
                 return false;
 
 
-            if (ReceivedMessages.Count(m => m.GuidMessage == oIncomingMessage.GuidMessage) >= 1)
-                return false;
+            lock (moReceivedMessagesLock)
+                if (ReceivedMessages.Count(m => m.GuidMessage == oIncomingMessage.GuidMessage) >= 1)
+                    return false;
 
             return true;
         }
