@@ -166,7 +166,7 @@ namespace BravaTor
         {
             try
             {
-                using (new FileStream(fichier, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                using (new FileStream(fichier, FileMode.Open, FileAccess.Read, FileShare.None)) { }
                 return false;
             }
             catch (IOException)

@@ -20,11 +20,12 @@ namespace syncom.FTP
         private bool IsOpen(string sFilePath)
         {
             // Opening with FileShare.None fails when any other process holds the file, so any
-            // exception here, including access denied or a missing file, is reported as "open".
+            // exception here, including a missing file, is reported as "open". Read access alone
+            // is asked, as the upload only reads the file.
             try
             {
                 //On ouvre le fichier pour vérification mais finalement on le ferme pour pourvoir l'upload par la suite
-                using (FileStream oFileStream = new FileStream(sFilePath, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None))
+                using (FileStream oFileStream = new FileStream(sFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None))
                 { }
                 // The using block has already released the handle, so the later File.OpenRead in
                 // SendFile is not blocked by this check.
